@@ -1,0 +1,30 @@
+/*
+ * Stretches a background sprite to also cover the margin Camera2D adds around the design area,
+ * reading offsetX and offsetY in Start, after the camera's Awake has set them.
+ */
+using UnityEngine;
+public class CameraSize : MonoBehaviour
+{
+	public bool tiling;
+	private Camera2D camera2D;
+	private void Awake()
+	{
+		this.camera2D = Camera.main.GetComponent<Camera2D>();
+	}
+	private void Start()
+	{
+		Vector3 vector = base.transform.position;
+		vector = base.transform.localScale;
+		// Both axes divide by the renderer's height: a 10-unit-tall sprite with offsetX 4 grows by
+		// 8/10+1=1.8.
+		vector.x = (this.camera2D.offsetX * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f) * vector.x;
+		vector.y = (this.camera2D.offsetY * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f) * vector.y;
+		base.transform.localScale = vector;
+		if (this.tiling && base.GetComponent<Renderer>() != null)
+		{
+			// This sets the shared material, so every renderer using it repeats its texture by
+			// these factors.
+			base.GetComponent<Renderer>().sharedMaterial.mainTextureScale = new Vector2(this.camera2D.offsetX * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f, this.camera2D.offsetY * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+using VoxelBusters.NativePlugins;
+
+public class InternetChecker : MonoBehaviour {
+
+	public delegate void InternetInitializedEvent();
+	public static event InternetInitializedEvent OnInternetInitializedEvent;
+	
+	private bool isAlreadyInitialized = false;
+
+	[Header("Configuration")]
+	public GameObject popUp;
+	private static GameObject popUpGO;
+
+	private static bool isInternetActive = false;
+
+	void Awake() {
+		NetworkConnectivity.NetworkConnectivityChangedEvent += SetInternetAviability;
+	}
+
+	void Start () {
+		NPBinding.NetworkConnectivity.Initialise();
+		popUpGO = popUp;
+	}
+
+	void SetInternetAviability(bool status) {
+		isInternetActive = status;
+		if (OnInternetInitializedEvent != null)
+			OnInternetInitializedEvent();
+	}
+
+	public static bool IsConnected(bool showPopUp = false) {	
+		if(showPopUp == true && isInternetActive == false) {
+			Object.Instantiate(popUpGO);
+		}
+		
+		return isInternetActive;
+	}
+}
