@@ -4,7 +4,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using GameAnalyticsSDK;
 using Global;
-using Global.LevelClasses;
 using PlayFab;
 using Spine.Unity;
 using UnityEngine;

@@ -37,4 +37,11 @@ public class InternetChecker : MonoBehaviour {
 		
 		return isInternetActive;
 	}
+
+	// Shows the no-internet popup whatever the connection (e.g. online but not logged in), unless one is already open
+	public static void ForceShowPopup() {
+		if(Object.FindObjectOfType<InternetPopup>() == null) {
+			Object.Instantiate(popUpGO);
+		}
+	}
 }

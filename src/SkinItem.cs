@@ -210,7 +210,7 @@ public class SkinItem : IData {
 				TreasuresManager.CriticProbabilityEffect += effectQuantity [i];
 				break;
 			case EFFECTS.CRITIC_DAMAGE:
-				GameController.CriticalDamage += effectQuantity [i];
+				GameController.IncreaseCriticalDamage (effectQuantity [i]);
 				break;
 			case EFFECTS.GOLD_QUANTITY:
 				TreasuresManager.GoldQuantityEffect += effectQuantity [i];
@@ -244,7 +244,7 @@ public class SkinItem : IData {
 				TreasuresManager.CriticProbabilityEffect -= effectQuantity [i];
 				break;
 			case EFFECTS.CRITIC_DAMAGE:
-				GameController.CriticalDamage -= effectQuantity [i];
+				GameController.DecreaseCriticalDamage (effectQuantity [i]);
 				break;
 			case EFFECTS.GOLD_QUANTITY:
 				TreasuresManager.GoldQuantityEffect -= effectQuantity [i];

@@ -12,7 +12,7 @@ public class SwapLanguageImage : MonoBehaviour
 	
 	void Start() {
 
-		if(LM.selectedLanguage == LanguageManager.Language.Spanish) {
+		if(LM.selectedLanguage == LM.LANGUAGES.SPANISH) {
 			originalImage.sprite = sprite_spanish;
 		} else {
 			originalImage.sprite = sprite_english;

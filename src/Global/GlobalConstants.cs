@@ -98,6 +98,15 @@ namespace Global
         public static string SLOT_ID = "slot_price_";
         public static string ID_COUNTER_TREASURE = "ID_COUNTER_TREASURE";
 
+        //BOSS ARENA (values handed to scene 1 and each boss status, S_BOSS + boss index)
+        public static string S_DPT = "S_DPT";
+        public static string S_LEVEL = "S_LEVEL";
+        public static string S_BOSS_ID = "S_BOSS_ID";
+        public static string S_BOSS = "S_BOSS_";
+
+        //FRIENDS
+        public static string FRIEND_ARTIFACT_LEVEL = "FRIEND_ARTIFACT_LEVEL";
+
         #region TXT STRINGS
         //Text file names
         public static string T_GOLDSCREEN = "GoldScreen";
@@ -144,6 +153,21 @@ namespace Global
         public static string T_RATING_SCREEN = "RatingScreen";
 
         public static string T_DAILY_REWARDS = "DailyRewards";
+
+        //Boss arena and tavern
+        public static string T_SHICHIBUKAI = "Shichibukai";
+        public static string T_SHICHIBUKAI_NAMES = "ShichibukaiNames";
+        public static string T_SHICHIBUKAI_SURNAMES = "ShichibukaiSurnames";
+        public static string T_TAVERN = "Tavern";
+        public static string T_SHARING = "Sharing";
+
+        //Social
+        public static string T_SOCIAL_SCREEN = "SocialScreen";
+        public static string T_FRIENDS_ARTIFACT = "FriendsArtifact";
+
+        //Skins
+        public static string T_SKINS_NAME = "SkinsName";
+        public static string T_SKINS_UI = "SkinsUI";
 
 
 

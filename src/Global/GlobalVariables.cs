@@ -92,6 +92,24 @@ namespace Global
         public static bool isFXMuted = false;
         public static AudioManager audioManagerScript;
 
+        //===============SKINS=====================
+        //Each name is the skin's preview sprite (Atlas/SkinsBarco), its atlas (Atlas/SkinsCompletas/name), its catalog item id and its prefs key
+        private static string[] skinNames = { "Sunny", "BlackOyster", "Drakkar", "Dutchman", "Ramen", "Halloween", "Goblin" };
+        public static Dictionary<SkinsManager.SKINS_ID, SkinItem> skinsDictionary;
+
+        //===============SOCIAL====================
+        public static string UserName = string.Empty;
+        public static bool userCanCheckSocial = true;
+
+        //===============BOSS ARENA================
+        public static int bossEventPointsReward = 100;
+        public static int replayCost = 10;
+
+        //===============VISIBILITY================
+        public delegate void UpdateVisibilityItemsEvent();
+        public static event UpdateVisibilityItemsEvent OnUpdateVisibilityItems;
+        public static List<VisibilityItem> visibilityItems = new List<VisibilityItem>();
+
         private void Awake()
         {   
             DataManager.DataObjects.Add(this);
@@ -247,6 +265,43 @@ namespace Global
 
 
 
+
+        /// <summary>Status of each arena boss as saved under S_BOSS + index (0 never fought, 1 lost, 2 defeated).</summary>
+        public static int[] BossesStatus
+        {
+            get
+            {
+                int[] status = new int[S_TavernController.NUMBER_BOSSES];
+                for (int i = 0; i < status.Length; i++)
+                {
+                    status[i] = PlayerPrefs.GetInt(GlobalConstants.S_BOSS + i.ToString());
+                }
+                return status;
+            }
+        }
+
+        public static void BuildSkins()
+        {
+            skinsDictionary = new Dictionary<SkinsManager.SKINS_ID, SkinItem>();
+            for (int i = 0; i < skinNames.Length; i++)
+            {
+                skinsDictionary.Add((SkinsManager.SKINS_ID)i, new SkinItem((SkinsManager.SKINS_ID)i, skinNames[i]));
+            }
+        }
+
+        public static void AddVisibilityItem(VisibilityItem item)
+        {
+            visibilityItems.Add(item);
+            if (OnUpdateVisibilityItems != null)
+                OnUpdateVisibilityItems();
+        }
+
+        public static void RemoveVisibilityItem(VisibilityItem item)
+        {
+            visibilityItems.Remove(item);
+            if (OnUpdateVisibilityItems != null)
+                OnUpdateVisibilityItems();
+        }
 
         /// <summary>Gets the Sprite object linked to the given name.</summary>
         public static Sprite GetImageByString(string str)

@@ -1,0 +1,107 @@
+// Stand-in for the PlayFab Unity SDK's request/result models (PlayFab.ClientModels): the classes and fields that
+// the game's code uses, as public fields like the SDK's.
+using System;
+using System.Collections.Generic;
+
+namespace PlayFab.ClientModels
+{
+	public class PlayFabRequestCommon { }
+	public class PlayFabResultCommon { public object Request; public object CustomData; }
+
+	public class GetPlayerCombinedInfoRequestParams { public bool GetUserAccountInfo; public bool GetUserInventory; public bool GetUserVirtualCurrency; public bool GetUserData; public List<string> UserDataKeys; }
+	public class GetPlayerCombinedInfoResultPayload
+	{
+		public UserAccountInfo AccountInfo; public List<ItemInstance> UserInventory; public Dictionary<string, int> UserVirtualCurrency;
+		public Dictionary<string, UserDataRecord> UserData; public uint UserDataVersion;
+	}
+	public class LoginWithCustomIDRequest : PlayFabRequestCommon { public string TitleId; public string CustomId; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
+	public class LoginWithAndroidDeviceIDRequest : PlayFabRequestCommon
+	{
+		public string TitleId; public string AndroidDeviceId; public string OS; public string AndroidDevice; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
+	}
+	public class LoginResult : PlayFabResultCommon
+	{
+		public string SessionTicket; public string PlayFabId; public bool NewlyCreated; public DateTime? LastLoginTime; public GetPlayerCombinedInfoResultPayload InfoResultPayload;
+	}
+
+	public class UserTitleInfo { public string DisplayName; public DateTime Created; public DateTime? LastLogin; public DateTime? FirstLogin; }
+	public class UserAccountInfo { public string PlayFabId; public DateTime Created; public string Username; public UserTitleInfo TitleInfo; }
+	public class GetAccountInfoRequest : PlayFabRequestCommon { public string PlayFabId; public string Username; public string Email; public string TitleDisplayName; }
+	public class GetAccountInfoResult : PlayFabResultCommon { public UserAccountInfo AccountInfo; }
+
+	public class UserDataRecord { public string Value; public DateTime LastUpdated; }
+	public class ItemInstance
+	{
+		public string ItemId; public string ItemInstanceId; public string ItemClass; public DateTime? PurchaseDate; public DateTime? Expiration;
+		public int? RemainingUses; public string Annotation; public string CatalogVersion; public string BundleParent; public string DisplayName;
+		public string UnitCurrency; public uint UnitPrice; public Dictionary<string, string> CustomData;
+	}
+
+	public class GetUserCombinedInfoRequest : PlayFabRequestCommon
+	{
+		public string PlayFabId; public string Username; public string Email; public string TitleDisplayName;
+		public bool? GetAccountInfo; public bool? GetInventory; public bool? GetVirtualCurrency; public bool? GetUserData; public List<string> UserDataKeys;
+	}
+	public class GetUserCombinedInfoResult : PlayFabResultCommon
+	{
+		public string PlayFabId; public UserAccountInfo AccountInfo; public List<ItemInstance> Inventory; public Dictionary<string, int> VirtualCurrency;
+		public Dictionary<string, UserDataRecord> Data; public uint DataVersion;
+	}
+
+	public class CatalogItemBundleInfo { public List<string> BundledItems; public List<string> BundledResultTables; public Dictionary<string, uint> BundledVirtualCurrencies; }
+	public class CatalogItemConsumableInfo { public uint? UsageCount; public uint? UsagePeriod; public string UsagePeriodGroup; }
+	public class CatalogItem
+	{
+		public string ItemId; public string ItemClass; public string CatalogVersion; public string DisplayName; public string Description;
+		public Dictionary<string, uint> VirtualCurrencyPrices; public Dictionary<string, uint> RealCurrencyPrices; public List<string> Tags;
+		public string CustomData; public CatalogItemConsumableInfo Consumable; public CatalogItemBundleInfo Bundle;
+		public bool IsStackable; public bool IsTradable; public string ItemImageUrl;
+	}
+	public class GetCatalogItemsRequest : PlayFabRequestCommon { public string CatalogVersion; }
+	public class GetCatalogItemsResult : PlayFabResultCommon { public List<CatalogItem> Catalog; }
+
+	public class PurchaseItemRequest : PlayFabRequestCommon { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; public string StoreId; public string CharacterId; }
+	public class PurchaseItemResult : PlayFabResultCommon { public List<ItemInstance> Items; }
+
+	public class ConsumeItemRequest : PlayFabRequestCommon { public string ItemInstanceId; public int ConsumeCount; public string CharacterId; }
+	public class ConsumeItemResult : PlayFabResultCommon { public string ItemInstanceId; public int RemainingUses; }
+
+	public class GetUserInventoryRequest : PlayFabRequestCommon { }
+	public class GetUserInventoryResult : PlayFabResultCommon { public List<ItemInstance> Inventory; public Dictionary<string, int> VirtualCurrency; }
+
+	public class AddUserVirtualCurrencyRequest : PlayFabRequestCommon { public string VirtualCurrency; public int Amount; }
+	public class SubtractUserVirtualCurrencyRequest : PlayFabRequestCommon { public string VirtualCurrency; public int Amount; }
+	public class ModifyUserVirtualCurrencyResult : PlayFabResultCommon { public string PlayFabId; public string VirtualCurrency; public int BalanceChange; public int Balance; }
+
+	public class UpdateUserTitleDisplayNameRequest : PlayFabRequestCommon { public string DisplayName; }
+	public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon { public string DisplayName; }
+
+	public class GetTitleDataRequest : PlayFabRequestCommon { public List<string> Keys; }
+	public class GetTitleDataResult : PlayFabResultCommon { public Dictionary<string, string> Data; }
+
+	public class GetUserDataRequest : PlayFabRequestCommon { public string PlayFabId; public List<string> Keys; public uint? IfChangedFromDataVersion; }
+	public class GetUserDataResult : PlayFabResultCommon { public Dictionary<string, UserDataRecord> Data; public uint DataVersion; }
+	public class UpdateUserDataRequest : PlayFabRequestCommon { public Dictionary<string, string> Data; public List<string> KeysToRemove; }
+	public class UpdateUserDataResult : PlayFabResultCommon { public uint DataVersion; }
+
+	public class UpdateUserStatisticsRequest : PlayFabRequestCommon { public Dictionary<string, int> UserStatistics; }
+	public class UpdateUserStatisticsResult : PlayFabResultCommon { }
+	public class StatisticUpdate { public string StatisticName; public int Value; public uint? Version; }
+	public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon { public List<StatisticUpdate> Statistics; }
+	public class UpdatePlayerStatisticsResult : PlayFabResultCommon { }
+
+	public class FriendInfo { public string FriendPlayFabId; public string Username; public string TitleDisplayName; public List<string> Tags; }
+	public class GetFriendsListRequest : PlayFabRequestCommon { public bool? IncludeSteamFriends; public bool? IncludeFacebookFriends; }
+	public class GetFriendsListResult : PlayFabResultCommon { public List<FriendInfo> Friends; }
+	public class AddFriendRequest : PlayFabRequestCommon { public string FriendPlayFabId; public string FriendUsername; public string FriendEmail; public string FriendTitleDisplayName; }
+	public class AddFriendResult : PlayFabResultCommon { public bool Created; }
+	public class RemoveFriendRequest : PlayFabRequestCommon { public string FriendPlayFabId; }
+	public class RemoveFriendResult : PlayFabResultCommon { }
+
+	public class PlayerLeaderboardEntry { public string PlayFabId; public string DisplayName; public int StatValue; public int Position; }
+	public class GetFriendLeaderboardRequest : PlayFabRequestCommon
+	{
+		public string StatisticName; public int StartPosition; public int? MaxResultsCount; public bool? IncludeSteamFriends; public bool? IncludeFacebookFriends;
+	}
+	public class GetLeaderboardResult : PlayFabResultCommon { public List<PlayerLeaderboardEntry> Leaderboard; }
+}

@@ -1,0 +1,183 @@
+// Stand-in for Unity's assets and Resources: TextAsset (files under Resources/), registered prefabs, blank Sprite/Texture/AudioClip/Material placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { data = bytes; }
+        public string text
+        {
+            get
+            {
+                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+                return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
+            }
+        }
+        public byte[] bytes => data;
+        public override string ToString() => text;
+    }
+
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 256;
+        public virtual int height { get; set; } = 256;
+        public FilterMode filterMode;
+    }
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public void SetPixel(int x, int y, Color c) { }
+        public Color GetPixel(int x, int y) => Color.white;
+        public void Apply() { }
+        public bool LoadImage(byte[] data) => true;
+        public byte[] EncodeToPNG() => new byte[0];
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture = new Texture2D();
+        public Rect rect = new Rect(0, 0, 100, 100);
+        public Vector2 pivot = new Vector2(50, 50);
+        public float pixelsPerUnit = 100f;
+        public Rect textureRect => rect;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+        public Vector2[] vertices { get { var e = bounds.extents; return new[] { new Vector2(-e.x, -e.y), new Vector2(-e.x, e.y), new Vector2(e.x, e.y), new Vector2(e.x, -e.y) }; } }
+        public Vector2[] uv => new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+        public ushort[] triangles => new ushort[] { 0, 1, 2, 2, 3, 0 };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 1f;
+        public int samples = 44100, channels = 1, frequency = 44100;
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Shader shader;
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+        public int renderQueue;
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { color = source.color; shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
+        public Material() { }
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
+        public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : color;
+        public void SetFloat(string n, float f) => props[n] = f;
+        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0f;
+        public void SetTexture(string n, Texture t) => props[n] = t;
+        public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? (Texture)v : mainTexture;
+        public void SetTextureOffset(string n, Vector2 o) { if (n == "_MainTex") mainTextureOffset = o; }
+        public Vector2 GetTextureOffset(string n) => mainTextureOffset;
+        public bool HasProperty(string n) => true;
+    }
+
+    public class Mesh : Object { }
+    public class Font : Object { }
+
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
+        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        public static string Root;
+        static string Dir => Root ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static void Register(string path, Object asset)
+        {
+            if (asset is GameObject g && g.transform.parentT == null) { Engine.RemoveRef(Engine.roots, g); g.inScene = g.pendingBuild = false; }
+            prefabs[path] = asset;
+        }
+        internal static void Clear() { prefabs.Clear(); cache.Clear(); }
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type type)
+        {
+            if (prefabs.TryGetValue(path, out var p) && type.IsInstanceOfType(p)) return p;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("[Resources] no prefab registered at " + path); return null; }
+            if (type == typeof(Object) || type == typeof(TextAsset))
+            {
+                var t = LoadText(path);
+                if (t != null || type == typeof(TextAsset)) return t;
+                if (path.StartsWith("Prefabs/")) { Debug.LogWarning("[Resources] no prefab registered at " + path); return null; }
+            }
+            return Placeholder(path, type == typeof(Object) ? GuessType(path) : type);
+        }
+        static TextAsset LoadText(string path)
+        {
+            foreach (var ext in new[] { ".xml", ".txt", ".json", ".bytes", "" })
+            {
+                var f = Path.Combine(Dir, path + ext);
+                if (File.Exists(f)) return new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+        static Type GuessType(string path)
+        {
+            if (path.EndsWith("SkeletonData"))
+            {
+                var t = typeof(Object).Assembly.GetTypes().FirstOrDefault(x => x.Name == "SkeletonDataAsset");
+                if (t != null) return t;
+            }
+            return typeof(Texture2D);
+        }
+        static Object Placeholder(string path, Type type)
+        {
+            if (type.IsAbstract || type.IsInterface || !typeof(Object).IsAssignableFrom(type)) return null;
+            if (cache.TryGetValue((path, type), out var o)) return o;
+            o = (Object)Activator.CreateInstance(type, true);
+            o.name = Path.GetFileName(path);
+            if (o is Sprite s) s.texture.name = o.name;
+            return cache[(path, type)] = o;
+        }
+
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        public static Object[] LoadAll(string path, Type type)
+        {
+            var list = new List<Object>();
+            var reg = prefabs.Where(kv => (kv.Key == path || kv.Key.StartsWith(path.TrimEnd('/') + "/")) && type.IsInstanceOfType(kv.Value)).Select(kv => kv.Value);
+            list.AddRange(reg);
+            var names = Path.Combine(Dir, path + ".names.txt");
+            if (File.Exists(names) && type != typeof(GameObject))
+                foreach (var line in File.ReadAllLines(names))
+                {
+                    var n = line.Trim();
+                    if (n.Length == 0) continue;
+                    var ph = Placeholder(path + "/" + n, type == typeof(Object) ? typeof(Sprite) : type);
+                    if (ph != null) list.Add(ph);
+                }
+            return (Object[])list.ToArray().CastTo(type);
+        }
+        static Array CastTo(this Object[] a, Type t) { var r = Array.CreateInstance(t, a.Length); Array.Copy(a, r, a.Length); return r; }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+}

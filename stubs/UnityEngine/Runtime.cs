@@ -1,0 +1,242 @@
+// Stand-in for Unity's runtime services: Time, Debug, Input, Screen, Application, SystemInfo, QualitySettings, PlayerPrefs, coroutine yield types, exceptions and enums.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1f;
+        public static float deltaTime => Engine.FrameTime * timeScale;
+        public static float unscaledDeltaTime => Engine.FrameTime;
+        public static float smoothDeltaTime => deltaTime;
+        public static float fixedDeltaTime = 0.02f;
+        public static float time => (float)Engine.time;
+        public static float unscaledTime => (float)Engine.realtime;
+        public static float timeSinceLevelLoad => (float)(Engine.time - Engine.levelLoadTime);
+        public static float realtimeSinceStartup => (float)Engine.realtime;
+        public static int frameCount => Engine.frameCount;
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => false;
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void Log(object message, Object context) => Console.WriteLine(message);
+        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
+        public static void LogWarning(object message) => Console.WriteLine(message);
+        public static void LogWarning(object message, Object context) => Console.WriteLine(message);
+        public static void LogWarningFormat(string format, params object[] args) => Console.WriteLine(format, args);
+        public static void LogError(object message) => Console.WriteLine(message);
+        public static void LogError(object message, Object context) => Console.WriteLine(message);
+        public static void LogErrorFormat(string format, params object[] args) => Console.WriteLine(format, args);
+        public static void LogException(Exception e) => Engine.LogException(e);
+        public static void Assert(bool condition) { if (!condition) Console.WriteLine("Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Console.WriteLine(message); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void Break() { }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color;
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323 }
+
+    public static class Input
+    {
+        static Vector3 centre => new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        public static Vector3 mousePosition => centre;
+        public static bool GetMouseButtonDown(int button) => button == 0 && Engine.tapNow;
+        public static bool GetMouseButtonUp(int button) => button == 0 && Engine.tapNow;
+        public static bool GetMouseButton(int button) => button == 0 && Engine.tapNow;
+        public static int touchCount => Engine.tapNow ? 1 : 0;
+        public static Touch[] touches => Engine.tapNow ? new[] { GetTouch(0) } : new Touch[0];
+        public static Touch GetTouch(int index)
+        {
+            if (!Engine.tapNow || index != 0) throw new ArgumentException("Index out of bounds.");
+            return new Touch { fingerId = 0, position = centre, phase = TouchPhase.Began, tapCount = 1 };
+        }
+        public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
+        public static bool GetKeyDown(string name) => name == "escape" && Engine.backNow;
+        public static bool GetButtonDown(string name) => false;
+        public static float GetAxis(string name) => 0f;
+        public static bool multiTouchEnabled = true;
+        public static bool touchSupported => true;
+    }
+
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public struct Resolution { public int width, height, refreshRate; }
+    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+        public static float dpi => 420f;
+        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight, fullScreen = true;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static void SetResolution(int w, int h, bool fullscreen) { }
+    }
+
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => true;
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static string version => "1.0";
+        public static string identifier => "com.example.game";
+        public static string bundleIdentifier => identifier;
+        public static string productName => "Game";
+        public static string persistentDataPath => Engine.SaveDir;
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static NetworkReachability internetReachability => Engine.NetworkOn ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        public static int loadedLevel => Engine.sceneIndex;
+        public static string loadedLevelName => SceneManagement.SceneManager.NameOf(Engine.sceneIndex);
+        public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
+        public static void Quit() { Engine.QuitRequested = true; Console.WriteLine("[Application.Quit]"); }
+        public static void LoadLevel(int index) => Engine.RequestScene(index);
+        public static void LoadLevel(string name) => Engine.RequestScene(SceneManagement.SceneManager.IndexOf(name));
+        public static AsyncOperation LoadLevelAsync(int index) => Engine.RequestScene(index);
+        public static AsyncOperation LoadLevelAsync(string name) => Engine.RequestScene(SceneManagement.SceneManager.IndexOf(name));
+        public static bool UnloadLevel(int index) => true;
+        public static bool UnloadLevel(string name) => true;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                Directory.CreateDirectory(Engine.SaveDir);
+                var f = Path.Combine(Engine.SaveDir, "device-id.txt");
+                if (File.Exists(f)) { var s = File.ReadAllText(f).Trim(); if (s.Length > 0) return s; }
+                var id = Guid.NewGuid().ToString("N");
+                File.WriteAllText(f, id);
+                return id;
+            }
+        }
+        public static int systemMemorySize => 3072;
+        public static int graphicsMemorySize => 512;
+        public static string deviceModel => "StandIn Phone";
+        public static string deviceName => "StandIn";
+        public static string operatingSystem => "Android OS 9 / API-28";
+        public static int processorCount => 4;
+    }
+
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer = "";
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount, masterTextureLimit, antiAliasing;
+        public static void SetQualityLevel(int index) { }
+    }
+
+    public static class PlayerPrefs
+    {
+        class Store { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
+        static Store store; static string loadedFrom; static bool dirty;
+        static string FilePath => Path.Combine(Engine.SaveDir, "prefs.json");
+        static Store S
+        {
+            get
+            {
+                if (store != null && loadedFrom == Engine.SaveDir) return store;
+                loadedFrom = Engine.SaveDir; dirty = false;
+                try { store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : null; } catch (Exception e) { Console.WriteLine("prefs.json unreadable: " + e.Message); store = null; }
+                store ??= new Store();
+                return store;
+            }
+        }
+        internal static void Forget() { store = null; loadedFrom = null; dirty = false; }
+        internal static void Flush() { if (dirty) Save(); }
+        static void Drop(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); dirty = true; }
+        public static void SetInt(string key, int value) { Drop(key); S.ints[key] = value; }
+        public static void SetFloat(string key, float value) { Drop(key); S.floats[key] = value; }
+        public static void SetString(string key, string value) { Drop(key); S.strings[key] = value ?? ""; }
+        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
+        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static void DeleteKey(string key) => Drop(key);
+        public static void DeleteAll() { S.ints.Clear(); S.floats.Clear(); S.strings.Clear(); dirty = true; }
+        public static void Save()
+        {
+            var s = S;
+            Directory.CreateDirectory(Engine.SaveDir);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true }));
+            dirty = false;
+        }
+    }
+
+    public class YieldInstruction { }
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner; internal IEnumerator routine; internal string methodName;
+        internal bool done; internal object wait; internal Coroutine child; internal int waitFrame; internal double until;
+    }
+    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime; double until = -1;
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting { get { if (until < 0) until = Engine.realtime + waitTime; if (Engine.realtime >= until - 1e-6) { until = -1; return false; } return true; } }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
+    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool done;
+        public bool isDone => done;
+        public float progress => done ? 1f : (allowSceneActivation ? 0f : 0.9f);
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+    }
+
+    public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
+    public class MissingComponentException : Exception { public MissingComponentException(string message) : base(message) { } }
+}
