@@ -214,7 +214,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public static void SubtractMoney (double  value)
 		{
-			money += value;
+			money -= value;
 			money_text.text = Utils.ParseNumber (money);
 
 			if (OnCheckMoneyAvailableEvent != null) {
@@ -271,7 +271,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public static ObscuredLong SubstractObtainedFame (long  quantity)
 		{
-			obtainedFame = (ObscuredLong)((long)obtainedFame + quantity);
+			obtainedFame = (ObscuredLong)((long)obtainedFame - quantity);
 
 			if (OnFameUpdated != null) {
 				OnFameUpdated ((long)obtainedFame, (long)queuedFame);

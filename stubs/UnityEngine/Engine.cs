@@ -1,15 +1,21 @@
 // Stand-in for Unity's player loop (the stand-in's own driver, no Unity counterpart).
 // Host-facing API:
-//   Engine.Step() one frame of FrameTime (0.05 s) game time; Engine.Run(seconds) steps repeatedly.
-//   Frame order: Time advances; pending Start()s; Update; due Invokes; coroutines; LateUpdate; OnFrame event;
-//   WaitForEndOfFrame coroutines; end-of-frame Destroy; end-of-frame scene load (SceneBuilder(index)); one-frame input cleared.
-//   Engine.SceneBuilder(index) set by the host, builds a scene; Engine.LoadScene(index) loads now (host start: Engine.LoadScene(0)).
-//   Engine.SaveDir save folder (prefs.json, device-id.txt); Engine.NetworkOn / AdsReady per `net`/`ads`.
-//   Engine.TapScreen() mouse button 0 + one touch Began at the screen centre on the next frame; Engine.PressBack() Escape on the next frame.
-//   Engine.ClickingUI: true while the host presses a UI button (EventSystem.IsPointerOverGameObject answers it).
-//   Engine.TapObject(go) sends OnMouseDown to go's components; Engine.Pause(bool) OnApplicationPause; Engine.Quit() OnApplicationQuit.
-//   Engine.Prefab(name) a template root kept out of the scene; Resources.Register(path, prefab) makes a template loadable by path.
-//   Engine.AllRoots live scene roots in creation order; Engine.Reset() clears every state between tests.
+//   Engine.LoadScene(index) loads a scene now (the host's start: Engine.LoadScene(0)): destroys the roots not kept with
+//     DontDestroyOnLoad, calls SceneBuilder(index); objects made while it runs wake (Awake/OnEnable) only after it returns,
+//     so the host may set fields first. Game code's SceneManager/Application.LoadLevel* load at the end of the frame.
+//   Engine.Step() one frame of FrameTime (0.05 s) game time; Engine.Run(seconds) steps repeatedly. Frame order: time advances;
+//     pending Start()s; Update; due Invokes; coroutines; LateUpdate; OnFrame; WaitForEndOfFrame coroutines; end-of-frame
+//     Destroy; scene load; PlayerPrefs written if changed. An exception in one call is printed and the loop goes on.
+//   Engine.SceneBuilder, SaveDir (prefs.json, device-id.txt), NetworkOn, AdsReady: set by the host.
+//   Engine.TapScreen(): mouse button 0 + one touch Began at the screen centre during the next Step only.
+//   Engine.PressBack(): KeyCode.Escape down during the next Step only.
+//   Engine.ClickingUI: the host sets it true around a `click` (EventSystem.IsPointerOverGameObject answers it).
+//   Engine.TapObject(go) OnMouseDown on go's components; Engine.Pause(bool) OnApplicationPause; Engine.Quit() OnApplicationQuit.
+//   Engine.QuitRequested: set by Application.Quit().
+//   Engine.Prefab(name): a template root kept out of the scene (no lifecycle, not found); build children with
+//     prefab.transform.Find("A/B") and add components; Resources.Register(path, asset) makes it loadable by path.
+//   Resources.Root: folder of TextAssets/names lists (default <app dir>/Resources).
+//   Engine.AllRoots: live scene roots in creation order; GameObject.Find takes paths. Engine.Reset() clears every state.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -433,7 +439,9 @@ namespace UnityEngine
             }
             if (t.IsValueType) return v;
             bool ours = t.Assembly != typeof(object).Assembly && !t.FullName.StartsWith("System.");
+#pragma warning disable SYSLIB0050
             if (!ours || !((t.Attributes & TypeAttributes.Serializable) != 0 || t.Assembly == typeof(Object).Assembly)) return v;
+#pragma warning restore SYSLIB0050
             object n;
             try { n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); } catch { return v; }
             map[v] = n;
