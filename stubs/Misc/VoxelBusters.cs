@@ -27,15 +27,14 @@ namespace VoxelBusters.NativePlugins
 		public delegate void NetworkConnectivityChanged(bool isConnected);
 		public static event NetworkConnectivityChanged NetworkConnectivityChangedEvent;
 
-		bool polling, pending, last;
+		bool pending, last;
 
 		public bool IsConnected { get { return Engine.NetworkOn; } }
 
 		public void Initialise()
 		{
 			pending = true;
-			if (polling) return;
-			polling = true;
+			Engine.OnFrame -= Poll; // Engine.Reset clears OnFrame between starts in one process
 			Engine.OnFrame += Poll;
 		}
 

@@ -17,6 +17,7 @@ namespace Spine.Unity
 public class SkeletonDataAsset : ScriptableObject
 {
     public float scale = 1;
+    public string[] bones;
     public AtlasAsset[] atlasAssets = { new AtlasAsset() };
 }
 
@@ -56,7 +57,7 @@ public class SkeletonAnimation : Spine.Unity.SkeletonRenderer
 
     private void Build()
     {
-        skel = new Skeleton();
+        skel = new Skeleton { boneNames = skeletonDataAsset != null ? skeletonDataAsset.bones : null };
         animState = new Spine.AnimationState();
         // Engine.Reset (between tests) clears OnFrame and the frame count: drop the old run's skeletons, hook again.
         if (Time.frameCount != lastFrame && Time.frameCount != lastFrame + 1) running.Clear();

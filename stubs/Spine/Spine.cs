@@ -25,10 +25,12 @@ namespace Spine
         private readonly Dictionary<string, Bone> bones = new Dictionary<string, Bone>();
         public float A = 1;
         public bool flipX;
+        internal string[] boneNames; // the skeleton data's bones; null: any name is a bone
 
         public Bone FindBone(string boneName)
         {
             Bone b;
+            if (boneNames != null && System.Array.IndexOf(boneNames, boneName) < 0) return null;
             if (!bones.TryGetValue(boneName, out b)) bones[boneName] = b = new Bone();
             return b;
         }

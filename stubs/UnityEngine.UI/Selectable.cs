@@ -30,6 +30,7 @@ namespace UnityEngine.UI
         public string PressRefusal()
         {
             if (!gameObject.activeInHierarchy) return "inactive";
+            if (!enabled) return "disabled";
             if (!interactable) return "not interactable";
             return null;
         }

@@ -1,0 +1,37 @@
+// The prefabs: templates kept out of the scene, those the code loads by Resources path registered there,
+// the others handed to the inspector fields that point at them.
+using UnityEngine;
+using UnityEngine.UI;
+using Spine.Unity;
+using static Host;
+
+public static class Prefabs
+{
+    public static GameObject InternetPopup, GoldScreen, Enemy, DamageText;
+
+    public static void Register()
+    {
+        InternetPopup = Prefab("InternetPopup");
+        InternetPopup.AddComponent<InternetPopup>();
+        GoldScreen = Prefab("GoldScreen");
+        Label("MoneyInfo", "", GoldScreen);
+        Add<Button>("Button", GoldScreen);
+        Enemy = Prefab("Enemy");
+        Enemy.AddComponent<SpriteRenderer>();
+        Enemy.AddComponent<SkeletonAnimation>();
+        Enemy.AddComponent<Enemy>();
+        DamageText = Prefab("DamageText");
+        DamageText.AddComponent<Text>();
+        DamageText.AddComponent<TextDamage>();
+        Reg("Prefabs/CargoBox", Prefab("CargoBox"), typeof(CargoBox));
+        foreach (var p in new[] { InternetPopup, GoldScreen, Enemy, DamageText }) FillTree(p);
+    }
+
+    static GameObject Reg(string path, GameObject p, params System.Type[] components)
+    {
+        foreach (var t in components) p.AddComponent(t);
+        FillTree(p);
+        Resources.Register(path, p);
+        return p;
+    }
+}

@@ -1,0 +1,84 @@
+// J1 (boot, load, save, offline gold) and J22 (scene switch button), through the host's own scene code.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class HostJobs
+{
+    const string Crew0Buy = "Menu/UI/Bottom/Menu/Layers/Canvas Crew/layer 0/ScrollView/Content/Crew 0/BuyButton";
+    const string CaptainBuy = "Menu/UI/Bottom/Menu/Layers/Canvas Deck/layer 0/ScrollView/Content/Captain/BuyButton";
+
+    static string Run(params string[] lines)
+    {
+        var was = Console.Out; var w = new StringWriter();
+        Console.SetOut(w);
+        try { foreach (var l in lines) Host.Command(l); } finally { Console.SetOut(was); }
+        return w.ToString();
+    }
+    static string Text(string path) => Host.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    static string NewSave() { var d = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
+    // A new process: the game's static lists and values outlive a start in one process.
+    static void Fresh() { DataManager.DataObjects.Clear(); DataManager.ReseteableObjects.Clear(); GameController.money = 0; LevelController.worldLevel = 1; }
+    static void Play(int taps) { for (int i = 0; i < taps; i++) Run("tap", "wait 0.1"); }
+
+    [Fact]
+    public void J1_BootSaveAndOfflineGold()
+    {
+        var save = NewSave();
+        Fresh();
+        Host.Start(save);
+        Assert.NotNull(Host.Find("LoadingScreen"));
+        Run("wait 3");
+        Assert.Null(Host.Find("LoadingScreen"));
+        Assert.Null(Host.Find("GoldScreen(Clone)"));           // a first start gives no gold-while-away screen
+        var top = Run("show Menu/UI/Top/Canvas");
+        foreach (var label in new[] { "Money", "WorldLevel", "WorldSubLevel", "DPT Label", "DPS Label" }) Assert.Contains(label, top);
+
+        Play(600);                                              // 60 s of tapping: gold and levels
+        var buy = Run("click " + Crew0Buy, "wait 1");
+        Assert.True(!buy.Contains("refused"), buy + Run("show Menu/UI/Top/Canvas"));
+        Assert.Equal("5 DPS", Text("Menu/UI/Top/Canvas/DPS Label"));
+        string money = Text("Menu/UI/Top/Canvas/Money"), level = Text("Menu/UI/Top/Canvas/WorldLevel");
+        Assert.NotEqual("1", level);
+        Run("quit");
+
+        Fresh();
+        System.Threading.Thread.Sleep(4000);                    // time away with crew DPS
+        Host.Start(save);
+        Run("wait 3");
+        Assert.Equal(money, Text("Menu/UI/Top/Canvas/Money"));
+        Assert.Equal(level, Text("Menu/UI/Top/Canvas/WorldLevel"));
+        Assert.Equal("1", Text(CaptainBuy.Replace("BuyButton", "level scroll/nivel")));
+        var screen = Host.Find("GoldScreen(Clone)");
+        Assert.NotNull(screen);
+        Assert.NotEqual("", Text("GoldScreen(Clone)/MoneyInfo"));
+        double before = GameController.money;
+        Run("click GoldScreen(Clone)/Button", "wait 0.1");
+        Assert.True(GameController.money > before);
+        Assert.Null(Host.Find("GoldScreen(Clone)"));
+        Run("quit");
+    }
+
+    [Fact]
+    public void J22_ChangeSceneButton()
+    {
+        Fresh();
+        Host.Start(NewSave());
+        Run("wait 3");
+        Play(100);
+        string level = Text("Menu/UI/Top/Canvas/WorldLevel");
+        Run("click ChangeScene/Button", "wait 1");
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(LevelController.worldLevel, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(Global.GlobalConstants.S_LEVEL));
+        Assert.Equal(GameController.dpt, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetDouble(Global.GlobalConstants.S_DPT));
+        var back = Run("click ChangeScene/Button", "wait 3");
+        Assert.Contains("[Reporter] shown", back);
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(level, Text("Menu/UI/Top/Canvas/WorldLevel"));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ChangeScene>());
+        Run("quit");
+    }
+}
