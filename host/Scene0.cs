@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Global;
 using static Host;
 
-public static class Scene0
+public static partial class Scene0
 {
     const string Top = "Menu/UI/Top/Canvas", Layers = "Menu/UI/Bottom/Menu/Layers";
 
@@ -110,5 +110,15 @@ public static class Scene0
         Add<ChangeScene>("ChangeScene");
         Add<Button>("ChangeScene/Button");
         Add<Reporter>("Reporter");
+
+        // The parts each job adds (Scene0.<Part>.cs)
+        Combat(); Rewards(); Treasures(); Store(); Options(); Menus(); Tavern();
     }
+    static partial void Combat();
+    static partial void Rewards();
+    static partial void Treasures();
+    static partial void Store();
+    static partial void Options();
+    static partial void Menus();
+    static partial void Tavern();
 }

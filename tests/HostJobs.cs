@@ -1,28 +1,13 @@
 // J1 (boot, load, save, offline gold) and J22 (scene switch button), through the host's own scene code.
 using System;
-using System.IO;
 using UnityEngine;
+using static Play;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class HostJobs
 {
     const string Crew0Buy = "Menu/UI/Bottom/Menu/Layers/Canvas Crew/layer 0/ScrollView/Content/Crew 0/BuyButton";
     const string CaptainBuy = "Menu/UI/Bottom/Menu/Layers/Canvas Deck/layer 0/ScrollView/Content/Captain/BuyButton";
-
-    static string Run(params string[] lines)
-    {
-        var was = Console.Out; var w = new StringWriter();
-        Console.SetOut(w);
-        try { foreach (var l in lines) Host.Command(l); } finally { Console.SetOut(was); }
-        return w.ToString();
-    }
-    static string Text(string path) => Host.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-    static string NewSave() { var d = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
-    // A new process: the game's static lists and values outlive a start in one process.
-    static void Fresh() { DataManager.DataObjects.Clear(); DataManager.ReseteableObjects.Clear(); GameController.money = 0; LevelController.worldLevel = 1; }
-    static void Play(int taps) { for (int i = 0; i < taps; i++) Run("tap", "wait 0.1"); }
 
     [Fact]
     public void J1_BootSaveAndOfflineGold()
@@ -37,7 +22,7 @@ public class HostJobs
         var top = Run("show Menu/UI/Top/Canvas");
         foreach (var label in new[] { "Money", "WorldLevel", "WorldSubLevel", "DPT Label", "DPS Label" }) Assert.Contains(label, top);
 
-        Play(600);                                              // 60 s of tapping: gold and levels
+        Taps(600);                                              // 60 s of tapping: gold and levels
         var buy = Run("click " + Crew0Buy, "wait 1");
         Assert.True(!buy.Contains("refused"), buy + Run("show Menu/UI/Top/Canvas"));
         Assert.Equal("5 DPS", Text("Menu/UI/Top/Canvas/DPS Label"));
@@ -68,7 +53,7 @@ public class HostJobs
         Fresh();
         Host.Start(NewSave());
         Run("wait 3");
-        Play(100);
+        Taps(100);
         string level = Text("Menu/UI/Top/Canvas/WorldLevel");
         Run("click ChangeScene/Button", "wait 1");
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
