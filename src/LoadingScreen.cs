@@ -18,8 +18,8 @@ public class LoadingScreen : MonoBehaviour {
 	}
 
 	void ActivateScene(){
-		AudioManager.instance.MuteAllSounds (GlobalVariables.isMusicMuted);
-		AudioManager.instance.MuteMusic (GlobalVariables.isFXMuted);
+		AudioManager.instance.MuteAllSounds (GlobalVariables.isFXMuted);
+		AudioManager.instance.MuteMusic (GlobalVariables.isMusicMuted);
 		Destroy (gameObject);
 	}
 }
