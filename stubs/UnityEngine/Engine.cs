@@ -50,6 +50,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // As a new process: the last run's objects are gone for whatever still holds them
+            foreach (var r in roots) Forget(r);
             building = false; roots.Clear(); behaviours.Clear(); toStart.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); pendingOp = null;
             OnFrame = null; SceneBuilder = null; NetworkOn = AdsReady = true; ClickingUI = QuitRequested = false;
             sceneIndex = 0; pendingScene = -1; time = realtime = levelLoadTime = 0; frameCount = 0;
@@ -302,6 +304,12 @@ namespace UnityEngine
                 c.destroyed = true;
             }
             else o.destroyed = true;
+        }
+        static void Forget(GameObject g)
+        {
+            foreach (var ch in g.transform.children) Forget(ch.go);
+            foreach (var c in g.comps) c.destroyed = true;
+            g.destroyed = true;
         }
         static void DestroyTree(GameObject g)
         {
