@@ -176,7 +176,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
 
                 cost = 15000000000;
                 duration = 30.0f;
-                criticalDamage = initial_skill_3 / 100;
+                criticalDamage = initial_skill_3;
                 cooldown = 3600;
 
                 skillName = "skill_critdamage_increase";

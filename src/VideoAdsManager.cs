@@ -110,8 +110,9 @@ public class VideoAdsManager : MonoBehaviour
         GlobalVariables.popUpGO.GetComponent<PopUp>().okLeftButton.onClick.RemoveAllListeners();
         GlobalVariables.popUpGO.GetComponent<PopUp>().okLeftButton.onClick.AddListener(delegate
         {
-            ShowVideoAd();
             Destroy(GlobalVariables.popUpGO);
+            GlobalVariables.popUpGO = null; // let ShowVideoAd open its next popup (no video, or the reward)
+            ShowVideoAd();
         });
 
         GlobalVariables.popUpGO.GetComponent<PopUp>().okMiddleButton.onClick.RemoveAllListeners();
@@ -152,8 +153,9 @@ public class VideoAdsManager : MonoBehaviour
         GlobalVariables.popUpGO.GetComponent<PopUp>().okLeftButton.onClick.RemoveAllListeners();
         GlobalVariables.popUpGO.GetComponent<PopUp>().okLeftButton.onClick.AddListener(delegate
         {
-            ShowVideoAd();
             Destroy(GlobalVariables.popUpGO);
+            GlobalVariables.popUpGO = null; // let ShowVideoAd open its next popup (no video, or the reward)
+            ShowVideoAd();
         });
 
         GlobalVariables.popUpGO.GetComponent<PopUp>().okMiddleButton.onClick.RemoveAllListeners();

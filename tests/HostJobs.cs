@@ -22,7 +22,7 @@ public class HostJobs
         var top = Run("show Menu/UI/Top/Canvas");
         foreach (var label in new[] { "Money", "WorldLevel", "WorldSubLevel", "DPT Label", "DPS Label" }) Assert.Contains(label, top);
 
-        Taps(600);                                              // 60 s of tapping: gold and levels
+        for (int i = 0; i < 40 && GameController.money < 50; i++) Taps(100);   // tapping: gold and levels, until crew 0 can be hired
         var buy = Run("click " + Crew0Buy, "wait 1");
         Assert.True(!buy.Contains("refused"), buy + Run("show Menu/UI/Top/Canvas"));
         Assert.Equal("5 DPS", Text("Menu/UI/Top/Canvas/DPS Label"));

@@ -1,5 +1,9 @@
 // What every job test does: a new save folder, a fresh process state, typed commands with their output.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.IO;
 using UnityEngine.UI;
 using Xunit;
@@ -17,9 +21,42 @@ static class Play
     }
     public static string Text(string path) => Host.Find(path).GetComponent<Text>().text;
     public static string NewSave() { var d = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
-    // A new process: the game's static lists and values outlive a start in one process.
-    public static void Fresh() { DataManager.DataObjects.Clear(); DataManager.ReseteableObjects.Clear(); GameController.money = 0; LevelController.worldLevel = 1; }
+    // A new process: every static of the game's starts again from its initial value (events, lists, bonuses, references),
+    // as read once before any start.
+    static readonly List<(FieldInfo field, object value)> initial = Initial();
+    static List<(FieldInfo, object)> Initial()
+    {
+        var list = new List<(FieldInfo, object)>();
+        foreach (var t in typeof(GameController).Assembly.GetTypes())
+        {
+            if (t.ContainsGenericParameters) continue;
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) list.Add((f, Copy(f.GetValue(null))));
+        }
+        return list;
+    }
+    static object Copy(object v)
+    {
+        if (v is Array a) return a.Clone();
+        if (!(v is IEnumerable e) || v is string || !v.GetType().IsGenericType) return v;
+        var copy = Activator.CreateInstance(v.GetType());
+        var add = v.GetType().GetMethod("Add");
+        foreach (var item in e)
+            if (v is IDictionary) { var k = item.GetType(); add.Invoke(copy, new[] { k.GetProperty("Key").GetValue(item), k.GetProperty("Value").GetValue(item) }); }
+            else add.Invoke(copy, new[] { item });
+        return copy;
+    }
+    public static void Fresh() { foreach (var (f, v) in initial) f.SetValue(null, Copy(v)); }
     // Starts the game on a new save (or the given one) and waits until it has loaded.
     public static string Start(string save = null) { Fresh(); Host.Start(save ?? NewSave()); return Run("wait 3"); }
+    // A save (new, or the given one) with every tutorial step done, for tests that start past the tutorial.
+    public static string TutorialDone(string save = null)
+    {
+        UnityEngine.Engine.SaveDir = save ??= NewSave();
+        for (int i = 0; i < Global.GlobalVariables.GetTutorialStatusLength(); i++) UnityEngine.PlayerPrefs.SetInt("TUTORIAL_STATUS_" + i, 1);
+        UnityEngine.PlayerPrefs.Save();
+        return save;
+    }
     public static void Taps(int taps) { for (int i = 0; i < taps; i++) Run("tap", "wait 0.1"); }
 }

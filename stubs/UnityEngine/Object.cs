@@ -52,7 +52,8 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type).ToArray();
+        // As Unity's, the array is of the type asked for (the code casts it: `as Tripulation[]`)
+        public static Object[] FindObjectsOfType(Type type) { var a = Engine.FindAll(type).ToArray(); var r = (Object[])Array.CreateInstance(type, a.Length); Array.Copy(a, r, a.Length); return r; }
     }
 
     public sealed class GameObject : Object
