@@ -103,7 +103,7 @@ public class SkinItem : IData {
 			trySkinEffectDescription.Add (LM.GetText(GlobalConstants.T_ARTIFACT_DESCRIPTION, 26));
 			trySkinEffectExpressionSymbol.Add ("%");
 			trySkinEffectType.Add (EFFECTS.CARGO_BOX_PROBABILITY);
-			trySkinEffectQuantity.Add (GetNextLevel());
+			trySkinEffectQuantity.Add (lvl);
 			trySkinEffectDescription.Add (LM.GetText(GlobalConstants.T_ARTIFACT_DESCRIPTION, 24));
 			trySkinEffectExpressionSymbol.Add ("%");
 			break;

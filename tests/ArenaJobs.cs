@@ -22,7 +22,6 @@ public class ArenaJobs
         PlayerPrefs.SetInt(GlobalConstants.WORLD_LEVEL, level);
         for (int i = 0; i < status.Length; i++) PlayerPrefs.SetInt(GlobalConstants.S_BOSS + i, status[i]);
         PlayerPrefs.Save();
-        S_TavernController.bossesStatus = new int[S_TavernController.NUMBER_BOSSES];
         Start(save);
     }
     static string Tavern() => Run("click Menu/UI/Top/Canvas/TavernButton", "wait 1");
@@ -77,6 +76,7 @@ public class ArenaJobs
         foreach (var (minion, count, taps) in new[] { ("s_0_1(Clone)", 3, 20), ("s_0_2(Clone)", 2, 30) })
         {
             Run("click " + Pause + "ContinueButton", "wait 1.5");
+            Assert.Equal(count, UnityEngine.Object.FindObjectsOfType<S_Minion>().Length);
             for (int m = 0; m < count; m++) { added += Host.Find(minion).GetComponent<S_Minion>().Time; Clicks(minion + "/Canvas/ActiveArea", taps); Run("wait 0.1"); }
             Run("wait 3");
         }

@@ -102,7 +102,7 @@ public class StoreJobs
         Run(Prize, "wait 1.5");
         Assert.Contains("[slider 1/", Run("show " + Ev + "OpenChestScreen/Content/SkinProgressBar"));
         Run(Prize, "wait 1");
-        Assert.Contains("Rare", Text(Ev + "OpenChestScreen/Content/Treasure/Name"));
+        Assert.Contains("Rare", Text(Ev + "OpenChestScreen/Content/Treasure/Type"));
         Run(Prize, "wait 1");
         Assert.False(Host.Find(Ev + "OpenChestScreen").activeInHierarchy);
         Run("quit");
@@ -139,7 +139,7 @@ public class StoreJobs
         Run("click " + Sunny + "Buttons/LevelUp", "wait 0.1");
         Assert.Equal(2, GlobalVariables.skinsDictionary[SkinsManager.SKINS_ID.SUNNY_ID].GetCurrentLevel());
         Assert.Equal("5 / 100", Text(Sunny + "PiecesText"));
-        Assert.StartsWith("40% ", Text(Sunny + "Effects"));
+        Assert.StartsWith("40% damage per second\n2% cargo", Text(Sunny + "Effects"));
         Run("quit");
 
         Open(save);                                                             // the equipped skin is kept

@@ -118,4 +118,41 @@ public class TreasuresJobs
         Assert.Null(Host.Find("InventoryCanvas/Container/Artifacts/Artifact_" + art.id));
         Run("quit");
     }
+
+    [Fact]
+    public void J11_TooLittleFameBuysNothing()
+    {
+        Begin();
+        GameController.AddObtainedFame(1 - Fame());
+        Run("click " + Content + "/ArtifactsButton", "wait 0.5");
+        Assert.Contains("refused", Run("click " + Merchant + "/BuyButton"));
+        Object.FindObjectOfType<ArtifactsManager>().BuyArtifact();
+        Run("wait 3");
+        Assert.Empty(InventoryManager.allArtifacts);
+        Assert.Equal(1, Fame());
+        Assert.Equal(new long[] { 2, 4, 8, 16 }, Enumerable.Range(0, 4).Select(ArtifactsManager.CalculateFamePrice));
+        Run("quit");
+    }
+
+    [Fact]
+    public void J12_ResetKeepsFameArtifactsAndTreasures()
+    {
+        Begin();
+        QueueThree(); Keep(); Keep(); Keep();
+        GameController.AddObtainedFame(2 - Fame());
+        Run("click " + Content + "/ArtifactsButton", "wait 0.5", "click " + Merchant + "/BuyButton", "wait 4", "click " + Merchant + "/CloseButton");
+        Taps(300);
+        Assert.True(LevelController.worldLevel > 1 && GameController.money > 0);
+        GameController.AddQueuedFame(5);
+        var treasures = InventoryManager.allTreasures.ToArray();
+        Run("click " + Content + "/ResetButton", "wait 1");
+        Assert.Equal(1, LevelController.worldLevel);
+        Assert.Equal(0, GameController.money);
+        Assert.Equal(5, Fame());
+        Assert.Equal(0, (long)GameController.GetQueuedFame());
+        Assert.Equal(treasures, InventoryManager.allTreasures);
+        Assert.Single(InventoryManager.allArtifacts);
+        Assert.Equal(1, ResetButton.numResets);
+        Run("quit");
+    }
 }
