@@ -63,6 +63,7 @@ public class ArtifactItem
 		{
 			if (appliedTotals.ContainsKey (total.Key) && appliedTotals [total.Key] == total.Value)
 				continue;
+			float previous = appliedTotals.ContainsKey (total.Key) ? appliedTotals [total.Key] : 0;
 			appliedTotals [total.Key] = total.Value;
 
 			switch (total.Key)
@@ -112,6 +113,11 @@ public class ArtifactItem
 				break;
 			case "GoldEnemyChance":
 				GameController.GoldEnemyChanceArtifactEffect = total.Value;
+				break;
+			case "BossLife":
+				// Shares the treasures' and skins' total, where a positive value takes boss life away, so
+				// only the change is passed on and "-2" (2% less boss life) counts as +2 there.
+				TreasuresManager.BossLifeEffect -= total.Value - previous;
 				break;
 			}
 		}

@@ -145,6 +145,7 @@ public class TreasuresJobs
         Assert.True(LevelController.worldLevel > 1 && GameController.money > 0);
         GameController.AddQueuedFame(5);
         var treasures = InventoryManager.allTreasures.ToArray();
+        int resets = ResetButton.numResets;
         Run("click " + Content + "/ResetButton", "wait 1");
         Assert.Equal(1, LevelController.worldLevel);
         Assert.Equal(0, GameController.money);
@@ -152,7 +153,7 @@ public class TreasuresJobs
         Assert.Equal(0, (long)GameController.GetQueuedFame());
         Assert.Equal(treasures, InventoryManager.allTreasures);
         Assert.Single(InventoryManager.allArtifacts);
-        Assert.Equal(1, ResetButton.numResets);
+        Assert.Equal(resets + 1, ResetButton.numResets);
         Run("quit");
     }
 }
