@@ -23,15 +23,9 @@ public static class Prefabs
         DamageText = Prefab("DamageText");
         DamageText.AddComponent<Text>();
         DamageText.AddComponent<TextDamage>();
-        Reg("Prefabs/CargoBox", Prefab("CargoBox"), typeof(CargoBox));
-        foreach (var p in new[] { InternetPopup, GoldScreen, Enemy, DamageText }) FillTree(p);
-    }
-
-    static GameObject Reg(string path, GameObject p, params System.Type[] components)
-    {
-        foreach (var t in components) p.AddComponent(t);
-        FillTree(p);
-        Resources.Register(path, p);
-        return p;
+        var cargoBox = Prefab("CargoBox");
+        cargoBox.AddComponent<CargoBox>();
+        foreach (var p in new[] { InternetPopup, GoldScreen, Enemy, DamageText, cargoBox }) FillTree(p);
+        Resources.Register("Prefabs/CargoBox", cargoBox);
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback;
-		public string gamerSid;
 	}
 
 	public static class Advertisement
@@ -19,8 +18,6 @@ namespace UnityEngine.Advertisements
 
 		public static DebugLevel debugLevel;
 		public static bool isSupported { get { return true; } }
-		public static bool isInitialized { get; private set; } = true;
-		public static void Initialize(string appId, bool testMode = false) { isInitialized = true; }
 
 		public static class Banner
 		{

@@ -15,10 +15,6 @@ namespace PlayFab.ClientModels
 		public Dictionary<string, UserDataRecord> UserData; public uint UserDataVersion;
 	}
 	public class LoginWithCustomIDRequest : PlayFabRequestCommon { public string TitleId; public string CustomId; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
-	public class LoginWithAndroidDeviceIDRequest : PlayFabRequestCommon
-	{
-		public string TitleId; public string AndroidDeviceId; public string OS; public string AndroidDevice; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
-	}
 	public class LoginResult : PlayFabResultCommon
 	{
 		public string SessionTicket; public string PlayFabId; public bool NewlyCreated; public DateTime? LastLoginTime; public GetPlayerCombinedInfoResultPayload InfoResultPayload;
@@ -55,7 +51,6 @@ namespace PlayFab.ClientModels
 		public string ItemId; public string ItemClass; public string CatalogVersion; public string DisplayName; public string Description;
 		public Dictionary<string, uint> VirtualCurrencyPrices; public Dictionary<string, uint> RealCurrencyPrices; public List<string> Tags;
 		public string CustomData; public CatalogItemConsumableInfo Consumable; public CatalogItemBundleInfo Bundle;
-		public bool IsStackable; public bool IsTradable; public string ItemImageUrl;
 	}
 	public class GetCatalogItemsRequest : PlayFabRequestCommon { public string CatalogVersion; }
 	public class GetCatalogItemsResult : PlayFabResultCommon { public List<CatalogItem> Catalog; }
@@ -63,8 +58,6 @@ namespace PlayFab.ClientModels
 	public class PurchaseItemRequest : PlayFabRequestCommon { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; public string StoreId; public string CharacterId; }
 	public class PurchaseItemResult : PlayFabResultCommon { public List<ItemInstance> Items; }
 
-	public class ConsumeItemRequest : PlayFabRequestCommon { public string ItemInstanceId; public int ConsumeCount; public string CharacterId; }
-	public class ConsumeItemResult : PlayFabResultCommon { public string ItemInstanceId; public int RemainingUses; }
 
 	public class GetUserInventoryRequest : PlayFabRequestCommon { }
 	public class GetUserInventoryResult : PlayFabResultCommon { public List<ItemInstance> Inventory; public Dictionary<string, int> VirtualCurrency; }
@@ -86,9 +79,6 @@ namespace PlayFab.ClientModels
 
 	public class UpdateUserStatisticsRequest : PlayFabRequestCommon { public Dictionary<string, int> UserStatistics; }
 	public class UpdateUserStatisticsResult : PlayFabResultCommon { }
-	public class StatisticUpdate { public string StatisticName; public int Value; public uint? Version; }
-	public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon { public List<StatisticUpdate> Statistics; }
-	public class UpdatePlayerStatisticsResult : PlayFabResultCommon { }
 
 	public class FriendInfo { public string FriendPlayFabId; public string Username; public string TitleDisplayName; public List<string> Tags; }
 	public class GetFriendsListRequest : PlayFabRequestCommon { public bool? IncludeSteamFriends; public bool? IncludeFacebookFriends; }

@@ -18,7 +18,7 @@ namespace PlayFab
 	{
 		Success = 0, Unknown = 1, ConnectionError = 2, InvalidParams = 1000, AccountNotFound = 1001, ItemNotFound = 1047,
 		InvalidVirtualCurrency = 1051, WrongVirtualCurrency = 1052, WrongPrice = 1053, NameNotAvailable = 1058,
-		InsufficientFunds = 1059, NotAuthenticated = 1074, NoRemainingUses = 1062, UsersAlreadyFriends = 1183
+		InsufficientFunds = 1059, NotAuthenticated = 1074, UsersAlreadyFriends = 1183
 	}
 
 	public class PlayFabError
@@ -30,13 +30,6 @@ namespace PlayFab
 		public Dictionary<string, List<string>> ErrorDetails;
 		public object CustomData;
 
-		public string GenerateErrorReport()
-		{
-			var s = ErrorMessage;
-			if (ErrorDetails != null)
-				foreach (var d in ErrorDetails) s += "\n" + d.Key + ": " + string.Join(", ", d.Value);
-			return s;
-		}
 	}
 
 	public static class PlayFabSettings
@@ -210,10 +203,6 @@ namespace PlayFab
 			Call(resultCallback, errorCallback, request, customData, false, true, (s, me) => Login(s, request.CustomId, request.CreateAccount, request.InfoRequestParameters));
 		}
 
-		public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
-		{
-			Call(resultCallback, errorCallback, request, customData, false, true, (s, me) => Login(s, request.AndroidDeviceId, request.CreateAccount, request.InfoRequestParameters));
-		}
 
 		public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
@@ -281,19 +270,6 @@ namespace PlayFab
 			});
 		}
 
-		public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
-		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
-			{
-				var i = me.Inventory.FirstOrDefault(x => x.ItemInstanceId == request.ItemInstanceId);
-				if (i == null) throw new Fail(PlayFabErrorCode.ItemNotFound, "Item not found");
-				if (request.ConsumeCount <= 0) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
-				if ((i.RemainingUses ?? 0) < request.ConsumeCount) throw new Fail(PlayFabErrorCode.NoRemainingUses, "No remaining uses");
-				i.RemainingUses -= request.ConsumeCount;
-				if (i.RemainingUses == 0) me.Inventory.Remove(i);
-				return new ConsumeItemResult { ItemInstanceId = i.ItemInstanceId, RemainingUses = i.RemainingUses.Value };
-			});
-		}
 
 		public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
@@ -373,14 +349,6 @@ namespace PlayFab
 			});
 		}
 
-		public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
-		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
-			{
-				foreach (var st in request.Statistics ?? new List<StatisticUpdate>()) me.Statistics[st.StatisticName] = st.Value;
-				return new UpdatePlayerStatisticsResult();
-			});
-		}
 
 		public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{

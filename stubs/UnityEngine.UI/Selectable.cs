@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 {
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
         public Sprite disabledSprite;
     }
@@ -54,7 +53,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public bool horizontal = true;
         public bool vertical = true;
     }
 }

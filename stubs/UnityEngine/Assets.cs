@@ -30,24 +30,17 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public class Texture : Object
     {
         public virtual int width { get; set; } = 256;
         public virtual int height { get; set; } = 256;
-        public FilterMode filterMode;
     }
     public class Texture2D : Texture
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) => Color.white;
-        public void Apply() { }
-        public bool LoadImage(byte[] data) => true;
-        public byte[] EncodeToPNG() => new byte[0];
     }
 
     public class Sprite : Object
@@ -56,7 +49,6 @@ namespace UnityEngine
         public Rect rect = new Rect(0, 0, 100, 100);
         public Vector2 pivot = new Vector2(50, 50);
         public float pixelsPerUnit = 100f;
-        public Rect textureRect => rect;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public Vector2[] vertices { get { var e = bounds.extents; return new[] { new Vector2(-e.x, -e.y), new Vector2(-e.x, e.y), new Vector2(e.x, e.y), new Vector2(e.x, -e.y) }; } }
         public Vector2[] uv => new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
@@ -68,34 +60,13 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length = 1f;
-        public int samples = 44100, channels = 1, frequency = 44100;
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
     {
         public Color color = Color.white;
-        public Shader shader;
         public Texture mainTexture;
-        public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
-        public int renderQueue;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { color = source.color; shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
-        public Material() { }
-        readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
-        public Color GetColor(string n) => props.TryGetValue(n, out var v) ? (Color)v : color;
-        public void SetFloat(string n, float f) => props[n] = f;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0f;
-        public void SetTexture(string n, Texture t) => props[n] = t;
-        public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? (Texture)v : mainTexture;
-        public void SetTextureOffset(string n, Vector2 o) { if (n == "_MainTex") mainTextureOffset = o; }
-        public Vector2 GetTextureOffset(string n) => mainTextureOffset;
-        public bool HasProperty(string n) => true;
+        public Vector2 mainTextureScale = Vector2.one;
     }
 
     public class Mesh : Object { }

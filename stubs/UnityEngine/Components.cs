@@ -4,38 +4,21 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f, fieldOfView = 60f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f;
         public bool orthographic = true;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
         public Rect rect = new Rect(0, 0, 1, 1);
         public static Camera main => Engine.AllSceneObjects().Where(g => g.activeChain && (g.tag == "MainCamera" || g.name == "Main Camera"))
             .Select(g => g.comps.OfType<Camera>().FirstOrDefault(c => c.enabled)).FirstOrDefault(c => c != null);
         public static Camera current => main;
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
         public float aspect { get => (float)Screen.width / Screen.height; set { } }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         float UnitsPerPixel => orthographicSize * 2f / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             var c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var c = transform.position;
-            return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
-        }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward);
     }
 
     public class Renderer : Component
@@ -44,8 +27,7 @@ namespace UnityEngine
         public Material material = new Material();
         public Material sharedMaterial { get => material; set => material = value; }
         public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
-        public int sortingOrder, sortingLayerID;
+        public int sortingOrder;
         public string sortingLayerName = "Default";
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, Vector3.one);
@@ -54,7 +36,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
         public Vector2 size = Vector2.one;
     }
     public class MeshRenderer : Renderer { }
@@ -64,50 +46,35 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, time, panStereo, spatialBlend;
-        public bool mute, loop, playOnAwake = true, ignoreListenerPause;
+        public float pitch = 1f;
+        public bool mute, loop;
         bool playing;
         public bool isPlaying => playing;
         public void Play() => playing = true;
         public void Play(ulong delay) => playing = true;
-        public void PlayDelayed(float delay) => playing = true;
         public void Stop() => playing = false;
         public void Pause() => playing = false;
-        public void UnPause() => playing = true;
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
     public class AudioListener : Behaviour
     {
-        public static float volume = 1f;
         public static bool pause;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public float planeDistance = 100f, scaleFactor = 1f, referencePixelsPerUnit = 100f;
-        public bool overrideSorting, pixelPerfect, isRootCanvas = true;
-        public int sortingOrder, sortingLayerID;
+        public int sortingOrder;
         public string sortingLayerName = "Default";
-        public Canvas rootCanvas => this;
-        public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true;
     }
     public class CanvasRenderer : Component
     {
         Color color = Color.white; float alpha = 1f;
-        public void SetColor(Color c) => color = c;
-        public Color GetColor() => color;
-        public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
@@ -123,10 +90,6 @@ namespace UnityEngine
         public bool Play(string animation) { playing = true; return true; }
         public void Stop() => playing = false;
         public void Stop(string name) => playing = false;
-        public bool IsPlaying(string name) => playing;
-        public void CrossFade(string animation) => playing = true;
-        public void Rewind() { }
-        public void Sample() { }
     }
 
     public class Collider : Component { public bool enabled = true, isTrigger; }

@@ -110,8 +110,10 @@ namespace UnityEngine
             building = true;
             try { SceneBuilder?.Invoke(index); } catch (Exception e) { LogException(e); }
             finally { building = false; }
-            foreach (var r in roots.ToArray())
-                if (r.pendingBuild) { r.pendingBuild = false; r.inScene = true; if (r.activeInHierarchy) Propagate(r, true); }
+            // As Unity loads a scene: every object of it is in the scene before the first Awake runs
+            var built = roots.Where(r => r.pendingBuild).ToArray();
+            foreach (var r in built) { r.pendingBuild = false; r.inScene = true; }
+            foreach (var r in built) if (r.activeInHierarchy) Propagate(r, true);
             if (pendingOp != null) pendingOp.done = true;
             pendingOp = null;
         }

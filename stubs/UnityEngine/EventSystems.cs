@@ -11,7 +11,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => destroyed;
     }
 
     public class EventSystem : UIBehaviour
@@ -28,36 +27,23 @@ namespace UnityEngine.EventSystems
             }
             set { }
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
         public bool IsPointerOverGameObject() => Engine.ClickingUI;
         public bool IsPointerOverGameObject(int pointerId) => Engine.ClickingUI;
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { }
     }
 
-    public struct RaycastResult { public GameObject gameObject; }
     public class AbstractEventData { public bool used { get; private set; } public void Use() => used = true; public void Reset() => used = false; }
     public class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem eventSystem) { currentInputModule = null; }
         public object currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
     }
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public GameObject pointerEnter, pointerPress, pointerDrag, rawPointerPress;
-        public Vector2 position, delta, pressPosition;
-        public int pointerId, clickCount = 1;
-        public float clickTime;
-        public bool dragging, eligibleForClick;
+        public Vector2 position, delta;
+        public int pointerId;
         public InputButton button;
-        public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
     }
 
     public interface IEventSystemHandler { }

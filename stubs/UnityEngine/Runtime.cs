@@ -11,13 +11,8 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime => Engine.FrameTime * timeScale;
-        public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime = 0.02f;
         public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.realtime;
         public static float timeSinceLevelLoad => (float)(Engine.time - Engine.levelLoadTime);
-        public static float realtimeSinceStartup => (float)Engine.realtime;
         public static int frameCount => Engine.frameCount;
     }
 
@@ -26,28 +21,19 @@ namespace UnityEngine
         public static bool isDebugBuild => false;
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogWarning(object message) => Console.WriteLine(message);
         public static void LogWarning(object message, Object context) => Console.WriteLine(message);
-        public static void LogWarningFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogError(object message) => Console.WriteLine(message);
         public static void LogError(object message, Object context) => Console.WriteLine(message);
-        public static void LogErrorFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogException(Exception e) => Engine.LogException(e);
         public static void Assert(bool condition) { if (!condition) Console.WriteLine("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Console.WriteLine(message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 
     public static class Gizmos
     {
         public static Color color;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -55,7 +41,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -67,7 +52,6 @@ namespace UnityEngine
         public static Vector3 mousePosition => centre;
         public static bool GetMouseButtonDown(int button) => button == 0 && Engine.tapNow;
         public static bool GetMouseButtonUp(int button) => button == 0 && Engine.tapNow;
-        public static bool GetMouseButton(int button) => button == 0 && Engine.tapNow;
         public static int touchCount => Engine.tapNow ? 1 : 0;
         public static Touch[] touches => Engine.tapNow ? new[] { GetTouch(0) } : new Touch[0];
         public static Touch GetTouch(int index)
@@ -76,53 +60,25 @@ namespace UnityEngine
             return new Touch { fingerId = 0, position = centre, phase = TouchPhase.Began, tapCount = 1 };
         }
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
         public static bool GetKeyDown(string name) => name == "escape" && Engine.backNow;
-        public static bool GetButtonDown(string name) => false;
-        public static float GetAxis(string name) => 0f;
-        public static bool multiTouchEnabled = true;
-        public static bool touchSupported => true;
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public struct Resolution { public int width, height, refreshRate; }
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
     public static class Screen
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420f;
         public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-        public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight, fullScreen = true;
-        public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool fullscreen) { }
     }
 
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string version => "1.0";
-        public static string identifier => "com.example.game";
-        public static string bundleIdentifier => identifier;
-        public static string productName => "Game";
-        public static string persistentDataPath => Engine.SaveDir;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static NetworkReachability internetReachability => Engine.NetworkOn ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-        public static int loadedLevel => Engine.sceneIndex;
-        public static string loadedLevelName => SceneManagement.SceneManager.NameOf(Engine.sceneIndex);
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
         public static void Quit() { Engine.QuitRequested = true; Console.WriteLine("[Application.Quit]"); }
         public static void LoadLevel(int index) => Engine.RequestScene(index);
@@ -148,11 +104,6 @@ namespace UnityEngine
             }
         }
         public static int systemMemorySize => 3072;
-        public static int graphicsMemorySize => 512;
-        public static string deviceModel => "StandIn Phone";
-        public static string deviceName => "StandIn";
-        public static string operatingSystem => "Android OS 9 / API-28";
-        public static int processorCount => 4;
     }
 
     public static class GUIUtility
@@ -162,8 +113,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int vSyncCount, masterTextureLimit, antiAliasing;
-        public static void SetQualityLevel(int index) { }
+        public static int vSyncCount, masterTextureLimit;
     }
 
     public static class PlayerPrefs
@@ -233,7 +183,6 @@ namespace UnityEngine
         public bool isDone => done;
         public float progress => done ? 1f : (allowSceneActivation ? 0f : 0.9f);
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }

@@ -11,9 +11,6 @@ namespace UnityEngine.SceneManagement
         public Scene(int index) { this.index = index; }
         public int buildIndex => index;
         public string name => SceneManager.NameOf(index);
-        public bool isLoaded => index == Engine.sceneIndex;
-        public bool IsValid() => index >= 0;
-        public GameObject[] GetRootGameObjects() => System.Linq.Enumerable.ToArray(Engine.AllRoots);
     }
 
     public static class SceneManager
@@ -21,10 +18,7 @@ namespace UnityEngine.SceneManagement
         static readonly string[] names = { "Main", "Boss" };
         internal static string NameOf(int i) => i >= 0 && i < names.Length ? names[i] : "Scene" + i;
         internal static int IndexOf(string name) { int i = Array.IndexOf(names, name); return i >= 0 ? i : int.TryParse(name, out var n) ? n : 0; }
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => names.Length;
         public static Scene GetActiveScene() => new Scene(Engine.sceneIndex);
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(index);
         public static void LoadScene(int index) => Engine.RequestScene(index);
         public static void LoadScene(string name) => Engine.RequestScene(IndexOf(name));
         public static void LoadScene(int index, LoadSceneMode mode) => Engine.RequestScene(index);
@@ -33,6 +27,5 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string name) => Engine.RequestScene(IndexOf(name));
         public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => Engine.RequestScene(index);
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Engine.RequestScene(IndexOf(name));
-        public static AsyncOperation UnloadSceneAsync(int index) => new AsyncOperation { done = true };
     }
 }
