@@ -324,6 +324,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
     public void Reset()
     {
         Init();
+        gc.UpdateDPT(current_dpt); // the tap damage goes back with the level
         /* reseteo parámetros de compra */
         buyCount = 1;
         SetBuyCount(1);

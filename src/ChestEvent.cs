@@ -52,6 +52,12 @@ public class ChestEvent : MonoBehaviour, IReseteable {
         InvokeRepeating("CheckOutOfBounds", 0, 3);
     }
 
+    void OnDestroy()
+    {
+        VideoAdsManager.onVideoCompleted -= OnVideoCompleted;
+        VideoAdsManager.onPopupCancel -= OnPopupCancel;
+    }
+
 
     void CheckOutOfBounds()
     {

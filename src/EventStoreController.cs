@@ -425,6 +425,7 @@ public class EventStoreController : MonoBehaviour
 		
 		TreasuresManager.OnFinishLoadingEvent -= ProcessTreasure;
 		TreasuresManager.OnFinishLoadingEvent += ProcessTreasure;
+		if (GlobalVariables.treasureCanvasGO != null) ProcessTreasure(); // the canvas is kept once made: its Start won't run again
 		GlobalVariables.InstantiateTreasureCanvas();
 	}
 

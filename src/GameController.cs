@@ -116,6 +116,11 @@ public class GameController : MonoBehaviour, IData, IReseteable
 			Tripulation.OnLevelUpgraded += OnLevelUpgraded;
 		}
 
+		private void OnDestroy ()
+		{
+			Tripulation.OnLevelUpgraded -= OnLevelUpgraded;
+		}
+
 		private void OnCrewLoaded ()
 		{
 			numCrewMembersLoaded++;

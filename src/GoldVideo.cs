@@ -49,6 +49,12 @@ public class GoldVideo : MonoBehaviour, IData {
         VideoAdsManager.onGoldPopupCancel += OnGoldPopupCancel;
     }
 
+    private void OnDestroy()
+    {
+        VideoAdsManager.onGoldVideoCompleted -= OnGoldVideoCompleted;
+        VideoAdsManager.onGoldPopupCancel -= OnGoldPopupCancel;
+    }
+
     // Resto "timeLeftToEneableVideo" un segundo
     private void SubtractSecond()
     {

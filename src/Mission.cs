@@ -105,6 +105,10 @@ public class Mission : MonoBehaviour {
 		numMissionTypes = Enum.GetNames(typeof(MissionManager.MISSION_TYPE)).Length;
 	}
 
+	void OnDestroy(){
+		UnSubscribeToMissionType();
+	}
+
 	public void CreateRandomMission(List<MissionManager.MISSION_TYPE> avoidMissions = null){
 		int missionimngname = 0;
 		bool avoid = false;

@@ -156,6 +156,12 @@ public class MissionManager : MonoBehaviour, IData, IReseteable {
 		DataManager.ReseteableObjects.Add(this);
 	}
 
+	private void OnDestroy()
+	{
+		Mission.OnMissionCompleted -= CompleteMission;
+		DataManager.DataObjects.Remove(this);
+	}
+
 	/// <summary>
 	/// Pushes the inspector's forceMissionType into every slot before rolling it, then saves at
 	/// once so the presence key exists for the next load.

@@ -87,6 +87,12 @@ public class StorefrontData : MonoBehaviour {
 		outside = new Vector3 (Screen.width + GetComponent<RectTransform> ().rect.width * 5f, 94f, 0f);
 	}
 
+	void OnDestroy () {
+		StoreController.OnCatalogConstructed -= ConstructStorefront;
+		StoreController.OnCatalogConstructionFailed -= CatalogConstructionFailed;
+		StoreController.OnSuccessfulVirtualPurchase -= ProcessPurchase;
+	}
+
     void ConstructStorefront () {
 
 		offlineLabel.SetActive (false);

@@ -66,4 +66,32 @@ public class HostJobs
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ChangeScene>());
         Run("quit");
     }
+
+    [Fact]
+    public void J22_SceneZeroJobsAfterTheSwitch()          // the destroyed scene's objects no longer answer the game's static events
+    {
+        const string Top = "Menu/UI/Top/Canvas/", Store = "StoreCanvas/InfoContainer/Store/StoreScroller/Content/FameButton(Clone)";
+        Start(TutorialDone());
+        var m0 = Host.Find("MissionsManager/Canvas/Content/Mission 0").GetComponent<Mission>();
+        m0.LoadMission(MissionManager.MISSION_TYPE.KILL_ENEMIES, Mission.REWARD_TYPE.MONEY, 0, 0, 1, false);
+        Run("click ChangeScene/Button", "wait 1", "click ChangeScene/Button", "wait 3");
+        m0 = Host.Find("MissionsManager/Canvas/Content/Mission 0").GetComponent<Mission>();
+        for (int i = 0; i < 30 && !m0.isMissionCompleted; i++) Taps(5);
+        Assert.Equal("1", Text("MissionsManager/Notification/Text"));  // one mission done, counted once
+        GameController.AddMoney(50);
+        Run("click " + Crew0Buy, "wait 0.5");
+        Assert.Equal(1, (int)GameController.totalTripulationLevelsUpgraded);
+        Run("click Menu/UI/Bottom/Menu/ButtonCanvas/button3", "wait 0.2", "click " + Store, "click BuyConfirmation/ConfirmationScreen/AcceptButton", "wait 0.5");
+        Assert.Equal(Text(Store + "/DescriptionTexts/2xText"), GameController.GetObtainedFame().ToString());   // fame given once
+        Run("click StoreCanvas/InfoContainer/CloseButton", "wait 0.5");
+        var video = Run("click " + Top + "GoldVideo/VideoButton", "wait 0.1", "click PopUp(Clone)/Screen/OkLeftButton", "wait 2.1");
+        Assert.Single(video.Split('\n'), l => l.Contains("Doubling gold bonus"));
+        Run("click PopUp(Clone)/Screen/OkMiddleButton", "wait 91", "ads on");
+        for (int i = 0; i < 60 && (Host.Find("PopUp(Clone)") == null || ChestEvent.chestType != ChestEvent.CHEST_TYPE.GOLD); i++)
+            Run("click PopUp(Clone)/Screen/CancelButton", "tap Game/Events/EventChest", "wait 1.5");
+        double money = GameController.money;
+        Run("click PopUp(Clone)/Screen/OkLeftButton", "wait 2");          // the chest's video gives its gold
+        Assert.Equal(money + Host.Find("Game/Events/EventChest").GetComponent<ChestEvent>().coinVideoValue * 5, GameController.money, 3);
+        Run("quit");
+    }
 }

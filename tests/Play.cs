@@ -39,6 +39,7 @@ static class Play
     static object Copy(object v)
     {
         if (v is Array a) return a.Clone();
+        if (v != null && !(v is UnityEngine.Object) && v.GetType().Assembly == typeof(GameController).Assembly && v.GetType().GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(v.GetType());
         if (!(v is IEnumerable e) || v is string || !v.GetType().IsGenericType) return v;
         var copy = Activator.CreateInstance(v.GetType());
         var add = v.GetType().GetMethod("Add");
