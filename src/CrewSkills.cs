@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One skill of a crew member: bought when the member reaches levelRequired, it gives its value
-/// to the stat its type names.
+/// One skill of a crew member: bought when the member reaches its level (Tripulation's
+/// skillLevels), it gives its value to the stat its type names.
 /// </summary>
 [System.Serializable]
 public class CrewSkills {
@@ -22,23 +22,16 @@ public class CrewSkills {
 
 	private SkillType skillType;
 	private float value;
-	private int levelRequired;
 
-	public CrewSkills(SkillType _skillType, float _value, int _levelRequired)
+	public CrewSkills(SkillType _skillType, float _value)
 	{
 		skillType = _skillType;
 		value = _value;
-		levelRequired = _levelRequired;
 	}
 
 	public SkillType GetSkillType()
 	{
 		return skillType;
-	}
-
-	public int GetLevelRequired()
-	{
-		return levelRequired;
 	}
 
 	public float GetDps()

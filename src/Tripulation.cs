@@ -78,13 +78,13 @@ public class Tripulation : MonoBehaviour, IData, IReseteable
         base_dps = Math.Max(1, Math.Round(base_cost / 10 * Math.Pow(0.9, id)));
 
         crewSkills = new CrewSkills[skillLevels.Length];
-        crewSkills[0] = new CrewSkills(CrewSkills.SkillType.DPS, 0.5f, skillLevels[0]);
-        crewSkills[1] = new CrewSkills(CrewSkills.SkillType.DPS, 1f, skillLevels[1]);
-        crewSkills[2] = new CrewSkills(otherSkillTypes[id % 6], otherSkillValues[id % 6], skillLevels[2]);
-        crewSkills[3] = new CrewSkills(CrewSkills.SkillType.DPS, 1.5f, skillLevels[3]);
-        crewSkills[4] = new CrewSkills(otherSkillTypes[(id + 3) % 6], otherSkillValues[(id + 3) % 6], skillLevels[4]);
-        crewSkills[5] = new CrewSkills(CrewSkills.SkillType.GDPS, 0.2f, skillLevels[5]);
-        crewSkills[6] = new CrewSkills(CrewSkills.SkillType.EVO, 1f, skillLevels[6]);
+        crewSkills[0] = new CrewSkills(CrewSkills.SkillType.DPS, 0.5f);
+        crewSkills[1] = new CrewSkills(CrewSkills.SkillType.DPS, 1f);
+        crewSkills[2] = new CrewSkills(otherSkillTypes[id % 6], otherSkillValues[id % 6]);
+        crewSkills[3] = new CrewSkills(CrewSkills.SkillType.DPS, 1.5f);
+        crewSkills[4] = new CrewSkills(otherSkillTypes[(id + 3) % 6], otherSkillValues[(id + 3) % 6]);
+        crewSkills[5] = new CrewSkills(CrewSkills.SkillType.GDPS, 0.2f);
+        crewSkills[6] = new CrewSkills(CrewSkills.SkillType.EVO, 1f);
 
         current_cost = GetCostAt(level);
     }

@@ -35,16 +35,6 @@ public static class Utils {
 		return sign + number.ToString ("0.##", CultureInfo.InvariantCulture) + GetSuffix (power);
 	}
 
-	public static string ParseNumber(long number)
-	{
-		return ParseNumber ((double)number);
-	}
-
-	public static string ParseNumber(int number)
-	{
-		return ParseNumber ((double)number);
-	}
-
 	private static string GetSuffix(int power)
 	{
 		if (power < suffixes.Length) {

@@ -1,9 +1,9 @@
 /*
  * The roulette that the warehouse opens with five cargo boxes. CreatePrizes fills the segments
  * (gold, gems, cargo boxes, treasures); a press of the spin button or a drag spins the wheel onto a
- * random segment; then the player keeps the prize or rerolls, for gems from the second reroll on
- * (the first is free only during the tutorial). Keeping it gives the prize, lets the game go on and
- * raises OnDestroyEvent, on which the warehouse destroys the wheel.
+ * random segment; then the player keeps the prize or rerolls for gems, twice as many each time
+ * (the first reroll is free during the roulette tutorial). Keeping it gives the prize, lets the
+ * game go on and raises OnDestroyEvent, on which the warehouse destroys the wheel.
  */
 using System;
 using UnityEngine;
@@ -19,7 +19,7 @@ public class Wheel : MonoBehaviour
 
 	public const int REROLL_BASE_COST = 5;
 
-	[Header ("Segments, clockwise from the pointer")]
+	[Header ("Segments, anticlockwise from the pointer")]
 	public Text[] prizeTexts;
 	[Header ("Controls")]
 	public Button spinButton;
