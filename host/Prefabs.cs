@@ -25,6 +25,7 @@ public static class Prefabs
         DamageText.AddComponent<TextDamage>();
         var cargoBox = Prefab("CargoBox");
         cargoBox.AddComponent<CargoBox>();
+        cargoBox.AddComponent<BoxCollider2D>();
         foreach (var p in new[] { InternetPopup, GoldScreen, Enemy, DamageText, cargoBox }) FillTree(p);
         Resources.Register("Prefabs/CargoBox", cargoBox);
     }

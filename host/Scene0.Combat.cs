@@ -50,6 +50,12 @@ public static partial class Scene0
             SkillController.SKILLTYPE.TAP_DAMAGE_INCREASE };
         var slash = Add<SkeletonAnimation>("Game/Barco/SkillSlash");
         var captainSkeleton = Add<SkeletonAnimation>("Game/Barco/CaptainSkeleton");
+        var captain = Add<CaptainAnimation>("Game/Barco/CaptainSkeleton");
+        captain.slashGO = Add<SkeletonAnimation>("Game/Barco/Slash").gameObject;
+        captain.a_idle = "Idle";
+        captain.a_attack_1 = "Attack1"; captain.a_attack_2 = "Attack2"; captain.a_attack_3 = "Attack3";
+        captain.a_attack_4 = "Attack4"; captain.a_attack_5 = "Attack5";
+        Obj("Controllers/GameController").GetComponent<DamageSystem>().captainAnimation = captain;
         for (int i = 0; i < types.Length; i++)
         {
             string row = Layers + "/Canvas Deck/layer 0/ScrollView/Content/Skill " + i, s = "SkillCanvas/";

@@ -20,6 +20,7 @@ public static partial class Scene0
         {
             int n = i;
             var b = tabs[i] = Obj("Menu/UI/Bottom/Menu/ButtonCanvas/button" + i).GetComponent<Button>();
+            b.gameObject.AddComponent<BoxCollider2D>();
             b.onClick.AddListener(() => Engine.TapObject(b.gameObject));
             b.onClick.AddListener(() => menu.ClickButton(n));
         }

@@ -46,8 +46,13 @@ public static partial class Scene0
         wh.ds = gcGo.GetComponent<DamageSystem>();
         for (int i = 0; i < 5; i++) { Add<Animation>(Top + "/Warehouse/box_" + i); Obj(Top + "/Warehouse/box_" + i + "/box_halo"); }
 
-        // The flying chest: its flight clip, its collider and the smoke it leaves
-        Add<Animation>("Game/Events/EventChest");
+        // The flying chest: it waits left of the screen; its flight clip takes it across to past the right edge in 6 s
+        var flight = new AnimationClip { legacy = true };
+        flight.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, -350f, 6f, 350f));
+        var chestAnimation = Add<Animation>("Game/Events/EventChest");
+        chestAnimation.clip = flight;
+        chestAnimation.playAutomatically = false;
+        chestAnimation.transform.localPosition = new Vector3(-350f, 300f, 0f);
         Add<BoxCollider2D>("Game/Events/EventChest");
         Add<SkeletonAnimation>("Game/Events/Smoke Effect");
 

@@ -71,7 +71,10 @@ public static partial class Scene0
         var chest = Add<ChestEvent>("Game/Events/EventChest");
         Obj("Game/Events/Smoke Effect");
         events.chestGO = chest.gameObject;
-        Obj("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        // The camera sees the play field, whose enemies stand at (0, 148): 540 by 960 world units
+        var camera = Obj("Main Camera").AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        camera.orthographicSize = 480f;
 
         // The menu: captain (deck), crew, artifacts
         var menu = Add<Menu>("Menu/UI/Bottom/Menu");

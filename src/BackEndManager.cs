@@ -2,7 +2,8 @@
  * Starts the game in scene 0. When InternetChecker first reports the connectivity, it logs the
  * player in (LoginController) if online and not already logged in from the other scene; once
  * logged in, or at once when offline or the login fails, it starts DataManager's service, which
- * loads the saved data. Each login then builds the store catalog and reads the balances.
+ * loads the saved data; back from the other scene, the gold-while-away time starts again from then,
+ * so no second gold screen is given. Each login then builds the store catalog and reads the balances.
  * SendEventVirtualCurrencyModified reads the player's gems and event points from PlayFab and
  * raises OnVirtualCurrencyUpdate and OnEventPointsUpdate with them.
  */
@@ -36,8 +37,6 @@ public class BackEndManager : MonoBehaviour {
 			OnLoginSuccess (Global.GlobalVariables.UserID);
 		else
 			LoginController.Login ();
-
-		comingFromDifferentScene = false;
 	}
 
 	void OnLoginSuccess (string playFabId) {
@@ -50,6 +49,10 @@ public class BackEndManager : MonoBehaviour {
 		if (hasGameStarted)
 			return;
 		hasGameStarted = true;
+		// Back from the other scene, the time spent there was played: the gold while away starts again from now
+		if (comingFromDifferentScene)
+			Global.GlobalMethods.SaveCurrentTime (Global.GlobalMethods.GetCurrentTime ());
+		comingFromDifferentScene = false;
 		FindObjectOfType<DataManager> ().StartService ();
 	}
 

@@ -17,9 +17,12 @@ public class CoinManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Drops a coin worth value at position; source says who dropped it ("enemy", "chest").
+	/// Drops a coin worth value at position; source says who dropped it ("enemy", "chest"). The
+	/// friends artifact multiplies the gold of enemies.
 	/// </summary>
 	public void CreateCoin (double value, Vector3 position, string source) {
+		if (source == "enemy")
+			value *= FriendsArtifact.ExtraGold;
 		GameObject coin = (GameObject)Instantiate (coinPrefab, position, Quaternion.identity);
 		coin.name = "Coin_" + source;
 

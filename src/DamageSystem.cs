@@ -35,6 +35,9 @@ public class DamageSystem : MonoBehaviour
 
 	public Enemy enemyTarget;
 
+	[Header("Captain, who attacks on each tap")]
+	public CaptainAnimation captainAnimation;
+
 	private bool isStopped = false;
 	private int activeTexts = 0;
 
@@ -159,6 +162,8 @@ public class DamageSystem : MonoBehaviour
 
 		AudioManager.instance.RandomizeSfx(AudioManager.instance.s_tap1, AudioManager.instance.s_tap2, AudioManager.instance.s_tap3, AudioManager.instance.s_tap4);
 		enemyTarget.SetHurtAnim();
+		captainAnimation.ChangeAttackAnim();
+		captainAnimation.AddTap();
 		ShowDamageText(damage, isCritical);
 
 		if (OnTapDamageDealt != null)

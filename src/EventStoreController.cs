@@ -236,7 +236,7 @@ public class EventStoreController : MonoBehaviour
 		}
 	}
 
-	private void OnBuyChestSucceded(string itemID, int id = 0)
+	private void OnBuyChestSucceded(string itemID)
 	{
 		StoreController.OnSuccessfulVirtualPurchase -= OnBuyChestSucceded;
 		StoreController.OnFailedVirtualPurchase -= OnBuyChestFailed;
@@ -425,7 +425,11 @@ public class EventStoreController : MonoBehaviour
 		
 		TreasuresManager.OnFinishLoadingEvent -= ProcessTreasure;
 		TreasuresManager.OnFinishLoadingEvent += ProcessTreasure;
-		if (GlobalVariables.treasureCanvasGO != null) ProcessTreasure(); // the canvas is kept once made: its Start won't run again
+		// The treasure canvas is kept once made, so its Start does not run again to raise the event.
+		if (GlobalVariables.treasureCanvasGO != null)
+		{
+			ProcessTreasure();
+		}
 		GlobalVariables.InstantiateTreasureCanvas();
 	}
 

@@ -191,6 +191,9 @@ public class FriendsArtifact : MonoBehaviour, IData
         else
             Level = 0;
 
+        // The crew's DPS takes the level's multiplier, whether the crew loaded before or after
+        GameController.UpdateCrewValues();
+        GameController.UpdateDPS();
     }
 
     #endregion

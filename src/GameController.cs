@@ -127,8 +127,15 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 			if (numCrewMembersLoaded >= CrewManager.MAX_CREW_MEMBERS) {
 				Tripulation.OnLoadedEvent -= OnCrewLoaded;
-				CalculateGoldReward ();
+				// The reward is worked out at the saved world level, which LevelController loads last
+				DataManager.OnAllDataLoaded += OnAllDataLoaded;
 			}
+		}
+
+		private void OnAllDataLoaded ()
+		{
+			DataManager.OnAllDataLoaded -= OnAllDataLoaded;
+			CalculateGoldReward ();
 		}
 
 		private void OnLevelUpgraded ()

@@ -147,7 +147,7 @@ public class SellArtifact : MonoBehaviour
         seq.Append(fameImage.transform.DOScale(1.6f, 0.1f));
         seq.Append(transform.GetChild(1).transform.DOScale(0f, 0.2f).SetDelay(1)).OnComplete(delegate () {
 
-            GameController.AddObtainedFame(paidPrice / 2);
+            GameController.AddObtainedFame(paidPrice);
             if (OnArtifactSold != null)
             {
                 OnArtifactSold(id);

@@ -153,10 +153,15 @@ public class SkinsManager : IData {
 		progressBarGO.GetComponent<Slider> ().value = (int)Global.GlobalVariables.skinsDictionary [id].NumPiecesAvailable;
 		skinItemButtonParent.GetChild (8).GetComponent<Text> ().text = Global.GlobalVariables.skinsDictionary [id].NumPiecesAvailable + " / " + maxValue;
 		bool equipped = id == shipSkinController.equippedSkinID;
-		if (equipped) { Global.GlobalVariables.skinsDictionary [id].LoadEffects (); Global.GlobalVariables.skinsDictionary [id].DeleteEffects (); }
+		if (equipped) {
+			Global.GlobalVariables.skinsDictionary [id].LoadEffects ();
+			Global.GlobalVariables.skinsDictionary [id].DeleteEffects ();
+		}
 		Global.GlobalVariables.skinsDictionary [id].LevelUp ();
 		UpdateSkinsInfo (id);
-		if (equipped) shipSkinController.UpdateShipSkin ();
+		if (equipped) {
+			shipSkinController.UpdateShipSkin ();
+		}
 		skinItemButtonParent.GetChild (6).GetChild (3).GetComponent<Button> ().interactable = true;
 	}
 

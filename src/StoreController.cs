@@ -7,14 +7,12 @@
  * OnSuccessfulVirtualPurchase with the item id, or OnFailedVirtualPurchase; StartRealPurchase
  * sends a real-money item to the app store, which must be paid before anything is given.
  */
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
 using GameAnalyticsSDK;
-using Stubs.Store;
 
 public static class StoreController {
 
@@ -39,7 +37,8 @@ public static class StoreController {
 	public static event CatalogConstructedEvent OnCatalogConstructed;
 	public static event CatalogConstructedEvent OnCatalogConstructionFailed;
 
-	public static VirtualPurchaseEvent OnSuccessfulVirtualPurchase = new VirtualPurchaseEvent ();
+	public delegate void SuccessfulVirtualPurchaseEvent(string itemID);
+	public static event SuccessfulVirtualPurchaseEvent OnSuccessfulVirtualPurchase;
 
 	public delegate void FailedVirtualPurchaseEvent();
 	public static event FailedVirtualPurchaseEvent OnFailedVirtualPurchase;
@@ -133,51 +132,13 @@ public static class StoreController {
 			Debug.Log ("[StoreController] Bought " + itemID + " for " + price + " " + currency);
 			GameAnalytics.NewResourceEvent (GAResourceFlowType.Sink, currency, price, itemClass, itemID);
 			BackEndManager.SendEventVirtualCurrencyModified ();
-			OnSuccessfulVirtualPurchase.Invoke (itemID, 0);
+			if (OnSuccessfulVirtualPurchase != null)
+				OnSuccessfulVirtualPurchase (itemID);
 		}, delegate (PlayFabError error) {
 			Debug.Log ("[StoreController] Purchase of " + itemID + " failed: " + error.ErrorMessage);
 			if (OnFailedVirtualPurchase != null)
 				OnFailedVirtualPurchase ();
 		});
-	}
-
-	/// <summary>
-	/// The success event of the virtual purchases. Its subscribers take the item id, some also an
-	/// id, so it takes both kinds of handler through += and -=.
-	/// </summary>
-	public class VirtualPurchaseEvent {
-
-		private Action<string> onItem;
-		private Action<string, int> onItemAndID;
-
-		public static VirtualPurchaseEvent operator + (VirtualPurchaseEvent e, Action<string> handler) {
-			e.onItem += handler;
-			return e;
-		}
-
-		public static VirtualPurchaseEvent operator + (VirtualPurchaseEvent e, Action<string, int> handler) {
-			e.onItemAndID += handler;
-			return e;
-		}
-
-		public static VirtualPurchaseEvent operator - (VirtualPurchaseEvent e, Action<string> handler) {
-			e.onItem -= handler;
-			return e;
-		}
-
-		public static VirtualPurchaseEvent operator - (VirtualPurchaseEvent e, Action<string, int> handler) {
-			e.onItemAndID -= handler;
-			return e;
-		}
-
-		public void Invoke (string itemID, int id) {
-			Action<string> itemHandlers = onItem;
-			Action<string, int> itemAndIDHandlers = onItemAndID;
-			if (itemHandlers != null)
-				itemHandlers (itemID);
-			if (itemAndIDHandlers != null)
-				itemAndIDHandlers (itemID, id);
-		}
 	}
 	#endregion
 
@@ -223,7 +184,8 @@ public static class StoreController {
 				BuyConfirmation.ShowLoading (false);
 				GameAnalytics.NewResourceEvent (GAResourceFlowType.Source, VC, result.BalanceChange, item.catalogItem.ItemClass, itemID);
 				BackEndManager.SendEventVirtualCurrencyModified ();
-				OnSuccessfulVirtualPurchase.Invoke (itemID, 0);
+				if (OnSuccessfulVirtualPurchase != null)
+				OnSuccessfulVirtualPurchase (itemID);
 			}, delegate (PlayFabError error) {
 				Debug.Log ("[StoreController] Giving the gems of " + itemID + " failed: " + error.ErrorMessage);
 				BuyConfirmation.ShowLoading (false);

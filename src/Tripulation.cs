@@ -195,7 +195,7 @@ public class Tripulation : MonoBehaviour, IData, IReseteable
             skillsBonus += crewSkills[i].GetDps();
         }
 
-        double dps = base_dps * _level * skillsBonus * GameController.GetGlobalDps() * (int)GameController.GetPowerIdol() * GameController.GetDPSDailyBonus();
+        double dps = base_dps * _level * skillsBonus * GameController.GetGlobalDps() * (int)GameController.GetPowerIdol() * GameController.GetDPSDailyBonus() * FriendsArtifact.ExtraDps;
         dps += dps * GameController.IncreaseDPSArtifactEffect / 100;
         dps += dps * TreasuresManager.DPSEffect / 100;
         dps += dps * ArtifactsManager.DPSEffect / 100;
@@ -285,8 +285,9 @@ public class Tripulation : MonoBehaviour, IData, IReseteable
         BuySkills();
         RefreshStats();
 
-        // Only the hired ones and the first are shown; CrewManager shows the others as gold allows
+        // The hired ones and the first are shown, and CrewManager shows the others as the loaded gold allows
         gameObject.SetActive(level > 0 || id == 0);
+        crewManager.SetBuyableCrewMembersVisible();
     }
 
     public void LoadData()

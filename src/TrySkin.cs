@@ -159,7 +159,7 @@ public class TrySkin : MonoBehaviour
         BuyConfirmation.ShowLoading(false);
     }
 
-    private void OnBuyPremiumSkinSucceded(string itemID, int id = 0)
+    private void OnBuyPremiumSkinSucceded(string itemID)
     {
         StoreController.OnSuccessfulVirtualPurchase -= OnBuyPremiumSkinSucceded;
         StoreController.OnFailedVirtualPurchase -= OnBuyPremiumSkinFailed;

@@ -29,8 +29,9 @@ public static class Utils {
 			power++;
 		}
 
-		// Keeps 2 decimals without rounding up to the next power (999.999K stays 999.99K)
-		number = Math.Floor (number * 100d) / 100d;
+		// Keeps 2 decimals without rounding up to the next power (999.999K stays 999.99K); the rounding to 6
+		// places first drops the division's binary error (36.73K would be 36.7299... and show 36.72K)
+		number = Math.Floor (Math.Round (number * 100d, 6)) / 100d;
 
 		return sign + number.ToString ("0.##", CultureInfo.InvariantCulture) + GetSuffix (power);
 	}

@@ -151,6 +151,7 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 	#endregion
 
 	public void LoadData() {
+		currentBoxes = 0;
 		bool hasValue = PlayerPrefs.HasKey(Global.GlobalConstants.NUM_BOXES);
 		if (hasValue || ObscuredPrefs.HasKey(Global.GlobalConstants.NUM_BOXES)) {
 			int boxes = hasValue ? PlayerPrefs.GetInt(Global.GlobalConstants.NUM_BOXES) : ObscuredPrefs.GetInt(Global.GlobalConstants.NUM_BOXES);

@@ -23,6 +23,7 @@ public class CombatJobs
         Run("tap", "wait 0.1");
         Assert.Equal("9", Text(Top + "Health/Text"));                     // 10 hitpoints, 1 DPT
         Assert.Equal("1", Text("Game/DamageTexts/DamageText(Clone)"));
+        Assert.Contains("CaptainSkeleton [animation Attack1]", Run("show Game/Barco"));   // the captain attacks on the tap
         TapTo(2);
         Assert.Equal("2", Text(Top + "WorldLevel"));
         Assert.Equal("0 / 10", Text(Top + "WorldSubLevel"));

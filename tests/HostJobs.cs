@@ -21,6 +21,7 @@ public class HostJobs
         Assert.Null(Host.Find("GoldScreen(Clone)"));           // a first start gives no gold-while-away screen
         var top = Run("show Menu/UI/Top/Canvas");
         foreach (var label in new[] { "Money", "WorldLevel", "WorldSubLevel", "DPT Label", "DPS Label" }) Assert.Contains(label, top);
+        Assert.Equal("36.73K", Utils.ParseNumber(36730));       // amounts show two decimals, cut, not rounded
 
         for (int i = 0; i < 40 && GameController.money < 50; i++) Taps(100);   // tapping: gold and levels, until crew 0 can be hired
         var buy = Run("click " + Crew0Buy, "wait 1");
@@ -31,7 +32,7 @@ public class HostJobs
         Run("quit");
 
         Fresh();
-        System.Threading.Thread.Sleep(4000);                    // time away with crew DPS
+        AnHourAway(save);                                       // time away with crew DPS
         Host.Start(save);
         Run("wait 3");
         Assert.Equal(money, Text("Menu/UI/Top/Canvas/Money"));
@@ -39,7 +40,7 @@ public class HostJobs
         Assert.Equal("1", Text(CaptainBuy.Replace("BuyButton", "level scroll/nivel")));
         var screen = Host.Find("GoldScreen(Clone)");
         Assert.NotNull(screen);
-        Assert.NotEqual("", Text("GoldScreen(Clone)/MoneyInfo"));
+        Assert.Equal(Utils.ParseNumber(Global.GlobalMethods.GetMoneyMadePerSecond(3600)), Text("GoldScreen(Clone)/MoneyInfo"));   // at the saved level
         double before = GameController.money;
         Run("click GoldScreen(Clone)/Button", "wait 0.1");
         Assert.True(GameController.money > before);
@@ -47,13 +48,29 @@ public class HostJobs
         Run("quit");
     }
 
+    // The player was away for an hour since the last save.
+    static void AnHourAway(string save)
+    {
+        Engine.SaveDir = save;
+        Global.GlobalMethods.SaveCurrentTime(Global.GlobalMethods.GetCurrentTime().AddHours(-1));
+        PlayerPrefs.Save();
+    }
+
     [Fact]
     public void J22_ChangeSceneButton()
     {
+        var save = NewSave();
         Fresh();
-        Host.Start(NewSave());
+        Host.Start(save);
         Run("wait 3");
         Taps(100);
+        GameController.AddMoney(50);
+        Run("click " + Crew0Buy, "quit");
+        Fresh();
+        AnHourAway(save);
+        Host.Start(save);
+        Run("wait 3", "click GoldScreen(Clone)/Button", "wait 0.1");
+        int boxes = Warehouse.currentBoxes;
         string level = Text("Menu/UI/Top/Canvas/WorldLevel");
         Run("click ChangeScene/Button", "wait 1");
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
@@ -64,6 +81,8 @@ public class HostJobs
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(level, Text("Menu/UI/Top/Canvas/WorldLevel"));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ChangeScene>());
+        Assert.Null(Host.Find("GoldScreen(Clone)"));           // the gold while away was given once
+        Assert.Equal(boxes, Warehouse.currentBoxes);
         Run("quit");
     }
 
@@ -88,7 +107,10 @@ public class HostJobs
         Assert.Single(video.Split('\n'), l => l.Contains("Doubling gold bonus"));
         Run("click PopUp(Clone)/Screen/OkMiddleButton", "wait 91", "ads on");
         for (int i = 0; i < 60 && (Host.Find("PopUp(Clone)") == null || ChestEvent.chestType != ChestEvent.CHEST_TYPE.GOLD); i++)
-            Run("click PopUp(Clone)/Screen/CancelButton", "tap Game/Events/EventChest", "wait 1.5");
+        {
+            Run("click PopUp(Clone)/Screen/CancelButton");
+            TapFlyingChest();
+        }
         double money = GameController.money;
         Run("click PopUp(Clone)/Screen/OkLeftButton", "wait 2");          // the chest's video gives its gold
         Assert.Equal(money + Host.Find("Game/Events/EventChest").GetComponent<ChestEvent>().coinVideoValue * 5, GameController.money, 3);

@@ -109,7 +109,11 @@ public class OptionsJobs
         Assert.Equal(name, Global.GlobalVariables.UserName);
         Run("quit");
 
-        Start(TutorialDone());                                                  // player B
+        var saveB = TutorialDone();
+        Start(saveB);                                                // player B, with crew 0 hired
+        GameController.AddMoney(50);
+        Run("click Menu/UI/Bottom/Menu/Layers/Canvas Crew/layer 0/ScrollView/Content/Crew 0/BuyButton", "wait 0.1");
+        double dps = GameController.dps;
         string b = Id();
         Assert.NotEqual(a, b);
         OpenFriends();
@@ -124,10 +128,15 @@ public class OptionsJobs
         Assert.Equal("1/10", Text(M + "FriendsCounter/FriendsCounterText"));
         Assert.Equal(1, (int)FriendsArtifact.Level);
         Assert.Equal("Level: 1", Text(S + "Container/ArtifactContainer/DescriptionBackground/LevelText"));
+        Assert.Equal(System.Math.Round(dps * 1.1), GameController.dps);              // the artifact's +10% crew damage, also at the next start
+        Run("quit");
+        Start(saveB);
+        Assert.Equal(System.Math.Round(dps * 1.1), GameController.dps);
+        OpenFriends();
         var row = Host.Find(Rows).GetComponentsInChildren<Text>().First(t => t.text == a).transform.parent.parent;
         Assert.Equal(name, row.Find("Texts/UserName").GetComponent<Text>().text);
         Assert.Equal(new[] { "1", "2" }, Host.Find(Rows).GetComponentsInChildren<Text>().Where(t => t.name == "Position").Select(t => t.text).OrderBy(t => t));
-        Run("click " + M + "AddFriendButton", "wait 0.6");           // twice: already friends
+        Run("type " + M + "IdInputField " + a, "click " + M + "AddFriendButton", "wait 0.6");     // twice: already friends
         Assert.Equal("That player is already your friend.", Text(S + "InfoPopup/Canvas/Popup/InfoText"));
         Run("click " + S + "InfoPopup/Canvas/OkButton", "wait 0.5");
 
@@ -136,6 +145,7 @@ public class OptionsJobs
         Assert.Equal(name, Text(M + "RemoveFriendConfirmation/Popup/NameText"));
         Run("click " + M + "RemoveFriendConfirmation/Popup/YesButton", "wait 1");
         Assert.Equal(0, (int)FriendsArtifact.Level);
+        Assert.Equal(dps, GameController.dps);
         Assert.Equal("0/10", Text(M + "FriendsCounter/FriendsCounterText"));
         Assert.False(Host.Find(M + "RemoveFriendConfirmation").activeSelf);
 

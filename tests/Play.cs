@@ -49,8 +49,8 @@ static class Play
         return copy;
     }
     public static void Fresh() { foreach (var (f, v) in initial) f.SetValue(null, Copy(v)); }
-    // Starts the game on a new save (or the given one) and waits until it has loaded.
-    public static string Start(string save = null) { Fresh(); Host.Start(save ?? NewSave()); return Run("wait 3"); }
+    // Starts the game on a new save (or the given one) with known rolls, and waits until it has loaded.
+    public static string Start(string save = null) { Fresh(); UnityEngine.Random.InitState(12345); Host.Start(save ?? NewSave()); return Run("wait 3"); }
     // A save (new, or the given one) with every tutorial step done, for tests that start past the tutorial.
     public static string TutorialDone(string save = null)
     {
@@ -58,6 +58,13 @@ static class Play
         for (int i = 0; i < Global.GlobalVariables.GetTutorialStatusLength(); i++) UnityEngine.PlayerPrefs.SetInt("TUTORIAL_STATUS_" + i, 1);
         UnityEngine.PlayerPrefs.Save();
         return save;
+    }
+    // Waits for the event chest's next flight, taps it halfway across the screen, and gives what it opens a second.
+    public static string TapFlyingChest()
+    {
+        var flight = Host.Find("Game/Events/EventChest").GetComponent<UnityEngine.Animation>();
+        for (int i = 0; i < 400 && !flight.isPlaying; i++) Run("wait 0.5");
+        return Run("wait 3", "tap Game/Events/EventChest", "wait 1");
     }
     public static void Taps(int taps) { for (int i = 0; i < taps; i++) Run("tap", "wait 0.1"); }
 }

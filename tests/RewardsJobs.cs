@@ -131,19 +131,29 @@ public class RewardsJobs
     {
         Begin();
         var flight = Host.Find(Chest).GetComponent<Animation>();
-        Run("wait 44");
-        Assert.False(flight.isPlaying);                         // not before 45 s
-        Run("wait 47");
+        Run("wait 40");
+        Assert.False(flight.isPlaying);                         // not before 45 s, and out of view till it flies
+        Assert.Contains("tap refused: " + Chest + " is out of the camera's view", Run("tap " + Chest));
+        for (int i = 0; i < 120 && !flight.isPlaying; i++) Run("wait 0.5");
         Assert.True(flight.isPlaying);
-        Run("ads off");                                         // no video: the chest drops its gold
+        Run("wait 10");                                         // left alone, it crosses and is put back for the next flight
+        Assert.False(flight.isPlaying);
+        Assert.Equal(-350f, flight.transform.position.x);
+
+        Run("ads off");                                         // no video: the chest drops its gold, once
         double money = GameController.money;
-        Run("tap " + Chest, "wait 2");
+        Assert.DoesNotContain("refused", TapFlyingChest());
+        Run("wait 2");
         Assert.True(GameController.money > money);
         Assert.False(flight.isPlaying);
+        money = GameController.money;
+        Run("tap " + Chest, "wait 2");
+        Assert.Equal(money, GameController.money);
 
         Run("ads on");                                          // with a video: sometimes the popup
-        for (int i = 0; i < 60 && Host.Find("PopUp(Clone)") == null; i++) Run("tap " + Chest, "wait 1.5");
+        for (int i = 0; i < 60 && Host.Find("PopUp(Clone)") == null; i++) TapFlyingChest();
         Assert.NotNull(Host.Find("PopUp(Clone)"));
+        Assert.Contains("has no enabled collider", Run("tap " + Chest));
         var chest = Host.Find(Chest).GetComponent<ChestEvent>();
         bool gold = ChestEvent.chestType == ChestEvent.CHEST_TYPE.GOLD;
         money = GameController.money; double gems = Gems();
@@ -152,7 +162,7 @@ public class RewardsJobs
         else Assert.Equal(gems + chest.rndGems, Gems());
         Run("click PopUp(Clone)/Screen/OkMiddleButton", "wait 0.1");
 
-        for (int i = 0; i < 60 && Host.Find("PopUp(Clone)") == null; i++) Run("tap " + Chest, "wait 1.5");
+        for (int i = 0; i < 60 && Host.Find("PopUp(Clone)") == null; i++) TapFlyingChest();
         money = GameController.money;
         Run("ads off", "click PopUp(Clone)/Screen/OkLeftButton", "wait 2");
         Assert.Contains("video", Text("PopUp(Clone)/Screen/InfoText"), System.StringComparison.OrdinalIgnoreCase);

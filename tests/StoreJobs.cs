@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Global;
-using Stubs.Store;
 using UnityEngine;
 using static Play;
 using Xunit;
@@ -20,7 +19,6 @@ public class StoreJobs
         foreach (var t in new[] { typeof(StoreController), typeof(StorefrontData), typeof(TrySkin), typeof(SkinItem), typeof(SkinsManager), typeof(DefaultSkinButtonStateController), typeof(EventStoreController), typeof(BackEndManager), typeof(LoginController) })
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                 f.SetValue(null, null);
-        StoreController.OnSuccessfulVirtualPurchase = new StoreController.VirtualPurchaseEvent();
         Start(save ?? TutorialDone());
         Run("click " + Shop, "wait 0.2");
     }

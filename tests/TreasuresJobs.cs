@@ -116,6 +116,16 @@ public class TreasuresJobs
         Assert.Equal(0, ArtifactsManager.DPSEffect);
         Assert.Null(Host.Find("SellArtifact(Clone)"));
         Assert.Null(Host.Find("InventoryCanvas/Container/Artifacts/Artifact_" + art.id));
+
+        // Sold for gems, for its whole price
+        Run("click InventoryCanvas/Container/CloseButton", "click " + Content + "/ArtifactsButton", "wait 0.5", "click " + Merchant + "/BuyButton", "wait 4");
+        art = Assert.Single(InventoryManager.allArtifacts);
+        Assert.Equal(3, Fame());
+        Run("click " + Merchant + "/CloseButton", "click " + Content + "/InventoryButton", "wait 0.1", "click InventoryCanvas/Container/Artifacts/Artifact_" + art.id, "wait 0.1");
+        Assert.Equal("4", Text("SellArtifact(Clone)/Content/SellGemsButton/Fame"));
+        Run("click SellArtifact(Clone)/Content/SellGemsButton", "click BuyConfirmation/ConfirmationScreen/AcceptButton", "wait 3");
+        Assert.Equal(7, Fame());
+        Assert.Equal("90", Text("Menu/UI/Top/Canvas/Gems"));
         Run("quit");
     }
 

@@ -1,11 +1,12 @@
 // Stand-in for the Anti-Cheat Toolkit (ACTk): the Obscured types hold their plain value; ObscuredPrefs keeps
 // its keys under the same names in UnityEngine.PlayerPrefs (longs and doubles as invariant strings, bools as ints).
+// CodeStage.AntiCheat.Common is only named by src, so it holds an empty ACTkConstants.
 using System.Globalization;
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.Common
 {
-	public static class ACTkConstants { public const string Version = "stand-in"; }
+	public static class ACTkConstants { }
 }
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -18,11 +19,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
 		public static implicit operator int(ObscuredInt value) => value.v;
 		public static ObscuredInt operator ++(ObscuredInt a) => new ObscuredInt(a.v + 1);
-		public static ObscuredInt operator --(ObscuredInt a) => new ObscuredInt(a.v - 1);
 		public override bool Equals(object obj) => obj is ObscuredInt o && o.v == v;
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();
-		public string ToString(string format) => v.ToString(format);
 	}
 
 	public struct ObscuredUInt
@@ -31,12 +30,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public ObscuredUInt(uint value) { v = value; }
 		public static implicit operator ObscuredUInt(uint value) => new ObscuredUInt(value);
 		public static implicit operator uint(ObscuredUInt value) => value.v;
-		public static ObscuredUInt operator ++(ObscuredUInt a) => new ObscuredUInt(a.v + 1);
-		public static ObscuredUInt operator --(ObscuredUInt a) => new ObscuredUInt(a.v - 1);
 		public override bool Equals(object obj) => obj is ObscuredUInt o && o.v == v;
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();
-		public string ToString(string format) => v.ToString(format);
 	}
 
 	public struct ObscuredLong
@@ -45,12 +41,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public ObscuredLong(long value) { v = value; }
 		public static implicit operator ObscuredLong(long value) => new ObscuredLong(value);
 		public static implicit operator long(ObscuredLong value) => value.v;
-		public static ObscuredLong operator ++(ObscuredLong a) => new ObscuredLong(a.v + 1);
-		public static ObscuredLong operator --(ObscuredLong a) => new ObscuredLong(a.v - 1);
 		public override bool Equals(object obj) => obj is ObscuredLong o && o.v == v;
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();
-		public string ToString(string format) => v.ToString(format);
 	}
 
 	public struct ObscuredFloat
@@ -59,12 +52,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public ObscuredFloat(float value) { v = value; }
 		public static implicit operator ObscuredFloat(float value) => new ObscuredFloat(value);
 		public static implicit operator float(ObscuredFloat value) => value.v;
-		public static ObscuredFloat operator ++(ObscuredFloat a) => new ObscuredFloat(a.v + 1);
-		public static ObscuredFloat operator --(ObscuredFloat a) => new ObscuredFloat(a.v - 1);
 		public override bool Equals(object obj) => obj is ObscuredFloat o && o.v.Equals(v);
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();
-		public string ToString(string format) => v.ToString(format);
 	}
 
 	public struct ObscuredDouble
@@ -73,12 +63,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public ObscuredDouble(double value) { v = value; }
 		public static implicit operator ObscuredDouble(double value) => new ObscuredDouble(value);
 		public static implicit operator double(ObscuredDouble value) => value.v;
-		public static ObscuredDouble operator ++(ObscuredDouble a) => new ObscuredDouble(a.v + 1);
-		public static ObscuredDouble operator --(ObscuredDouble a) => new ObscuredDouble(a.v - 1);
 		public override bool Equals(object obj) => obj is ObscuredDouble o && o.v.Equals(v);
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();
-		public string ToString(string format) => v.ToString(format);
 	}
 
 	public struct ObscuredBool
@@ -110,7 +97,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static bool HasKey(string key) => PlayerPrefs.HasKey(key);
 		public static void DeleteKey(string key) => PlayerPrefs.DeleteKey(key);
 		public static void DeleteAll() => PlayerPrefs.DeleteAll();
-		public static void Save() => PlayerPrefs.Save();
 
 		public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
 		public static int GetInt(string key, int defaultValue = 0) => PlayerPrefs.GetInt(key, defaultValue);

@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		[Flags] public enum DebugLevel { None = 0, Error = 1, Warning = 2, Info = 4, Debug = 8 }
+		[Flags] public enum DebugLevel { None = 0 }
 
 		public static DebugLevel debugLevel;
 		public static bool isSupported { get { return true; } }

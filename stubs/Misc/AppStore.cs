@@ -4,23 +4,20 @@
 using System;
 using UnityEngine;
 
-namespace Stubs.Store
+public static class AppStore
 {
-	public static class AppStore
-	{
-		public static bool PaidForTests;
+	public static bool PaidForTests;
 
-		public static void Purchase(string productId, Action<bool> done)
+	public static void Purchase(string productId, Action<bool> done)
+	{
+		bool paid = PaidForTests;
+		Action handler = null;
+		handler = () =>
 		{
-			bool paid = PaidForTests;
-			Action handler = null;
-			handler = () =>
-			{
-				Engine.OnFrame -= handler;
-				Console.WriteLine("[AppStore] purchase " + productId + ": " + (paid ? "paid" : "not paid"));
-				if (done != null) done(paid);
-			};
-			Engine.OnFrame += handler;
-		}
+			Engine.OnFrame -= handler;
+			Console.WriteLine("[AppStore] purchase " + productId + ": " + (paid ? "paid" : "not paid"));
+			if (done != null) done(paid);
+		};
+		Engine.OnFrame += handler;
 	}
 }

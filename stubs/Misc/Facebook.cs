@@ -23,8 +23,6 @@ namespace Facebook.MiniJSON
 			catch (JsonException) { return null; }
 		}
 
-		public static string Serialize(object obj) => JsonSerializer.Serialize(obj);
-
 		static object Convert(JsonElement e)
 		{
 			switch (e.ValueKind)

@@ -4,9 +4,9 @@ using System.Globalization;
 
 namespace GameAnalyticsSDK
 {
-	public enum GAProgressionStatus { Undefined = 0, Start = 1, Complete = 2, Fail = 3 }
-	public enum GAResourceFlowType { Undefined = 0, Source = 1, Sink = 2 }
-	public enum GAErrorSeverity { Undefined = 0, Debug = 1, Info = 2, Warning = 3, Error = 4, Critical = 5 }
+	public enum GAProgressionStatus { Start = 1, Complete = 2 }
+	public enum GAResourceFlowType { Source = 1, Sink = 2 }
+	public enum GAErrorSeverity { Info = 2, Error = 4 }
 
 	public static class GameAnalytics
 	{

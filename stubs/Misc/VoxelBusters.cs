@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
-	public enum eShareResult { CLOSED, FAILED }
+	public enum eShareResult { CLOSED }
 
 	public interface IShareView { }
 
@@ -28,8 +28,6 @@ namespace VoxelBusters.NativePlugins
 		public static event NetworkConnectivityChanged NetworkConnectivityChangedEvent;
 
 		bool pending, last;
-
-		public bool IsConnected { get { return Engine.NetworkOn; } }
 
 		public void Initialise()
 		{

@@ -14,28 +14,28 @@ namespace PlayFab.ClientModels
 		public UserAccountInfo AccountInfo; public List<ItemInstance> UserInventory; public Dictionary<string, int> UserVirtualCurrency;
 		public Dictionary<string, UserDataRecord> UserData; public uint UserDataVersion;
 	}
-	public class LoginWithCustomIDRequest : PlayFabRequestCommon { public string TitleId; public string CustomId; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
+	public class LoginWithCustomIDRequest : PlayFabRequestCommon { public string CustomId; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
 	public class LoginResult : PlayFabResultCommon
 	{
 		public string SessionTicket; public string PlayFabId; public bool NewlyCreated; public DateTime? LastLoginTime; public GetPlayerCombinedInfoResultPayload InfoResultPayload;
 	}
 
 	public class UserTitleInfo { public string DisplayName; public DateTime Created; public DateTime? LastLogin; public DateTime? FirstLogin; }
-	public class UserAccountInfo { public string PlayFabId; public DateTime Created; public string Username; public UserTitleInfo TitleInfo; }
-	public class GetAccountInfoRequest : PlayFabRequestCommon { public string PlayFabId; public string Username; public string Email; public string TitleDisplayName; }
+	public class UserAccountInfo { public string PlayFabId; public DateTime Created; public UserTitleInfo TitleInfo; }
+	public class GetAccountInfoRequest : PlayFabRequestCommon { public string PlayFabId; public string TitleDisplayName; }
 	public class GetAccountInfoResult : PlayFabResultCommon { public UserAccountInfo AccountInfo; }
 
 	public class UserDataRecord { public string Value; public DateTime LastUpdated; }
 	public class ItemInstance
 	{
-		public string ItemId; public string ItemInstanceId; public string ItemClass; public DateTime? PurchaseDate; public DateTime? Expiration;
-		public int? RemainingUses; public string Annotation; public string CatalogVersion; public string BundleParent; public string DisplayName;
-		public string UnitCurrency; public uint UnitPrice; public Dictionary<string, string> CustomData;
+		public string ItemId; public string ItemInstanceId; public string ItemClass; public DateTime? PurchaseDate;
+		public int? RemainingUses; public string CatalogVersion; public string BundleParent; public string DisplayName;
+		public string UnitCurrency; public uint UnitPrice;
 	}
 
 	public class GetUserCombinedInfoRequest : PlayFabRequestCommon
 	{
-		public string PlayFabId; public string Username; public string Email; public string TitleDisplayName;
+		public string PlayFabId; public string TitleDisplayName;
 		public bool? GetAccountInfo; public bool? GetInventory; public bool? GetVirtualCurrency; public bool? GetUserData; public List<string> UserDataKeys;
 	}
 	public class GetUserCombinedInfoResult : PlayFabResultCommon
@@ -44,18 +44,18 @@ namespace PlayFab.ClientModels
 		public Dictionary<string, UserDataRecord> Data; public uint DataVersion;
 	}
 
-	public class CatalogItemBundleInfo { public List<string> BundledItems; public List<string> BundledResultTables; public Dictionary<string, uint> BundledVirtualCurrencies; }
-	public class CatalogItemConsumableInfo { public uint? UsageCount; public uint? UsagePeriod; public string UsagePeriodGroup; }
+	public class CatalogItemBundleInfo { public List<string> BundledItems; public Dictionary<string, uint> BundledVirtualCurrencies; }
+	public class CatalogItemConsumableInfo { public uint? UsageCount; }
 	public class CatalogItem
 	{
-		public string ItemId; public string ItemClass; public string CatalogVersion; public string DisplayName; public string Description;
-		public Dictionary<string, uint> VirtualCurrencyPrices; public Dictionary<string, uint> RealCurrencyPrices; public List<string> Tags;
+		public string ItemId; public string ItemClass; public string CatalogVersion; public string DisplayName;
+		public Dictionary<string, uint> VirtualCurrencyPrices;
 		public string CustomData; public CatalogItemConsumableInfo Consumable; public CatalogItemBundleInfo Bundle;
 	}
 	public class GetCatalogItemsRequest : PlayFabRequestCommon { public string CatalogVersion; }
 	public class GetCatalogItemsResult : PlayFabResultCommon { public List<CatalogItem> Catalog; }
 
-	public class PurchaseItemRequest : PlayFabRequestCommon { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; public string StoreId; public string CharacterId; }
+	public class PurchaseItemRequest : PlayFabRequestCommon { public string ItemId; public string VirtualCurrency; public int Price; public string CatalogVersion; }
 	public class PurchaseItemResult : PlayFabResultCommon { public List<ItemInstance> Items; }
 
 
@@ -72,7 +72,7 @@ namespace PlayFab.ClientModels
 	public class GetTitleDataRequest : PlayFabRequestCommon { public List<string> Keys; }
 	public class GetTitleDataResult : PlayFabResultCommon { public Dictionary<string, string> Data; }
 
-	public class GetUserDataRequest : PlayFabRequestCommon { public string PlayFabId; public List<string> Keys; public uint? IfChangedFromDataVersion; }
+	public class GetUserDataRequest : PlayFabRequestCommon { public string PlayFabId; public List<string> Keys; }
 	public class GetUserDataResult : PlayFabResultCommon { public Dictionary<string, UserDataRecord> Data; public uint DataVersion; }
 	public class UpdateUserDataRequest : PlayFabRequestCommon { public Dictionary<string, string> Data; public List<string> KeysToRemove; }
 	public class UpdateUserDataResult : PlayFabResultCommon { public uint DataVersion; }
@@ -80,10 +80,10 @@ namespace PlayFab.ClientModels
 	public class UpdateUserStatisticsRequest : PlayFabRequestCommon { public Dictionary<string, int> UserStatistics; }
 	public class UpdateUserStatisticsResult : PlayFabResultCommon { }
 
-	public class FriendInfo { public string FriendPlayFabId; public string Username; public string TitleDisplayName; public List<string> Tags; }
-	public class GetFriendsListRequest : PlayFabRequestCommon { public bool? IncludeSteamFriends; public bool? IncludeFacebookFriends; }
+	public class FriendInfo { public string FriendPlayFabId; public string TitleDisplayName; }
+	public class GetFriendsListRequest : PlayFabRequestCommon { public bool? IncludeFacebookFriends; }
 	public class GetFriendsListResult : PlayFabResultCommon { public List<FriendInfo> Friends; }
-	public class AddFriendRequest : PlayFabRequestCommon { public string FriendPlayFabId; public string FriendUsername; public string FriendEmail; public string FriendTitleDisplayName; }
+	public class AddFriendRequest : PlayFabRequestCommon { public string FriendPlayFabId; public string FriendTitleDisplayName; }
 	public class AddFriendResult : PlayFabResultCommon { public bool Created; }
 	public class RemoveFriendRequest : PlayFabRequestCommon { public string FriendPlayFabId; }
 	public class RemoveFriendResult : PlayFabResultCommon { }

@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab Unity SDK (PlayFab.PlayFabClientAPI, PlayFabError, PlayFabSettings): an in-process
+// Stand-in for the PlayFab Unity SDK (PlayFab.PlayFabClientAPI, PlayFabError): an in-process
 // server. Players (keyed by the custom/device id they log in with) are kept in playfab-state.json in the current
 // folder, read before and written after every call; title data, currencies and the catalog come from
 // PlayFab/title.json next to the assembly. Callbacks run synchronously; without network (Engine.NetworkOn off)
@@ -16,7 +16,7 @@ namespace PlayFab
 {
 	public enum PlayFabErrorCode
 	{
-		Success = 0, Unknown = 1, ConnectionError = 2, InvalidParams = 1000, AccountNotFound = 1001, ItemNotFound = 1047,
+		ConnectionError = 2, InvalidParams = 1000, AccountNotFound = 1001, ItemNotFound = 1047,
 		InvalidVirtualCurrency = 1051, WrongVirtualCurrency = 1052, WrongPrice = 1053, NameNotAvailable = 1058,
 		InsufficientFunds = 1059, NotAuthenticated = 1074, UsersAlreadyFriends = 1183
 	}
@@ -30,11 +30,6 @@ namespace PlayFab
 		public Dictionary<string, List<string>> ErrorDetails;
 		public object CustomData;
 
-	}
-
-	public static class PlayFabSettings
-	{
-		public static string TitleId;
 	}
 
 	public static class PlayFabClientAPI

@@ -46,6 +46,7 @@ namespace Spine
         internal bool loop;
         internal float time, delay;
         internal TrackEntry next;
+        public override string ToString() { return name; }
     }
 
     public class AnimationState

@@ -37,7 +37,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled = 3 }
 
         public Sprite sprite;
         public Type type = Type.Simple;

@@ -6,17 +6,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-    }
+    public class ScriptableObject : Object { }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text
         {
@@ -26,41 +20,24 @@ namespace UnityEngine
                 return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public class Texture : Object
-    {
-        public virtual int width { get; set; } = 256;
-        public virtual int height { get; set; } = 256;
-    }
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-    }
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
 
     public class Sprite : Object
     {
         public Texture2D texture = new Texture2D();
         public Rect rect = new Rect(0, 0, 100, 100);
-        public Vector2 pivot = new Vector2(50, 50);
         public float pixelsPerUnit = 100f;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public Vector2[] vertices { get { var e = bounds.extents; return new[] { new Vector2(-e.x, -e.y), new Vector2(-e.x, e.y), new Vector2(e.x, e.y), new Vector2(e.x, -e.y) }; } }
         public Vector2[] uv => new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
         public ushort[] triangles => new ushort[] { 0, 1, 2, 2, 3, 0 };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
     }
 
-    public class AudioClip : Object
-    {
-        public float length = 1f;
-    }
+    public class AudioClip : Object { }
 
     public class Material : Object
     {
@@ -68,9 +45,6 @@ namespace UnityEngine
         public Texture mainTexture;
         public Vector2 mainTextureScale = Vector2.one;
     }
-
-    public class Mesh : Object { }
-    public class Font : Object { }
 
     public static class Resources
     {
@@ -128,7 +102,6 @@ namespace UnityEngine
             return cache[(path, type)] = o;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type type)
         {

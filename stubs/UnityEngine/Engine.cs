@@ -3,14 +3,14 @@
 //   Engine.LoadScene(index) loads a scene now (the host's start: Engine.LoadScene(0)): destroys the roots not kept with
 //     DontDestroyOnLoad, calls SceneBuilder(index); objects made while it runs wake (Awake/OnEnable) only after it returns,
 //     so the host may set fields first. Game code's SceneManager/Application.LoadLevel* load at the end of the frame.
-//   Engine.Step() one frame of FrameTime (0.05 s) game time; Engine.Run(seconds) steps repeatedly. Frame order: time advances;
+//   Engine.Step() one frame of FrameTime (0.05 s) game time. Frame order: time advances;
 //     pending Start()s; Update; due Invokes; coroutines; LateUpdate; OnFrame; WaitForEndOfFrame coroutines; end-of-frame
 //     Destroy; scene load; PlayerPrefs written if changed. An exception in one call is printed and the loop goes on.
 //   Engine.SceneBuilder, SaveDir (prefs.json, device-id.txt), NetworkOn, AdsReady: set by the host.
 //   Engine.TapScreen(): mouse button 0 + one touch Began at the screen centre during the next Step only.
 //   Engine.PressBack(): KeyCode.Escape down during the next Step only.
 //   Engine.ClickingUI: the host sets it true around a `click` (EventSystem.IsPointerOverGameObject answers it).
-//   Engine.TapObject(go) OnMouseDown on go's components; Engine.Pause(bool) OnApplicationPause; Engine.Quit() OnApplicationQuit.
+//   Engine.TapObject(go) OnMouseDown on go's components when it has an enabled collider in the camera's view, else why not; Engine.Pause(bool) OnApplicationPause; Engine.Quit() OnApplicationQuit.
 //   Engine.QuitRequested: set by Application.Quit().
 //   Engine.Prefab(name): a template root kept out of the scene (no lifecycle, not found); build children with
 //     prefab.transform.Find("A/B") and add components; Resources.Register(path, asset) makes it loadable by path.
@@ -42,7 +42,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int sceneIndex, pendingScene = -1;
         static AsyncOperation pendingOp;
-        internal static double time, realtime, levelLoadTime;
+        internal static double time, levelLoadTime;
         internal static int frameCount;
         internal static bool tapNext, backNext, tapNow, backNow;
 
@@ -54,19 +54,17 @@ namespace UnityEngine
             foreach (var r in roots) Forget(r);
             building = false; roots.Clear(); behaviours.Clear(); toStart.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); pendingOp = null;
             OnFrame = null; SceneBuilder = null; NetworkOn = AdsReady = true; ClickingUI = QuitRequested = false;
-            sceneIndex = 0; pendingScene = -1; time = realtime = levelLoadTime = 0; frameCount = 0;
+            sceneIndex = 0; pendingScene = -1; time = levelLoadTime = 0; frameCount = 0;
             tapNext = backNext = tapNow = backNow = false;
-            Time.timeScale = 1f; Random.InitState(12345);
+            Time.timeScale = 1f;
             Resources.Clear(); PlayerPrefs.Forget(); Screen.orientation = ScreenOrientation.Portrait;
             Application.systemLanguage = SystemLanguage.English; GUIUtility.systemCopyBuffer = "";
         }
 
-        public static void Run(float seconds) { int n = (int)Math.Round(seconds / FrameTime); for (int i = 0; i < n; i++) Step(); }
-
         public static void Step()
         {
             frameCount++;
-            time += FrameTime * Time.timeScale; realtime += FrameTime;
+            time += FrameTime * Time.timeScale;
             tapNow = tapNext; backNow = backNext; tapNext = backNext = false;
             RunStarts();
             foreach (var b in behaviours.ToArray()) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "Update");
@@ -132,10 +130,13 @@ namespace UnityEngine
         // ---- Input from the host
         public static void TapScreen() => tapNext = true;
         public static void PressBack() => backNext = true;
-        public static void TapObject(GameObject go)
+        // As Unity's mouse events: only an enabled collider within the main camera's view takes the touch. Answers why not, or null.
+        public static string TapObject(GameObject go)
         {
-            if (go == null) return;
+            if (!go.comps.Any(c => c is Collider2D c2 ? c2.enabled : c is Collider c3 && c3.enabled)) return "has no enabled collider";
+            if (Camera.main == null || !Camera.main.Sees(go.transform.position)) return "is out of the camera's view";
             foreach (var c in go.comps.ToArray()) if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Call(mb, "OnMouseDown");
+            return null;
         }
         public static void Pause(bool paused) { SendAll("OnApplicationPause", paused); PlayerPrefs.Flush(); }
         public static void Quit() { SendAll("OnApplicationQuit", null); PlayerPrefs.Flush(); }
@@ -181,7 +182,7 @@ namespace UnityEngine
             try
             {
                 var r = m.Invoke(b, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e, name);
+                if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e);
                 return r;
             }
             catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
@@ -196,10 +197,10 @@ namespace UnityEngine
         }
 
         // ---- Coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            var co = new Coroutine { owner = owner, routine = routine, methodName = name };
+            var co = new Coroutine { owner = owner, routine = routine };
             if (owner.destroyed || !owner.go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
@@ -231,10 +232,9 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: co.until = time + w.seconds; break;
-                case WaitForSecondsRealtime w: co.until = realtime + w.waitTime; break;
                 case Coroutine c: co.child = c; break;
                 case CustomYieldInstruction _: break;
-                case IEnumerator e: co.child = StartCoroutine(co.owner, e, null); break;
+                case IEnumerator e: co.child = StartCoroutine(co.owner, e); break;
             }
         }
         static bool Ready(Coroutine co, bool endOfFrame)
@@ -246,7 +246,6 @@ namespace UnityEngine
             {
                 case null: return frameCount > co.waitFrame;
                 case WaitForSeconds _: return time >= co.until - 1e-6;
-                case WaitForSecondsRealtime _: return realtime >= co.until - 1e-6;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation a: return a.isDone;
                 default: return co.child != null ? co.child.done : frameCount > co.waitFrame;
@@ -359,7 +358,7 @@ namespace UnityEngine
         }
 
         // ---- Instantiate
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.go;
@@ -374,12 +373,7 @@ namespace UnityEngine
             newGo.name = srcGo.name + "(Clone)";
             foreach (var kv in map.ToArray()) if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
             var tr = newGo.transform;
-            if (parent != null)
-            {
-                tr.parentT = parent; parent.children.Add(tr);
-                if (worldStays) { tr.position = srcGo.transform.position; tr.rotation = srcGo.transform.rotation; }
-            }
-            else { AddRoot(newGo); tr.localPosition = srcGo.transform.position; tr.localRotation = srcGo.transform.rotation; }
+            AddRoot(newGo); tr.localPosition = srcGo.transform.position; tr.localRotation = srcGo.transform.rotation;
             if (pos.HasValue) tr.position = pos.Value;
             if (rot.HasValue) tr.rotation = rot.Value;
             if (newGo.activeInHierarchy) Propagate(newGo, true);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's runtime services: Time, Debug, Input, Screen, Application, SystemInfo, QualitySettings, PlayerPrefs, coroutine yield types, exceptions and enums.
+// Stand-in for Unity's runtime services: Time, Debug, Input, Screen, Application, SystemInfo, QualitySettings, PlayerPrefs, coroutine yield types, UnityException and enums.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime => Engine.FrameTime * timeScale;
-        public static float time => (float)Engine.time;
         public static float timeSinceLevelLoad => (float)(Engine.time - Engine.levelLoadTime);
         public static int frameCount => Engine.frameCount;
     }
@@ -20,23 +19,17 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message, Object context) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine(message);
-        public static void LogError(object message, Object context) => Console.WriteLine(message);
         public static void LogException(Exception e) => Engine.LogException(e);
-        public static void Assert(bool condition) { if (!condition) Console.WriteLine("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Console.WriteLine(message); }
     }
 
     public static class Gizmos
     {
-        public static Color color;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
     public struct Touch
     {
         public int fingerId { get; set; }
@@ -44,7 +37,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -60,10 +53,9 @@ namespace UnityEngine
             return new Touch { fingerId = 0, position = centre, phase = TouchPhase.Began, tapCount = 1 };
         }
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
-        public static bool GetKeyDown(string name) => name == "escape" && Engine.backNow;
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
     public static class Screen
     {
         public static int width => 1080;
@@ -71,22 +63,18 @@ namespace UnityEngine
         public static ScreenOrientation orientation = ScreenOrientation.Portrait;
     }
 
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
+    public enum SystemLanguage { English = 10, Spanish = 34, Unknown = 42 }
 
     public static class Application
     {
         public static bool isPlaying => true;
         public static int targetFrameRate = -1;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static string version => "1.0";
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
         public static void Quit() { Engine.QuitRequested = true; Console.WriteLine("[Application.Quit]"); }
         public static void LoadLevel(int index) => Engine.RequestScene(index);
-        public static void LoadLevel(string name) => Engine.RequestScene(SceneManagement.SceneManager.IndexOf(name));
         public static AsyncOperation LoadLevelAsync(int index) => Engine.RequestScene(index);
-        public static AsyncOperation LoadLevelAsync(string name) => Engine.RequestScene(SceneManagement.SceneManager.IndexOf(name));
         public static bool UnloadLevel(int index) => true;
-        public static bool UnloadLevel(string name) => true;
     }
 
     public static class SystemInfo
@@ -156,12 +144,11 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
-        internal MonoBehaviour owner; internal IEnumerator routine; internal string methodName;
+        internal MonoBehaviour owner; internal IEnumerator routine;
         internal bool done; internal object wait; internal Coroutine child; internal int waitFrame; internal double until;
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -169,14 +156,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime; double until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { if (until < 0) until = Engine.realtime + waitTime; if (Engine.realtime >= until - 1e-6) { until = -1; return false; } return true; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
@@ -185,7 +164,5 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
     }
 
-    public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
-    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-    public class MissingComponentException : Exception { public MissingComponentException(string message) : base(message) { } }
+    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 }
