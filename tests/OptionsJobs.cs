@@ -129,6 +129,13 @@ public class OptionsJobs
         Assert.Equal(1, (int)FriendsArtifact.Level);
         Assert.Equal("Level: 1", Text(S + "Container/ArtifactContainer/DescriptionBackground/LevelText"));
         Assert.Equal(System.Math.Round(dps * 1.1), GameController.dps);              // the artifact's +10% crew damage, also at the next start
+        var gc = Host.Find("Controllers/GameController");
+        gc.GetComponent<DamageSystem>().StopGame(true);
+        double money = GameController.money;
+        gc.GetComponent<CoinManager>().CreateCoin(10, Vector3.zero, "enemy");     // and +10% gold from enemies alone
+        gc.GetComponent<CoinManager>().CreateCoin(10, Vector3.zero, "chest");
+        Run("wait 1.1");
+        Assert.InRange(GameController.money - money, 21, 22);      // 10 + 11, money is rounded up
         Run("quit");
         Start(saveB);
         Assert.Equal(System.Math.Round(dps * 1.1), GameController.dps);

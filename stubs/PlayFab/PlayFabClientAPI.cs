@@ -24,11 +24,8 @@ namespace PlayFab
 	public class PlayFabError
 	{
 		public int HttpCode;
-		public string HttpStatus;
-		public PlayFabErrorCode Error;
 		public string ErrorMessage;
 		public Dictionary<string, List<string>> ErrorDetails;
-		public object CustomData;
 
 	}
 
@@ -43,15 +40,10 @@ namespace PlayFab
 		class Player
 		{
 			public string PlayFabId, DisplayName;
-			public DateTime Created;
-			public DateTime? LastLogin;
 			public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
-			public uint DataVersion;
 			public Dictionary<string, int> Statistics = new Dictionary<string, int>();
 			public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
-			public List<ItemInstance> Inventory = new List<ItemInstance>();
 			public List<string> Friends = new List<string>();
-			public int NextInstance;
 		}
 
 		class State
@@ -85,8 +77,8 @@ namespace PlayFab
 			return t;
 		}
 
-		static void Call<T>(Action<T> resultCallback, Action<PlayFabError> errorCallback, object request, object customData,
-			bool needsLogin, bool changes, Func<State, Player, T> body) where T : PlayFabResultCommon
+		static void Call<T>(Action<T> resultCallback, Action<PlayFabError> errorCallback, bool needsLogin, bool changes, Func<State, Player, T> body)
+			where T : PlayFabResultCommon
 		{
 			T result = null;
 			PlayFabError error = null;
@@ -102,40 +94,21 @@ namespace PlayFab
 			}
 			catch (Fail f)
 			{
-				error = new PlayFabError { HttpCode = (int)f.Code, HttpStatus = "BadRequest", Error = f.Code, ErrorMessage = f.Message, CustomData = customData };
+				error = new PlayFabError { HttpCode = (int)f.Code, ErrorMessage = f.Message };
 			}
 			if (error != null)
 			{
 				if (errorCallback != null) errorCallback(error);
 				return;
 			}
-			result.Request = request;
-			result.CustomData = customData;
 			if (resultCallback != null) resultCallback(result);
 		}
 
-		static Player Find(State s, string playFabId, string displayName = null)
+		static Player Find(State s, string playFabId)
 		{
-			Player p = null;
-			if (!string.IsNullOrEmpty(playFabId)) s.Players.TryGetValue(playFabId, out p);
-			else if (!string.IsNullOrEmpty(displayName))
-				p = s.Players.Values.FirstOrDefault(x => string.Equals(x.DisplayName, displayName, StringComparison.OrdinalIgnoreCase));
-			if (p == null) throw new Fail(PlayFabErrorCode.AccountNotFound, "User not found");
+			Player p;
+			if (string.IsNullOrEmpty(playFabId) || !s.Players.TryGetValue(playFabId, out p)) throw new Fail(PlayFabErrorCode.AccountNotFound, "User not found");
 			return p;
-		}
-
-		static UserAccountInfo AccountInfo(Player p)
-		{
-			return new UserAccountInfo
-			{
-				PlayFabId = p.PlayFabId, Created = p.Created,
-				TitleInfo = new UserTitleInfo { DisplayName = p.DisplayName, Created = p.Created, FirstLogin = p.Created, LastLogin = p.LastLogin }
-			};
-		}
-
-		static Dictionary<string, UserDataRecord> DataFor(Player p, List<string> keys)
-		{
-			return p.Data.Where(d => keys == null || keys.Count == 0 || keys.Contains(d.Key)).ToDictionary(d => d.Key, d => d.Value);
 		}
 
 		static void CheckCurrency(string code)
@@ -143,101 +116,57 @@ namespace PlayFab
 			if (code == null || !LoadTitle().Currencies.ContainsKey(code)) throw new Fail(PlayFabErrorCode.InvalidVirtualCurrency, "Invalid virtual currency");
 		}
 
-		static ItemInstance Grant(Player p, CatalogItem item, string currency, uint price, string bundleParent)
-		{
-			var i = new ItemInstance
-			{
-				ItemId = item.ItemId, ItemInstanceId = p.PlayFabId + "-" + (++p.NextInstance), ItemClass = item.ItemClass,
-				CatalogVersion = item.CatalogVersion, DisplayName = item.DisplayName, PurchaseDate = DateTime.UtcNow,
-				UnitCurrency = currency, UnitPrice = price, BundleParent = bundleParent,
-				RemainingUses = item.Consumable != null && item.Consumable.UsageCount.HasValue ? (int?)item.Consumable.UsageCount.Value : null
-			};
-			p.Inventory.Add(i);
-			return i;
-		}
-
 		public static bool IsClientLoggedIn() { return loggedInId != null; }
 
-		static LoginResult Login(State s, string loginId, bool? createAccount, GetPlayerCombinedInfoRequestParams info)
+		static LoginResult Login(State s, string loginId, bool? createAccount)
 		{
 			if (string.IsNullOrEmpty(loginId)) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
 			string id;
-			bool created = false;
 			if (!s.Logins.TryGetValue(loginId, out id))
 			{
 				if (createAccount != true) throw new Fail(PlayFabErrorCode.AccountNotFound, "User not found");
 				var hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(loginId));
 				id = Convert.ToHexString(hash, 0, 8);
-				var p = new Player { PlayFabId = id, Created = DateTime.UtcNow };
-				s.Players[id] = p;
+				s.Players[id] = new Player { PlayFabId = id };
 				s.Logins[loginId] = id;
-				created = true;
 			}
 			var me = s.Players[id];
 			foreach (var c in LoadTitle().Currencies)
 				if (!me.VirtualCurrency.ContainsKey(c.Key)) me.VirtualCurrency[c.Key] = c.Value;
-			var last = me.LastLogin;
-			me.LastLogin = DateTime.UtcNow;
 			loggedInId = id;
-			return new LoginResult
-			{
-				PlayFabId = id, SessionTicket = id + "-" + DateTime.UtcNow.Ticks.ToString("X"), NewlyCreated = created, LastLoginTime = last,
-				InfoResultPayload = info == null ? null : new GetPlayerCombinedInfoResultPayload
-				{
-					AccountInfo = info.GetUserAccountInfo ? AccountInfo(me) : null,
-					UserInventory = info.GetUserInventory ? new List<ItemInstance>(me.Inventory) : null,
-					UserVirtualCurrency = info.GetUserVirtualCurrency ? new Dictionary<string, int>(me.VirtualCurrency) : null,
-					UserData = info.GetUserData ? DataFor(me, info.UserDataKeys) : null,
-					UserDataVersion = me.DataVersion
-				}
-			};
+			return new LoginResult { PlayFabId = id };
 		}
 
 		public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, false, true, (s, me) => Login(s, request.CustomId, request.CreateAccount, request.InfoRequestParameters));
+			Call(resultCallback, errorCallback, false, true, (s, me) => Login(s, request.CustomId, request.CreateAccount));
 		}
 
 
 		public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
-			{
-				var p = string.IsNullOrEmpty(request.PlayFabId) && string.IsNullOrEmpty(request.TitleDisplayName) ? me : Find(s, request.PlayFabId, request.TitleDisplayName);
-				return new GetAccountInfoResult { AccountInfo = AccountInfo(p) };
-			});
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
+				new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = me.PlayFabId, TitleInfo = new UserTitleInfo { DisplayName = me.DisplayName } } });
 		}
 
 		public static void GetUserCombinedInfo(GetUserCombinedInfoRequest request, Action<GetUserCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
-			{
-				var p = string.IsNullOrEmpty(request.PlayFabId) && string.IsNullOrEmpty(request.TitleDisplayName) ? me : Find(s, request.PlayFabId, request.TitleDisplayName);
-				return new GetUserCombinedInfoResult
-				{
-					PlayFabId = p.PlayFabId,
-					AccountInfo = request.GetAccountInfo != false ? AccountInfo(p) : null,
-					Inventory = request.GetInventory != false ? new List<ItemInstance>(p.Inventory) : null,
-					VirtualCurrency = request.GetVirtualCurrency != false ? new Dictionary<string, int>(p.VirtualCurrency) : null,
-					Data = request.GetUserData != false ? DataFor(p, request.UserDataKeys) : null,
-					DataVersion = p.DataVersion
-				};
-			});
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
+				new GetUserCombinedInfoResult { VirtualCurrency = request.GetVirtualCurrency != false ? new Dictionary<string, int>(me.VirtualCurrency) : null });
 		}
 
 		public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
 			{
 				var t = LoadTitle();
-				var version = string.IsNullOrEmpty(request.CatalogVersion) ? t.CatalogVersion : request.CatalogVersion;
-				return new GetCatalogItemsResult { Catalog = t.Catalog.Where(i => i.CatalogVersion == version).ToList() };
+				return new GetCatalogItemsResult { Catalog = t.Catalog.Where(i => i.CatalogVersion == t.CatalogVersion).ToList() };
 			});
 		}
 
 		public static void PurchaseItem(PurchaseItemRequest request, Action<PurchaseItemResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
 				var t = LoadTitle();
 				var version = string.IsNullOrEmpty(request.CatalogVersion) ? t.CatalogVersion : request.CatalogVersion;
@@ -250,26 +179,18 @@ namespace PlayFab
 				if (price != request.Price) throw new Fail(PlayFabErrorCode.WrongPrice, "Wrong price");
 				if (me.VirtualCurrency[request.VirtualCurrency] < price) throw new Fail(PlayFabErrorCode.InsufficientFunds, "Insufficient funds");
 				me.VirtualCurrency[request.VirtualCurrency] -= (int)price;
-				var items = new List<ItemInstance> { Grant(me, item, request.VirtualCurrency, price, null) };
 				if (item.Bundle != null)
-				{
-					foreach (var id in item.Bundle.BundledItems ?? new List<string>())
-					{
-						var b = t.Catalog.FirstOrDefault(i => i.ItemId == id && i.CatalogVersion == version);
-						if (b != null) items.Add(Grant(me, b, request.VirtualCurrency, 0, items[0].ItemInstanceId));
-					}
 					foreach (var vc in item.Bundle.BundledVirtualCurrencies ?? new Dictionary<string, uint>())
 						me.VirtualCurrency[vc.Key] = (me.VirtualCurrency.TryGetValue(vc.Key, out int v) ? v : 0) + (int)vc.Value;
-				}
-				return new PurchaseItemResult { Items = items };
+				return new PurchaseItemResult();
 			});
 		}
 
 
 		public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
-				new GetUserInventoryResult { Inventory = new List<ItemInstance>(me.Inventory), VirtualCurrency = new Dictionary<string, int>(me.VirtualCurrency) });
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
+				new GetUserInventoryResult { VirtualCurrency = new Dictionary<string, int>(me.VirtualCurrency) });
 		}
 
 		static ModifyUserVirtualCurrencyResult Modify(Player me, string currency, int amount, bool add)
@@ -279,65 +200,63 @@ namespace PlayFab
 			if (!add && me.VirtualCurrency[currency] < amount) throw new Fail(PlayFabErrorCode.InsufficientFunds, "Insufficient funds");
 			var change = add ? amount : -amount;
 			me.VirtualCurrency[currency] += change;
-			return new ModifyUserVirtualCurrencyResult { PlayFabId = me.PlayFabId, VirtualCurrency = currency, BalanceChange = change, Balance = me.VirtualCurrency[currency] };
+			return new ModifyUserVirtualCurrencyResult { BalanceChange = change };
 		}
 
 		public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) => Modify(me, request.VirtualCurrency, request.Amount, true));
+			Call(resultCallback, errorCallback, true, true, (s, me) => Modify(me, request.VirtualCurrency, request.Amount, true));
 		}
 
 		public static void SubtractUserVirtualCurrency(SubtractUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) => Modify(me, request.VirtualCurrency, request.Amount, false));
+			Call(resultCallback, errorCallback, true, true, (s, me) => Modify(me, request.VirtualCurrency, request.Amount, false));
 		}
 
 		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
 				var name = request.DisplayName;
 				if (string.IsNullOrEmpty(name) || name.Length < 3 || name.Length > 25) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
 				if (s.Players.Values.Any(p => p != me && string.Equals(p.DisplayName, name, StringComparison.OrdinalIgnoreCase)))
 					throw new Fail(PlayFabErrorCode.NameNotAvailable, "Name not available");
 				me.DisplayName = name;
-				return new UpdateUserTitleDisplayNameResult { DisplayName = name };
+				return new UpdateUserTitleDisplayNameResult();
 			});
 		}
 
 		public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
 				new GetTitleDataResult { Data = LoadTitle().TitleData.Where(d => request.Keys == null || request.Keys.Contains(d.Key)).ToDictionary(d => d.Key, d => d.Value) });
 		}
 
 		public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
 			{
 				var p = string.IsNullOrEmpty(request.PlayFabId) ? me : Find(s, request.PlayFabId);
-				return new GetUserDataResult { Data = DataFor(p, request.Keys), DataVersion = p.DataVersion };
+				return new GetUserDataResult { Data = new Dictionary<string, UserDataRecord>(p.Data) };
 			});
 		}
 
 		public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
 				foreach (var d in request.Data ?? new Dictionary<string, string>())
 				{
 					if (d.Value == null) me.Data.Remove(d.Key);
-					else me.Data[d.Key] = new UserDataRecord { Value = d.Value, LastUpdated = DateTime.UtcNow };
+					else me.Data[d.Key] = new UserDataRecord { Value = d.Value };
 				}
-				foreach (var k in request.KeysToRemove ?? new List<string>()) me.Data.Remove(k);
-				me.DataVersion++;
-				return new UpdateUserDataResult { DataVersion = me.DataVersion };
+				return new UpdateUserDataResult();
 			});
 		}
 
 		public static void UpdateUserStatistics(UpdateUserStatisticsRequest request, Action<UpdateUserStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
 				foreach (var st in request.UserStatistics ?? new Dictionary<string, int>()) me.Statistics[st.Key] = st.Value;
 				return new UpdateUserStatisticsResult();
@@ -347,7 +266,7 @@ namespace PlayFab
 
 		public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) => new GetFriendsListResult
+			Call(resultCallback, errorCallback, true, false, (s, me) => new GetFriendsListResult
 			{
 				Friends = me.Friends.Where(s.Players.ContainsKey).Select(f => new FriendInfo { FriendPlayFabId = f, TitleDisplayName = s.Players[f].DisplayName }).ToList()
 			});
@@ -355,21 +274,20 @@ namespace PlayFab
 
 		public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
-				if (string.IsNullOrEmpty(request.FriendPlayFabId) && string.IsNullOrEmpty(request.FriendTitleDisplayName))
-					throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
-				var f = Find(s, request.FriendPlayFabId, request.FriendTitleDisplayName);
+				if (string.IsNullOrEmpty(request.FriendPlayFabId)) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
+				var f = Find(s, request.FriendPlayFabId);
 				if (f == me) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
 				if (me.Friends.Contains(f.PlayFabId)) throw new Fail(PlayFabErrorCode.UsersAlreadyFriends, "Users already friends");
 				me.Friends.Add(f.PlayFabId);
-				return new AddFriendResult { Created = true };
+				return new AddFriendResult();
 			});
 		}
 
 		public static void RemoveFriend(RemoveFriendRequest request, Action<RemoveFriendResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, true, (s, me) =>
+			Call(resultCallback, errorCallback, true, true, (s, me) =>
 			{
 				if (!me.Friends.Remove(request.FriendPlayFabId ?? "")) throw new Fail(PlayFabErrorCode.AccountNotFound, "Friend not found");
 				return new RemoveFriendResult();
@@ -378,14 +296,14 @@ namespace PlayFab
 
 		public static void GetFriendLeaderboard(GetFriendLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
 		{
-			Call(resultCallback, errorCallback, request, customData, true, false, (s, me) =>
+			Call(resultCallback, errorCallback, true, false, (s, me) =>
 			{
 				if (string.IsNullOrEmpty(request.StatisticName)) throw new Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
 				var board = new[] { me.PlayFabId }.Concat(me.Friends).Where(s.Players.ContainsKey).Select(id => s.Players[id])
 					.Where(p => p.Statistics.ContainsKey(request.StatisticName))
 					.OrderByDescending(p => p.Statistics[request.StatisticName]).ThenBy(p => p.PlayFabId, StringComparer.Ordinal)
 					.Select((p, n) => new PlayerLeaderboardEntry { PlayFabId = p.PlayFabId, DisplayName = p.DisplayName, StatValue = p.Statistics[request.StatisticName], Position = n })
-					.Skip(request.StartPosition).Take(request.MaxResultsCount ?? 100).ToList();
+					.Take(request.MaxResultsCount ?? 100).ToList();
 				return new GetLeaderboardResult { Leaderboard = board };
 			});
 		}

@@ -60,7 +60,7 @@ public class SkeletonAnimation : Spine.Unity.SkeletonRenderer
         skel = new Skeleton { boneNames = skeletonDataAsset != null ? skeletonDataAsset.bones : null };
         animState = new Spine.AnimationState();
         // Engine.Reset (between tests) clears OnFrame and the frame count: drop the old run's skeletons, hook again.
-        if (Time.frameCount != lastFrame && Time.frameCount != lastFrame + 1) running.Clear();
+        if (Time.frameCount != lastFrame && Time.frameCount != lastFrame + 1) { running.Clear(); lastFrame = Time.frameCount; }
         Engine.OnFrame -= Tick;
         Engine.OnFrame += Tick;
         if (!running.Contains(this)) running.Add(this);

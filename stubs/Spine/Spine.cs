@@ -10,10 +10,7 @@ namespace Spine
         public float worldX, worldY;
     }
 
-    public class Attachment
-    {
-        public string Name;
-    }
+    public class Attachment { }
 
     public class RegionAttachment : Attachment
     {
@@ -35,7 +32,7 @@ namespace Spine
             return b;
         }
 
-        public Attachment GetAttachment(string slotName, string attachmentName) { return new RegionAttachment { Name = attachmentName }; }
+        public Attachment GetAttachment(string slotName, string attachmentName) { return new RegionAttachment(); }
         public void SetAttachment(string slotName, string attachmentName) { }
         public void SetToSetupPose() { }
     }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
     public enum KeyCode { Escape = 27 }
 
@@ -50,7 +49,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index)
         {
             if (!Engine.tapNow || index != 0) throw new ArgumentException("Index out of bounds.");
-            return new Touch { fingerId = 0, position = centre, phase = TouchPhase.Began, tapCount = 1 };
+            return new Touch { fingerId = 0, position = centre, phase = TouchPhase.Began };
         }
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Engine.backNow;
     }

@@ -13,11 +13,10 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         Vector3 lp, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
-        public bool hasChanged = true;
 
-        public virtual Vector3 localPosition { get => lp; set { lp = value; hasChanged = true; } }
-        public Quaternion localRotation { get => lr; set { lr = value; hasChanged = true; } }
-        public Vector3 localScale { get => ls; set { ls = value; hasChanged = true; } }
+        public virtual Vector3 localPosition { get => lp; set => lp = value; }
+        public Quaternion localRotation { get => lr; set => lr = value; }
+        public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 position
         {
             get => parentT == null ? localPosition : parentT.TransformPoint(localPosition);
