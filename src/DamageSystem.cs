@@ -6,8 +6,8 @@ using System.Collections;
 
 /// <summary>
 /// Damage to the current enemy: the player's taps on the play field (with critical hits), the
-/// crew's DPS once a second and the auto-tap skill. It gives the enemy its hitpoints, runs the
-/// boss clock and kills the enemy when its hitpoints run out.
+/// crew's DPS once a second and the auto-tap skill; each tap makes the captain attack. It gives the
+/// enemy its hitpoints, runs the boss clock and kills the enemy when its hitpoints run out.
 /// </summary>
 public class DamageSystem : MonoBehaviour
 {

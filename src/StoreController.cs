@@ -185,7 +185,7 @@ public static class StoreController {
 				GameAnalytics.NewResourceEvent (GAResourceFlowType.Source, VC, result.BalanceChange, item.catalogItem.ItemClass, itemID);
 				BackEndManager.SendEventVirtualCurrencyModified ();
 				if (OnSuccessfulVirtualPurchase != null)
-				OnSuccessfulVirtualPurchase (itemID);
+					OnSuccessfulVirtualPurchase (itemID);
 			}, delegate (PlayFabError error) {
 				Debug.Log ("[StoreController] Giving the gems of " + itemID + " failed: " + error.ErrorMessage);
 				BuyConfirmation.ShowLoading (false);
