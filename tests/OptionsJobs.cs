@@ -140,15 +140,14 @@ public class OptionsJobs
         Start(saveB);
         Assert.Equal(System.Math.Round(dps * 1.1), GameController.dps);
         OpenFriends();
-        var row = Host.Find(Rows).GetComponentsInChildren<Text>().First(t => t.text == a).transform.parent.parent;
-        Assert.Equal(name, row.Find("Texts/UserName").GetComponent<Text>().text);
+        string row = Rows + "/Friend(Clone)#" + (Host.Find(Rows).GetComponentsInChildren<Text>().Where(t => t.name == "UserID").Select(t => t.text).ToList().IndexOf(a) + 1);
+        Assert.Equal(name, Text(row + "/Texts/UserName"));                                   // A's row of the two
         Assert.Equal(new[] { "1", "2" }, Host.Find(Rows).GetComponentsInChildren<Text>().Where(t => t.name == "Position").Select(t => t.text).OrderBy(t => t));
         Run("type " + M + "IdInputField " + a, "click " + M + "AddFriendButton", "wait 0.6");     // twice: already friends
         Assert.Equal("That player is already your friend.", Text(S + "InfoPopup/Canvas/Popup/InfoText"));
         Run("click " + S + "InfoPopup/Canvas/OkButton", "wait 0.5");
 
-        row.Find("RemoveButton").GetComponent<Button>().Press();     // the row's remove button (rows share one name)
-        Run("wait 1");
+        Run("click " + row + "/RemoveButton", "wait 1");
         Assert.Equal(name, Text(M + "RemoveFriendConfirmation/Popup/NameText"));
         Run("click " + M + "RemoveFriendConfirmation/Popup/YesButton", "wait 1");
         Assert.Equal(0, (int)FriendsArtifact.Level);

@@ -12,6 +12,7 @@ public class StoreJobs
     const string Shop = "Menu/UI/Bottom/Menu/ButtonCanvas/button3", Gems = "Menu/UI/Top/Canvas/Gems", Ok = "click BuyConfirmation/ConfirmationScreen/AcceptButton";
     const string Content = "StoreCanvas/InfoContainer/Store/StoreScroller/Content/", Ev = "StoreCanvas/InfoContainer/EventStore/";
     const string Prize = "click " + Ev + "OpenChestScreen/Content/ShowPrizeButton", Sunny = Ev + "SkinsAccordionElement/SkinsStoreScroller/Content/SkinItemContainer(Clone)/";
+    const string Oyster = Ev + "SkinsAccordionElement/SkinsStoreScroller/Content/SkinItemContainer(Clone)#2/";
 
     // As in a new process: the store's static events hold no handlers of earlier starts.
     static void Open(string save = null)
@@ -110,6 +111,8 @@ public class StoreJobs
     public void J14_ShipSkins()
     {
         var save = TutorialDone();
+        PlayerPrefs.SetInt("BlackOyster", 30);                                 // the second skin's pieces
+        PlayerPrefs.Save();
         Open(save);
         AppStore.PaidForTests = true;
         try { Run("click " + Content + "GemsButton2(Clone)", "wait 1"); } finally { AppStore.PaidForTests = false; }
@@ -132,17 +135,20 @@ public class StoreJobs
         Assert.Equal("Sunny_warehouse", Ship.bottomImage.sprite.name);
         Assert.Equal(dps + 20, TreasuresManager.DPSEffect);
 
-        Ship.skinsManager.SetNumPieces(SkinsManager.SKINS_ID.SUNNY_ID, 55);
-        Ship.skinsManager.UpdateSkinsInfo(SkinsManager.SKINS_ID.SUNNY_ID);
-        Run("click " + Sunny + "Buttons/LevelUp", "wait 0.1");
-        Assert.Equal(2, GlobalVariables.skinsDictionary[SkinsManager.SKINS_ID.SUNNY_ID].GetCurrentLevel());
-        Assert.Equal("5 / 100", Text(Sunny + "PiecesText"));
-        Assert.StartsWith("40% damage per second\n2% cargo", Text(Sunny + "Effects"));
+        Assert.Equal("Black Oyster", Text(Oyster + "Name"));
+        Run("click " + Oyster + "Buttons/LevelUp", "wait 0.1");
+        Assert.Equal(1, GlobalVariables.skinsDictionary[SkinsManager.SKINS_ID.BLACKOYSTER_ID].GetCurrentLevel());
+        Assert.Equal("5 / 30", Text(Oyster + "PiecesText"));
+        float crit = TreasuresManager.CriticProbabilityEffect;
+        Run("click " + Oyster + "Buttons/Equip", "wait 0.1");                  // Sunny's effects go, the Oyster's come
+        Assert.Equal(SkinsManager.SKINS_ID.BLACKOYSTER_ID, Ship.equippedSkinID);
+        Assert.Equal((dps, crit + 1), (TreasuresManager.DPSEffect, TreasuresManager.CriticProbabilityEffect));
+        Assert.Contains("Equip [button]", Run("show " + Sunny + "Buttons"));
         Run("quit");
 
         Open(save);                                                             // the equipped skin is kept
-        Assert.Equal(SkinsManager.SKINS_ID.SUNNY_ID, Ship.equippedSkinID);
-        Assert.Contains("Equipped", Run("show " + Sunny + "Buttons"));
+        Assert.Equal(SkinsManager.SKINS_ID.BLACKOYSTER_ID, Ship.equippedSkinID);
+        Assert.Contains("Equipped", Run("show " + Oyster + "Buttons"));
         Run("quit");
     }
 }
