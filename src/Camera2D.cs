@@ -80,12 +80,10 @@ public class Camera2D : MonoBehaviour
 		int num2 = this.height;
 		int num3 = Screen.width;
 		int num4 = Screen.height;
-		// Only a switch between the two landscape sides swaps the screen sizes and forces
-		// Screen.orientation to the configured one.
+		// Only a switch between the two landscape sides forces Screen.orientation to the
+		// configured one; both sides share the screen sizes, so these stay as read.
 		if (this.currentOrientation != this.orientation && ((this.currentOrientation == ScreenOrientation.LandscapeLeft && this.orientation == ScreenOrientation.LandscapeRight) || (this.currentOrientation == ScreenOrientation.LandscapeRight && this.orientation == ScreenOrientation.LandscapeLeft)))
 		{
-			num3 = Screen.height;
-			num4 = Screen.width;
 			Screen.orientation = this.orientation;
 			this.currentOrientation = this.orientation;
 		}
@@ -94,8 +92,8 @@ public class Camera2D : MonoBehaviour
 		switch (this.type)
 		{
 		case Camera2Doffset.none:
-			this._width = num * 10;
-			this._height = num2 * 10;
+			this._width = num;
+			this._height = num2;
 			this.offsetX = 0f;
 			this.offsetY = 0f;
 			break;

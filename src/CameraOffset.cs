@@ -17,14 +17,16 @@ public class CameraOffset : MonoBehaviour {
 
         pos = transform.position;
 
+        float valY = val;
+
         if (anchorX == AnchorPosX.right)
             val *= -1;
 
         if (anchorY == AnchorPosY.bottom)
-            val *= -1;
+            valY *= -1;
 
         pos.x += camera2D.offsetX * val;
-        pos.y += camera2D.offsetY * val;
+        pos.y += camera2D.offsetY * valY;
         
         transform.position = pos;
     }

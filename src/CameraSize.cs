@@ -15,16 +15,17 @@ public class CameraSize : MonoBehaviour
 	{
 		Vector3 vector = base.transform.position;
 		vector = base.transform.localScale;
-		// Both axes divide by the renderer's height: a 10-unit-tall sprite with offsetX 4 grows by
-		// 8/10+1=1.8.
-		vector.x = (this.camera2D.offsetX * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f) * vector.x;
-		vector.y = (this.camera2D.offsetY * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f) * vector.y;
+		// Each axis divides by the renderer's size on it, read before the scale grows: a
+		// 10-unit-wide sprite with offsetX 4 grows by 8/10+1=1.8.
+		Vector3 size = base.GetComponent<Renderer>().bounds.size;
+		vector.x = (this.camera2D.offsetX * 2f / size.x + 1f) * vector.x;
+		vector.y = (this.camera2D.offsetY * 2f / size.y + 1f) * vector.y;
 		base.transform.localScale = vector;
 		if (this.tiling && base.GetComponent<Renderer>() != null)
 		{
 			// This sets the shared material, so every renderer using it repeats its texture by
 			// these factors.
-			base.GetComponent<Renderer>().sharedMaterial.mainTextureScale = new Vector2(this.camera2D.offsetX * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f, this.camera2D.offsetY * 2f / base.GetComponent<Renderer>().bounds.size.y + 1f);
+			base.GetComponent<Renderer>().sharedMaterial.mainTextureScale = new Vector2(this.camera2D.offsetX * 2f / size.x + 1f, this.camera2D.offsetY * 2f / size.y + 1f);
 		}
 	}
 }

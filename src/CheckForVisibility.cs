@@ -117,11 +117,11 @@ public class CheckForVisibility : MonoBehaviour
     // Updates the items
     void UpdateVisibilityItems()
     {
-        // Each item's delegates are cleared first, then this handler is attached again to every
-        // item in the current list.
+        // This handler is detached from each item first, then attached again to every item in the
+        // current list; other instances keep theirs.
         for (var i = 0; i < Global.GlobalVariables.visibilityItems.Count; i ++)
         {
-            Global.GlobalVariables.visibilityItems[i].UnsuscribeFromAllDelegates();
+            Global.GlobalVariables.visibilityItems[i].OnVisibilityChanged -= ChangeVisibility;
         }
         for (var i = 0; i < Global.GlobalVariables.visibilityItems.Count; i ++)
         {
@@ -136,7 +136,7 @@ public class CheckForVisibility : MonoBehaviour
         {
             for (var i = 0; i < Global.GlobalVariables.visibilityItems.Count; i ++)
             {
-                Global.GlobalVariables.visibilityItems[i].UnsuscribeFromAllDelegates();
+                Global.GlobalVariables.visibilityItems[i].OnVisibilityChanged -= ChangeVisibility;
             }
         }
         Global.GlobalVariables.OnUpdateVisibilityItems -= UpdateVisibilityItems;

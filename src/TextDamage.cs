@@ -48,6 +48,8 @@ public class TextDamage : MonoBehaviour
 			damageText.color = critColor;
 			damageText.fontSize = 45;
 
+			// The 1 second rise started above stops, so only this one moves the text.
+			transform.DOKill();
 			transform.DOLocalMove(new Vector3(posX, 100), 2).SetEase(Ease.OutCubic);
 			// A zero duration sets alpha at once; the fade starts in SetAlphaToText.
 			damageText.CrossFadeAlpha(2, 0, false);

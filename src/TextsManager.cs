@@ -2,8 +2,8 @@
  * Shows floating damage numbers in battle using a FastPool of DamageText prefabs parented to
  * TextCanvas. Start loads the prefab, gets its pool and prewarms 50 clones off-screen.
  * InstantiateText takes a clone, writes the formatted damage, sets outline colour and icon by hit
- * type, tweens it 200 units up with random sideways drift, and a coroutine starts the fade after
- * 0.1s.
+ * type, tweens it 200 units up with random sideways drift, hands it back to the pool when the tween
+ * ends, and a coroutine starts the fade after 0.1s.
  */
 using UnityEngine;
 using System.Collections;
@@ -111,7 +111,11 @@ public class TextsManager : MonoBehaviour
 		float x = Random.Range (_position.x - 100, _position.x + 100); 
 		
 		textClone.transform.DOLocalMove (new Vector3 (x,
-		                                              _position.y + 200, 0), 1).SetEase (Ease.OutCubic);
+		                                              _position.y + 200, 0), 1).SetEase (Ease.OutCubic).OnComplete (
+		delegate ()
+		{
+			fastPool.FastDestroy (textClone);
+		});
 		
 		StartCoroutine (SetAlphaToText (textToInstantiate, textIcon));
 	}

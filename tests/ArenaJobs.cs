@@ -80,6 +80,8 @@ public class ArenaJobs
             for (int m = 0; m < count; m++) { added += Host.Find(minion).GetComponent<S_Minion>().Time; Clicks(minion + "/Canvas/ActiveArea", taps); Run("wait 0.1"); }
             Run("wait 3");
         }
+        // each hit's number goes back to the pool once it has risen: only the 50 prewarmed stay out
+        Assert.Equal(50, Host.Find("Game/TextCanvas").GetComponentsInChildren<UnityEngine.UI.Text>().Count(t => t.name == "DamageText(Clone)"));
         Assert.Equal("Final round", Text(Pause + "Title1"));
         Assert.Equal(added, Clock.Time, 1);                             // each kill adds its time left
         Run("click " + Pause + "ContinueButton", "wait 2.5");
