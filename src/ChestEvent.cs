@@ -176,6 +176,11 @@ public class ChestEvent : MonoBehaviour, IReseteable {
 
                 cm.CreateCoin(coinVideoValue, pos, "chest");
             }
+
+            if (OnChestPickedUp != null)
+            {
+                OnChestPickedUp();
+            }
         }
         else if (chestType == CHEST_TYPE.GEMS)
         {

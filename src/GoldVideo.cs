@@ -158,10 +158,14 @@ public class GoldVideo : MonoBehaviour, IData {
 
     private void SetUpButtonAnimation()
     {
-        skelAnim.state.Complete += (a, b, c) => {
-            skelAnim.skeleton.SetToSetupPose();
-            Animate();
-        };
+        skelAnim.state.Complete -= OnButtonAnimationComplete;
+        skelAnim.state.Complete += OnButtonAnimationComplete;
+    }
+
+    private void OnButtonAnimationComplete(Spine.AnimationState state, int trackIndex, int loopCount)
+    {
+        skelAnim.skeleton.SetToSetupPose();
+        Animate();
     }
 
     void Animate()

@@ -139,6 +139,9 @@ public class Menu : MonoBehaviour, IReseteable {
         crewCanvas.transform.localPosition = new Vector3(crewCanvas.transform.localPosition.x, 300f, crewCanvas.transform.localPosition.z);
         artifactsCanvas.transform.localPosition = new Vector3(artifactsCanvas.transform.localPosition.x, 300f, artifactsCanvas.transform.localPosition.z);
         damageLayer.transform.localPosition = new Vector3(0, damageLayer.transform.localPosition.y, damageLayer.transform.localPosition.z);
+        for (int i = 0; i < 4; i++) {
+            buttons[i].gameObject.GetComponent<Image>().sprite = normalImages[i];
+        }
     }
 
     public void Reset()

@@ -84,6 +84,8 @@ public class ShareID : MonoBehaviour
     {
         if (!isSharingScreenShowing)
         {
+            backgroundImage.DOKill();
+            shareContainerGO.transform.DOKill();
             shareScreenGO.SetActive(true);
 
             backgroundImage.DOFade(0, 0);
@@ -106,7 +108,8 @@ public class ShareID : MonoBehaviour
 
             yield return new WaitForSeconds(0.5f);
 
-            shareScreenGO.SetActive(false);
+            if (!isSharingScreenShowing)
+                shareScreenGO.SetActive(false);
         }
     }
 

@@ -318,6 +318,8 @@ public class SocialScreen : MonoBehaviour {
     /// </summary>
     private void OnUserStatisticsUpdateSuccess(UpdateUserStatisticsResult result)
     {
+        friendlistPopulated = false;                //Wait for both new lists before rebuilding the scrollview
+        leaderboardlistPopulated = false;
         GetFriendsLeaderboard();
         GetFriendList();
     }

@@ -128,6 +128,7 @@ public class TutorialManager : MonoBehaviour {
         //CAPTAIN
         if( GlobalVariables.GetTutorialCompleted( 0 ) && !GlobalVariables.GetTutorialCompleted( 1 ) ) {
             MoveCursor( new Vector3( 50, 280, 0 ) );
+            Enemy.tutorialKillEnemy -= LaunchTutorial;
             Enemy.tutorialKillEnemy += LaunchTutorial;
         }
 
@@ -165,6 +166,7 @@ public class TutorialManager : MonoBehaviour {
 
         //FIRST FAME
         if( !GlobalVariables.GetTutorialCompleted( 9 ) ) {
+            Enemy.tutorialFirstFame -= LaunchTutorial;
             Enemy.tutorialFirstFame += LaunchTutorial;
         }
 
@@ -472,6 +474,7 @@ public class TutorialManager : MonoBehaviour {
                     ResetHandPosition();
                     LoadTutorialText( 25 );
                     GlobalVariables.SetTutorialAsCompleted( 9, true );
+                    ResetButton.tutorialReset -= LaunchTutorial;
                     ResetButton.tutorialReset += LaunchTutorial;
                     GameAnalyticsSDK.GameAnalytics.NewDesignEvent( "Tutorial:Progress:Level_100" );
                     PlayerPrefs.SetInt( "TUTORIAL_STATUS_9", Convert.ToInt32( GlobalVariables.GetTutorialCompleted( 9 ) ) );

@@ -49,6 +49,10 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 		activateButton.onClick.AddListener(() => { CheckButtonTouch(); });
 	}
 
+	void OnDestroy() {
+		Wheel.OnDestroyEvent -= DestroySpinningWheel;
+	}
+
 	#region Manipulacion_Cajas
 	// Cuando el jugador toca el boton comprobar que tiene cinco cajas. De ser asi activar el sistema de ruletas.
 	private void CheckButtonTouch() {
@@ -185,6 +189,8 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 	public void Reset() {
 		currentBoxes = 0;
 		for(int i = 0; i < 5; i++) { 
+			boxes[i].transform.FindChild("box_halo").gameObject.SetActive(false);
+			boxes[i].GetComponent<Animation>().Stop();
 			boxes[i].SetActive(false);
 		}
 	}
