@@ -102,7 +102,6 @@ public class S_CaptainAnimation : MonoBehaviour {
 				                                    AudioManager.instance.s_tap3,
 				                                    AudioManager.instance.s_tap4);
 				AddTap ();
-				ChangeAttackAnim ();
 				Touch t = Input.GetTouch (i);
 				Vector3 mousePosition = new Vector3 (t.position.x, t.position.y, 2);
 				slashAnim.gameObject.transform.position = Camera.main.ScreenToWorldPoint (mousePosition);
@@ -125,7 +124,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 				} else if (attackNumber == 5) {
 					skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 				}
-				if (attackNumber <= 5) {
+				if (attackNumber < 5) {
 					attackNumber++;
 				} else {
 					attackNumber = 1;
@@ -165,7 +164,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 			} else if (attackNumber == 5) {
 				skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 			}
-			if (attackNumber <= 5) {
+			if (attackNumber < 5) {
 				attackNumber++;
 			} else {
 				attackNumber = 1;
@@ -192,7 +191,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 		} else if (attackNumber == 5) {
 			skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 		}
-		if (attackNumber <= 5) {
+		if (attackNumber < 5) {
 			attackNumber++;
 		} else {
 			attackNumber = 1; 
@@ -205,7 +204,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 	}
 
 	private void CountTaps() {     
-		for(int i = 0; i < taps.Count; i++) {
+		for(int i = taps.Count - 1; i >= 0; i--) {
 			if (taps[i] <= Time.timeSinceLevelLoad - 0.5f) {        
 				taps.RemoveAt (i);
 			}

@@ -492,6 +492,7 @@ public class S_Controller : MonoBehaviour {
 		twitterButton.interactable = true;
 		facebookButton.interactable = true;
 		
+		SetBossStatus ();
 		AddEventPoints ((int)(float)eventPoints);
 	}
 
@@ -596,12 +597,12 @@ public class S_Controller : MonoBehaviour {
 
 	private void GetInfoFailed (PlayFab.PlayFabError error) {
 		replayButton.interactable = true;
+		BuyConfirmation.ShowLoading (false);
 		replayButton.transform.DOShakeScale (0.6f, 0.5f, 10, 90f, true);
 	}
 
 	private void SubtractVC (PlayFab.ClientModels.GetUserCombinedInfoResult result) {
 		if (result.VirtualCurrency[StoreController.VC] >= this.gemsCost) {
-			BuyConfirmation.ShowLoading (false);
 			PlayFab.PlayFabClientAPI.SubtractUserVirtualCurrency (new PlayFab.ClientModels.SubtractUserVirtualCurrencyRequest {
 				Amount = this.gemsCost,
 				VirtualCurrency = StoreController.VC
@@ -609,7 +610,6 @@ public class S_Controller : MonoBehaviour {
 				OnSubstractedVirtualCurrency,
 				OnSubstractionFailed
 			);
-			replayButton.interactable = true;
 		} else {
 			replayButton.interactable = true;
 			BuyConfirmation.ShowLoading (false);
@@ -618,6 +618,7 @@ public class S_Controller : MonoBehaviour {
 	}
 
 	private void OnSubstractionFailed (PlayFab.PlayFabError error) {
+		replayButton.interactable = true;
 		BuyConfirmation.ShowLoading (false);
 	}
 

@@ -285,7 +285,7 @@ public class S_TavernController : MonoBehaviour, IData
 		bigWantedPoster.transform.parent.FindChild ("Background").GetComponent <Image> ().DOFade (0, 0.5f);
 
 
-		// Status 0 and 1 send the buttons back to the back button's y and the warning text to x
+		// Status 0, 1 and 2 send the buttons back to the back button's y and the warning text to x
 		// -1000, undoing ShowBossPoster.
 		if (bossesStatus[BossID] == 0)
 		{
@@ -300,7 +300,7 @@ public class S_TavernController : MonoBehaviour, IData
 		
 		else if (bossesStatus[BossID] == 2)
 		{
-			fightButton.transform.DOLocalMoveY (-480, 0.2f).SetEase (Ease.InOutCubic);
+			fightButton.transform.DOLocalMoveY (backButton.transform.localPosition.y, 0.2f).SetEase (Ease.InOutCubic);
 		}
 		// Waits as long as the 0.5s shrink and fade, so the screen is only deactivated after they
 		// finish.
@@ -369,11 +369,13 @@ public class S_TavernController : MonoBehaviour, IData
 	}
 
 	/// <summary>
-	/// Same recovery as the offline case: the button becomes usable again and shakes.
+	/// Same recovery as the offline case: the button becomes usable again and shakes, and the
+	/// overlay shown for the request is hidden.
 	/// </summary>
 	private void GetInfoFailed(PlayFabError error)
 	{
 		gemsButton.interactable = true;
+		BuyConfirmation.ShowLoading (false);
 		gemsButton.transform.DOShakeScale(0.6f, 0.5f, 10, 90, true);
 
 	}
@@ -387,9 +389,8 @@ public class S_TavernController : MonoBehaviour, IData
 		// subtraction, while a balance of 20 only shakes the button.
 		if (result.VirtualCurrency[StoreController.VC] >= gemsCost)
 		{
-			// The overlay is hidden while the subtraction is in flight; Fight shows it again on
-			// success.
-			BuyConfirmation.ShowLoading (false);
+			// The overlay and the disabled button stay while the subtraction is in flight;
+			// OnSubstractionFailed restores both, Fight leaves the tavern on success.
 			PlayFabClientAPI.SubtractUserVirtualCurrency(
 				new SubtractUserVirtualCurrencyRequest()
 				{
@@ -399,8 +400,6 @@ public class S_TavernController : MonoBehaviour, IData
 				result2 => OnSubstractedVirtualCurrency(result2),
 				error => OnSubstractionFailed(error)
 				);
-			
-			gemsButton.interactable = true;
 		}
 		
 		else
@@ -414,7 +413,7 @@ public class S_TavernController : MonoBehaviour, IData
 	// If the vc couldn´t be subtracted, don´t do anything
 	private void OnSubstractionFailed(PlayFabError error)
 	{
-		// The button was already re-enabled in SubtractVC, so only the overlay needs hiding.
+		gemsButton.interactable = true;
 		BuyConfirmation.ShowLoading (false);
 	}
 
@@ -459,11 +458,12 @@ public class S_TavernController : MonoBehaviour, IData
 
 	/// <summary>
 	/// The dictionary and sprite array are static, so clearing them here releases the atlas sprites
-	/// for Resources.UnloadUnusedAssets.
+	/// for Resources.UnloadUnusedAssets; the static poster event lets go of this tavern.
 	/// </summary>
 	public void OnDestroy () 
 	{
 		posterDictionary.Clear ();
 		posterSprites = null;
+		S_WantedPoster.OnPosterDataSet -= PosterInitialized;
 	}
 }

@@ -114,7 +114,7 @@ public class S_WantedPoster : MonoBehaviour
 		textDeadOrAlive.text = LM.GetText(Global.GlobalConstants.T_TAVERN, 0);
 		textName.text = LM.GetText(Global.GlobalConstants.T_SHICHIBUKAI_NAMES, id);
 		textSurname.text = LM.GetText(Global.GlobalConstants.T_SHICHIBUKAI_SURNAMES, id);
-		textReward.text = "200";
+		textReward.text = Global.GlobalVariables.bossEventPointsReward.ToString ();
 		
 		cross = gameObject.transform.FindChild ("Cross").gameObject;
 		// The cross is always hidden on the enlarged copy.

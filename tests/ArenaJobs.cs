@@ -36,6 +36,7 @@ public class ArenaJobs
     static void Until(Func<bool> done) { for (int i = 0; i < 400 && !done(); i++) Run("wait 0.1"); Assert.True(done()); }
     static int Scene => SceneManager.GetActiveScene().buildIndex;
     static TimerController Clock => Host.Find("Game").GetComponent<TimerController>();
+    static bool Loading => UnityEngine.Object.FindObjectOfType<BuyConfirmation>().loadingScreen.activeSelf;
 
     [Fact]
     public void J20_Tavern()
@@ -64,12 +65,11 @@ public class ArenaJobs
         Run("quit");
     }
 
-    [Fact]
-    public void J21_ArenaWin()
+    // Boss 0 fought from the tavern (with the network off in the arena when not online) and beaten, up to its tally.
+    static (float left, float max) Win(bool online)
     {
-        Begin(30);
         Tavern(); Select(0);
-        Run("click " + Big + "ButtonFight", "wait 3");
+        Run("click " + Big + "ButtonFight", "wait 3", online ? "" : "net off");
         Assert.Equal("Round 1", Text(Pause + "Title1"));
         double dpt = GameController.dpt;
         float added = 0;
@@ -105,6 +105,14 @@ public class ArenaJobs
         Run("wait 5.5");
         Assert.Equal("Tachar", Host.Find("Game/UICanvas/WantedPoster_Final/Cross").GetComponent<SkeletonAnimation>().AnimationName);
         Run("wait 4");
+        return (left, max);
+    }
+
+    [Fact]
+    public void J21_ArenaWin()
+    {
+        Begin(30);
+        var (left, max) = Win(true);
         Assert.Equal("Bruno defeated!", Text(Pause + "Title1"));
         int bonus = (int)Math.Floor(left / max * 10);
         Assert.Equal(new[] { max.ToString("F01"), (max - left).ToString("F01"), "100", bonus.ToString(), (200 + bonus).ToString() },
@@ -124,6 +132,17 @@ public class ArenaJobs
     }
 
     [Fact]
+    public void J21_ArenaWinOffline()
+    {
+        Begin(30);
+        Win(false);                                                     // no points without a connection, yet the boss is beaten
+        Run("click " + Pause + "ContinueButton", "wait 3", "net on", "wait 1");
+        Tavern();
+        Assert.True(Host.Find(Posters + "0/Cross").activeSelf);
+        Run("quit");
+    }
+
+    [Fact]
     public void LossReplayAndGems()
     {
         Begin(30);
@@ -133,22 +152,26 @@ public class ArenaJobs
         Run("click " + Pause + "ContinueButton", "wait 17", "click " + Pause + "ContinueButton", "wait 5");
         Assert.Equal("Time is up", Text(Pause + "Title1"));
         Assert.Equal(1, S_TavernController.BossesStatus[0]);
-        Run("click " + Pause + "ReplayButton", "wait 3");               // a replay costs gems
+        Run("net off", "click " + Pause + "ReplayButton", "net on");    // the balance request fails: the overlay goes
+        Assert.False(Loading);
+        Run("click " + Pause + "ReplayButton", "click " + Pause + "ReplayButton", "wait 3");   // a replay costs gems, once
         Assert.Equal(90, Balance(StoreController.VC));
         Assert.Equal("Round 1", Text(Pause + "Title1"));
         Run("click ChangeScene/Button", "wait 3");
 
         Tavern(); Select(0);                                            // lost: fight again for gems only
         Assert.Equal("10", Text(Big + "ButtonFightWithGems/Text"));
+        Run("net off", "click " + Big + "ButtonFightWithGems", "net on");
+        Assert.False(Loading);
         PlayFabClientAPI.SubtractUserVirtualCurrency(new SubtractUserVirtualCurrencyRequest { Amount = 85, VirtualCurrency = StoreController.VC }, r => { }, e => { });
         Run("click " + Big + "ButtonFightWithGems", "wait 1");          // too few gems: stays, the button shakes
         Assert.Equal(0, Scene);
         Assert.Equal(5, Balance(StoreController.VC));
         Assert.True(Host.Find(Big + "ButtonFightWithGems").GetComponent<UnityEngine.UI.Button>().interactable);
-        PlayFabClientAPI.AddUserVirtualCurrency(new AddUserVirtualCurrencyRequest { Amount = 5, VirtualCurrency = StoreController.VC }, r => { }, e => { });
-        Run("click " + Big + "ButtonFightWithGems", "wait 1");
+        PlayFabClientAPI.AddUserVirtualCurrency(new AddUserVirtualCurrencyRequest { Amount = 15, VirtualCurrency = StoreController.VC }, r => { }, e => { });
+        Run("click " + Big + "ButtonFightWithGems", "click " + Big + "ButtonFightWithGems", "wait 1");   // paid once
         Assert.Equal(1, Scene);
-        Assert.Equal(0, Balance(StoreController.VC));
+        Assert.Equal(10, Balance(StoreController.VC));
         Run("quit");
     }
 }
