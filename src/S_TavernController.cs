@@ -410,7 +410,7 @@ public class S_TavernController : MonoBehaviour, IData
 		}
 	}
 
-	// If the vc couldn´t be subtracted, don´t do anything
+	// If the vc couldn´t be subtracted, let the user try again
 	private void OnSubstractionFailed(PlayFabError error)
 	{
 		gemsButton.interactable = true;
