@@ -221,7 +221,7 @@ public class ArtifactsManager : MonoBehaviour, IData {
 		SetButtonsInteractable (false,true);
 		// IDsAvailables now holds only the unowned ids that are not on display. If they would not
 		// fill every slot, rerolling is blocked.
-		if(IDsAvailables.Count <= placeholders.Length)
+		if(IDsAvailables.Count < placeholders.Length)
 		{
 			rerollButton.interactable = false;
 		}
@@ -350,6 +350,7 @@ public class ArtifactsManager : MonoBehaviour, IData {
 						// instead of sharing the loop variable.
 						int currentId = IDsShown [j];
 						placeholders [j].GetComponent<Image> ().sprite = sprite;
+						placeholders [j].transform.parent.GetComponentInParent<Button> ().onClick.RemoveAllListeners();
 						placeholders [j].transform.parent.GetComponentInParent<Button> ().onClick.AddListener (() => OnArtifactSelected(currentId)  );
 						obtained = true;
 						break;
@@ -654,14 +655,16 @@ public class ArtifactsManager : MonoBehaviour, IData {
 			int numPlaceholders = placeholders.Length;
 			bool canShow;
 			bool alreadyPersisted; 
+			IDsShown.Clear ();
 			for (int j = 0; j < numPersisted; j++) {
 				alreadyPersisted = false;
-				// For each saved slot, a saved id that is still unowned is kept in the offer.
-				// Otherwise random unowned ids are drawn instead.
+				// For each saved slot, a saved id that is still unowned and not yet shown is kept in
+				// the offer. Otherwise one random such id is drawn instead.
 				int currentPersistedID = PlayerPrefs.HasKey (GlobalConstants.ARTIFACT_PLACEHOLDER_ + j) ? PlayerPrefs.GetInt (GlobalConstants.ARTIFACT_PLACEHOLDER_ + j) : ObscuredPrefs.GetInt (GlobalConstants.ARTIFACT_PLACEHOLDER_ + j);
+				IDsAvailables.Clear ();
 				for (int i = 0; i < totalNumArtifacts; i++) 
 				{
-					canShow = true;
+					canShow = !IDsShown.Contains (i);
 					for (int k = 0; k < IDsOwned.Count; k++)
 					{
 						if (IDsOwned [k] == i)
@@ -688,7 +691,7 @@ public class ArtifactsManager : MonoBehaviour, IData {
 						numPlaceholders = IDsAvailables.Count;
 						rerollButton.interactable = false;
 					}
-					for(int i = 0; i < numPlaceholders;i++)
+					if (IDsAvailables.Count > 0)
 					{
 						int rand = Random.Range (0,IDsAvailables.Count);			
 						IDsShown.Insert (IDsShown.Count, IDsAvailables [rand]);

@@ -239,11 +239,9 @@ public class DataManager : MonoBehaviour
 					numArtifacts ++;
 				}
 				else
-				{
-					PlayerPrefs.SetInt(Global.GlobalConstants.NUM_ARTIFACTS, numArtifacts);
 					break;
-				}
 			}
+			PlayerPrefs.SetInt(Global.GlobalConstants.NUM_ARTIFACTS, numArtifacts);
 			#endregion
 			
 			#region Loading Treasures
@@ -365,13 +363,16 @@ public class DataManager : MonoBehaviour
 				IData temp = DataObjects[i];
 				DataObjects.Remove(temp);
 				DataObjects.Add(temp);
+				i--;
+				count--;
 			}
-
-			if(DataObjects[i].ToString() == "MissionsManager (MissionManager)")
+			else if(DataObjects[i].ToString() == "MissionsManager (MissionManager)")
 			{
 				IData temp = DataObjects[i];
 				DataObjects.Remove(temp);
 				DataObjects.Add(temp);
+				i--;
+				count--;
 			}
 		}
 	}
@@ -426,6 +427,8 @@ public class DataManager : MonoBehaviour
                 IReseteable temp = ReseteableObjects[i];
                 ReseteableObjects.Remove(temp);
                 ReseteableObjects.Add(temp);
+                i--;
+                count--;
             }
 		}
     }

@@ -460,7 +460,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		public static float GoldEnemyChanceArtifactEffect {
 			set {
 				goldEnemyChanceArtifactEffect = value;
-				mimicChance = 3;
+				mimicChance = 2;
 				mimicChance += mimicChance * goldEnemyChanceArtifactEffect / 100;
 			}
 		}
@@ -692,7 +692,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 				if (ObscuredPrefs.HasKey (GlobalConstants.LAST_COMPARED_TIME)) {
 					TimeSpan lastTimeDiff = GlobalMethods.CalculateTimeDifference (curTime, GlobalMethods.ConvertKeyToDateTime (ObscuredPrefs.GetString (GlobalConstants.LAST_COMPARED_TIME)));
 
-					if (lastTimeDiff.Seconds < 0) {
+					if (lastTimeDiff.TotalSeconds < 0) {
 						Debug.Log ("[DataManager] Ha intentado hacer trampa, adelantando el reloj");
 						money -= Convert.ToDouble (ObscuredPrefs.GetString (GlobalConstants.LAST_GIVEN_GOLD));
 						ObscuredPrefs.SetString (GlobalConstants.LAST_COMPARED_TIME, GlobalMethods.GetCurrentTime ().ToBinary ().ToString ());

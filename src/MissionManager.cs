@@ -160,6 +160,7 @@ public class MissionManager : MonoBehaviour, IData, IReseteable {
 	{
 		Mission.OnMissionCompleted -= CompleteMission;
 		DataManager.DataObjects.Remove(this);
+		DataManager.ReseteableObjects.Remove(this);
 	}
 
 	/// <summary>

@@ -196,6 +196,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                 break;
         }
 
+        activationButton.onClick.RemoveAllListeners();
         activationButton.onClick.AddListener(delegate
         {
             ActivateSkill();
@@ -950,6 +951,8 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
         fillImage.fillAmount = 1;
 
         bool prefExists = false;
+        // A second load (cloud data) finds cost and effects already raised to the level it read before
+        int loadedLevel = level;
 
         switch (skillType)
         {
@@ -967,7 +970,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
 
                     // Cost logic
-                    cost = cost * Math.Pow(200, level);
+                    cost = cost * Math.Pow(200, level - loadedLevel);
                     
                     // TPS logic
                     if (level == 0)
@@ -976,6 +979,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
                     else
                     {
+                        tps = initial_skill_0;
                         for (int i = 1; i < level; i++)
                         {
                             tps = Mathf.RoundToInt(tps + 1);
@@ -999,7 +1003,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
 
                     // Cost logic
-                    cost = cost * Math.Pow(180, level);
+                    cost = cost * Math.Pow(180, level - loadedLevel);
                     
                     // Critical chance logic
                     if (level == 0)
@@ -1008,9 +1012,10 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
                     else
                     {
+                        criticalChance = initial_skill_2;
                         for (int i = 1; i < level; i++)
                         {
-                            criticalChance = Mathf.RoundToInt(criticalChance + 3);
+                            criticalChance = Mathf.RoundToInt(criticalChance + upgrade_skill_2);
                         }
                     }
 
@@ -1031,7 +1036,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
 
                     // Cost logic
-                    cost = cost * Math.Pow(170, level);
+                    cost = cost * Math.Pow(170, level - loadedLevel);
                     
                     // Critical damage logic
                     if (level == 0)
@@ -1040,6 +1045,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
                     else
                     {
+                        criticalDamage = initial_skill_3;
                         for (int i = 1; i < level; i++)
                         {
                             criticalDamage = Mathf.RoundToInt(criticalDamage + 2);
@@ -1063,7 +1069,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
 
                     // Cost logic
-                    cost = cost * Math.Pow(190, level);
+                    cost = cost * Math.Pow(190, level - loadedLevel);
 
                     // DPS logic
                     if (level == 0)
@@ -1072,10 +1078,11 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
                     else
                     {
+                        dpsMultiplier = initial_skill_1;
                         for (int i = 1; i < level; i++)
                         {
 
-                            dpsMultiplier = Mathf.RoundToInt(dpsMultiplier + 20);
+                            dpsMultiplier = Mathf.RoundToInt(dpsMultiplier + upgrade_skill_1);
                         }
                     }
 
@@ -1096,7 +1103,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
 
                     // Cost logic
-                    cost = cost * Math.Pow(160, level);
+                    cost = cost * Math.Pow(160, level - loadedLevel);
 
                     // Tap damage logic
                     if (level == 0)
@@ -1105,9 +1112,10 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                     }
                     else
                     {
+                        tapDamage = initial_skill_4;
                         for (int i = 1; i < level; i++)
                         {
-                            tapDamage = Mathf.RoundToInt(tapDamage + 20);
+                            tapDamage = Mathf.RoundToInt(tapDamage + upgrade_skill_4);
                         }
                     }
 

@@ -73,7 +73,7 @@ public class TreasureItem : IData
                             // Enum.Parse matches the type attribute against the enum's member
                             // names and throws ArgumentException when no member has that name.
                             effectType.Add((TreasuresManager.EFFECTS)(int)Enum.Parse(typeof(TreasuresManager.EFFECTS), ex.Attributes["type"].Value));
-                            effectQuantity.Add(float.Parse(ex.Attributes["quantity"].Value));
+                            effectQuantity.Add(float.Parse(ex.Attributes["quantity"].Value, System.Globalization.CultureInfo.InvariantCulture));
                             effectDescription.Add(ex.Attributes["description"].Value);
                         }
                         break;

@@ -254,6 +254,7 @@ public class TreasureSubstitution : MonoBehaviour
 	{
 		if (InventoryManager.isSlotBoughtFromSubstitutionScreen) {
 			InventoryManager.OnSlotBought -= OnSlotSuccesfullyBought;
+			InventoryManager.OnBuySlotFailed -= OnSlotFailed;
 			InventoryManager.isSlotBoughtFromSubstitutionScreen = false;
 			GlobalVariables.treasureCanvasGO.GetComponent<TreasuresManager>().AddTreasureToInventory ();
 			buySlotPriceText.text = StoreController.slotItems[InventoryManager.GetSlotIDName (0)].VirtualCurrencyPrices[StoreController.VC].ToString ();

@@ -71,6 +71,8 @@ public class UseCloudScript : MonoBehaviour {
 		},
 		                                   error => {
 											Debug.Log("[CS GetDate] Failed to retrieve Cloud Script URL");
+											if (onDataFailed != null)
+												onDataFailed();
 		});
 	}
 }

@@ -1,6 +1,7 @@
 // J2 (tap combat, levels, bosses, worlds), J3 (captain, buy amounts), J4 (crew), J5 (active skills), through the
 // host's own scene code, and the rules they rest on.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Play;
@@ -172,8 +173,19 @@ public class CombatJobs
         Assert.Equal(new[] { 3.0, 1.0 }, hits);                             // a crit deals 3 times the DPT
 
         GameController.AddMoney(15e9);
-        Run("click " + Skill + "3/BuyButton", "quit");
-        Start(save);                                                       // the crit damage skill after a restart
+        Run("click " + Skill + "3/BuyButton");
+        GameController.AddMoney(1e20);
+        foreach (int i in new[] { 1, 2, 4 }) Run("click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton");
+        var status = new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")).ToArray();
+        Assert.Equal(new[] { "+100%", "+24%", "+100%" }, status.Select(t => t.Split(' ')[0]));   // 50 + 25 + 25, 20 + 2 + 2
+        Run("quit");
+        Start(save);                                                       // the skills after a restart, as bought
+        Assert.Equal(status, new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")));
+        string cost = Text(Skill + "1/BuyButton/coste");
+        Run("click " + Top + "OptionsButton", "wait 0.2", "click OptionsWindow(Clone)/InfoContainer/CloudUploadButton", "wait 0.1",
+            "click CloudSync(Clone)/Window/CloseButton", "click OptionsWindow(Clone)/InfoContainer/CloudDownloadButton", "wait 0.1");
+        Assert.Equal(status, new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")));   // loaded again from the cloud: alike
+        Assert.Equal(cost, Text(Skill + "1/BuyButton/coste"));
         Run("click " + Sc + "SkillActivationButtons/Skill3Button", "wait 1");
         Assert.Equal(8f, GameController.GetCriticalDamage());
         Run("quit");

@@ -87,6 +87,23 @@ public class OptionsJobs
     }
 
     [Fact]
+    public void J15_CloudDownloadKeepsEveryArtifact()
+    {
+        const string Merchant = "ArtifactsMerchant/";
+        Start(TutorialDone());
+        GameController.AddObtainedFame(1000000000);
+        Run("click Menu/UI/Bottom/Menu/Layers/Canvas Artifacts/layer 0/ScrollView/Content/ArtifactsButton", "wait 0.5");
+        for (int i = 0; i < ArtifactsManager.NUM_TOTAL_ARTIFACTS; i++) Run("click " + Merchant + "Slots/Slot 0", "click " + Merchant + "BuyButton", "wait 4");
+        Assert.Equal(ArtifactsManager.NUM_TOTAL_ARTIFACTS, InventoryManager.allArtifacts.Count);
+        Run("click " + Merchant + "CloseButton");
+        OpenOptions();
+        Run("click " + I + "CloudUploadButton", "wait 0.1", "click CloudSync(Clone)/Window/CloseButton", "click " + I + "CloudDownloadButton", "wait 0.1");
+        Assert.Equal("Your game was loaded from the cloud.", Text("CloudSync(Clone)/Window/InfoText"));
+        Assert.Equal(ArtifactsManager.NUM_TOTAL_ARTIFACTS, InventoryManager.allArtifacts.Count);
+        Run("quit");
+    }
+
+    [Fact]
     public void J16_LoginNameFriendsAndShare()
     {
         var saveA = TutorialDone();

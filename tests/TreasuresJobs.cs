@@ -74,6 +74,22 @@ public class TreasuresJobs
         Run("quit");
     }
 
+    [Fact]
+    public void J10_SavedTreasureReadsAlikeInEveryLocale()
+    {
+        var save = TutorialDone();
+        PlayerPrefs.SetInt(GlobalConstants.NUM_TREASURES, 1);
+        PlayerPrefs.SetString(GlobalConstants.TRS_ID + 0, "<treasure><name>Old Compass</name><type>Common</type><color>#ffffff</color><expression>%</expression>" +
+            "<frameimage>frame_common</frameimage><treasureimage>treasure_0</treasureimage><effects><effect type=\"GOLD_QUANTITY\" quantity=\"1.5\" description=\"gold\" /></effects></treasure>");
+        PlayerPrefs.Save();
+        var was = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a comma for decimals
+        try { Begin(save); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = was; }
+        Assert.Equal(1.5f, Assert.Single(InventoryManager.allTreasures).effectQuantity[0]);
+        Run("quit");
+    }
+
     static long Fame() => GameController.GetObtainedFame();
 
     [Fact]
@@ -127,6 +143,34 @@ public class TreasuresJobs
         Assert.Equal(7, Fame());
         Assert.Equal("90", Text("Menu/UI/Top/Canvas/Gems"));
         Run("quit");
+    }
+
+    static string[] Slots() => Enumerable.Range(0, 3).Select(i => { Run("click " + Merchant + "/Slots/Slot " + i); return Text(Merchant + "/Details/Name"); }).ToArray();
+
+    [Fact]
+    public void J11_SavedOfferKeepsItsSlots()
+    {
+        var save = TutorialDone();
+        Begin(save);
+        GameController.AddObtainedFame(10 - Fame());
+        Run("click " + Content + "/ArtifactsButton", "wait 0.5");
+        var names = Slots();
+        Run("quit");
+        var ids = Enumerable.Range(0, 3).Select(i => PlayerPrefs.GetInt(GlobalConstants.ARTIFACT_PLACEHOLDER_ + i)).ToArray();
+        Begin(save);
+        Run("click " + Content + "/ArtifactsButton", "wait 0.5", "click " + Merchant + "/Slots/Slot 0", "click " + Merchant + "/BuyButton", "wait 4", "quit");
+        for (int i = 0; i < 3; i++) PlayerPrefs.SetInt(GlobalConstants.ARTIFACT_PLACEHOLDER_ + i, ids[i]);   // an offer saved before the purchase
+        PlayerPrefs.Save();
+
+        Begin(save);                                            // the bought slot alone is drawn again, the others kept
+        Run("click " + Content + "/ArtifactsButton", "wait 0.5");
+        var shown = Slots();
+        Assert.Equal(names.Skip(1), shown.Skip(1));
+        Assert.DoesNotContain(shown[0], names);
+        Run("click " + Merchant + "/CloseButton", "click ChangeScene/Button", "wait 1", "click ChangeScene/Button", "wait 3", "click " + Content + "/ArtifactsButton", "wait 0.5");
+        Assert.Equal(shown, Slots());                           // loaded again after the switch: the same three
+        Run("quit");
+        Assert.Equal(3, PlayerPrefs.GetInt(GlobalConstants.NUM_ARTIFACTS_GENERATED));
     }
 
     [Fact]
