@@ -138,7 +138,7 @@ public class CaptainAnimation : MonoBehaviour
                         skelAnim.state.AddAnimation(0, a_attack_5, false, 0);
                     }
 
-                    if (attackNumber <= 5)
+                    if (attackNumber < 5)
                     {
                         attackNumber++;
                     }
@@ -197,7 +197,7 @@ public class CaptainAnimation : MonoBehaviour
             }
 
 
-            if (attackNumber <= 5)
+            if (attackNumber < 5)
             {
                 attackNumber++;
             }
@@ -245,7 +245,7 @@ public class CaptainAnimation : MonoBehaviour
         }
 
 
-        if (attackNumber <= 5)
+        if (attackNumber < 5)
         {
             attackNumber++;
         }
@@ -265,7 +265,7 @@ public class CaptainAnimation : MonoBehaviour
     void CountTaps()
     {
 
-        for (int i = 0; i < taps.Count; i++)
+        for (int i = taps.Count - 1; i >= 0; i--)
         {
             if (taps[i] <= Time.timeSinceLevelLoad - 0.5f)
             {

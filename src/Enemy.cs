@@ -352,7 +352,7 @@ public class Enemy : MonoBehaviour {
 			rareBoxChance += rareBoxChance * boxProbalityArtifactEffect / 100f;
             rareBoxChance += rareBoxChance * TreasuresManager.BoxProbabilityEffect / 100f;
 
-			double timeTakenToKillEnemy = hitPoints / GameController.dps;
+			double timeTakenToKillEnemy = maxHitPoints / GameController.dps;
 
 			if((!lc.wentToPreviousLevel && random <= rareBoxChance) || (lc.wentToPreviousLevel && timeTakenToKillEnemy > 1.5 && random <= rareBoxChance))
 			{

@@ -59,7 +59,7 @@ public class EventStoreController : MonoBehaviour
 
 	private const string cGold = "#FFCB24FF";
 	private const string cFame = "#FF1F55FF";
-	private const string cSkin = "#FF";
+	private const string cSkin = "#FF0000FF";
 	private string cTreasure;
 
 	private string fxAnimName = String.Empty;
@@ -390,7 +390,7 @@ public class EventStoreController : MonoBehaviour
 			{
 				index = UnityEngine.Random.Range(0, GlobalVariables.skinsDictionary.Count);
 			} while (GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].GetCurrentLevel() == 5
-			         && GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].premiumSkin
+			         || GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].premiumSkin
 			         && GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].GetCurrentLevel() == 0);
 		}
 		else

@@ -71,6 +71,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
     private GameObject enemyReference;
     private string bossNameReference = "NONE";
     private Enemy enemyScript;
+    private IEnumerator spawnEnemyRoutine;
     private FastPool fastPool;
     private DamageSystem ds;
     #endregion
@@ -174,11 +175,11 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         if (worldLevel % 10 == 0)
         {
             DataManager.SaveLocalPrefs();
-            StartCoroutine(SpawnEnemy(null));
+            StartCoroutine(spawnEnemyRoutine = SpawnEnemy(null));
         }
         else
         {
-            StartCoroutine(SpawnEnemy(shortWait));
+            StartCoroutine(spawnEnemyRoutine = SpawnEnemy(shortWait));
         }
         levelText.text = worldLevel.ToString();
         subLevelText.text = (worldSubLevel - 1) + " / " + (maxSubLevel);
@@ -194,7 +195,10 @@ public class LevelController : MonoBehaviour, IData, IReseteable
     #region AddSubLevel
     public void AddSubLevel()
     {
-        StopCoroutine(SpawnEnemy(null));
+        if (spawnEnemyRoutine != null)
+        {
+            StopCoroutine(spawnEnemyRoutine);
+        }
         if (!wentToPreviousLevel)
         {
             if (worldSubLevel % maxSubLevel == 0)
@@ -207,11 +211,11 @@ public class LevelController : MonoBehaviour, IData, IReseteable
                 worldSubLevel++;
                 if (worldLevel % 5 == 0)
                 {
-                    StartCoroutine(SpawnEnemy(null));
+                    StartCoroutine(spawnEnemyRoutine = SpawnEnemy(null));
                 }
                 else
                 {
-                    StartCoroutine(SpawnEnemy(shortWait));
+                    StartCoroutine(spawnEnemyRoutine = SpawnEnemy(shortWait));
                 }
 
             }
@@ -228,11 +232,11 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         {
             if (worldLevel % 5 == 0)
             {
-                StartCoroutine(SpawnEnemy(null));
+                StartCoroutine(spawnEnemyRoutine = SpawnEnemy(null));
             }
             else
             {
-                StartCoroutine(SpawnEnemy(shortWait));
+                StartCoroutine(spawnEnemyRoutine = SpawnEnemy(shortWait));
             }
         }
 
@@ -253,7 +257,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         levelText.text = worldLevel.ToString();
         subLevelText.text = worldSubLevel + " / " + (maxSubLevel);
         CheckBossButtonStatus();
-        StartCoroutine(SpawnEnemy(null));
+        StartCoroutine(spawnEnemyRoutine = SpawnEnemy(null));
     }
     #endregion
 
@@ -275,7 +279,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         DestroyEnemy();
         al.UnloadAllEnemies();
         al.LoadInitialEnemies();
-        StartCoroutine(SpawnEnemy(null));
+        StartCoroutine(spawnEnemyRoutine = SpawnEnemy(null));
     }
     #endregion
 
@@ -628,7 +632,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         {
             worldCompletedText.text = LM.GetText(GlobalConstants.T_MAPS, 4);
         }
-        else if (worldMapIndex - 1 == 4)
+        else if (worldMapIndex == 0)
         {
             worldCompletedText.text = LM.GetText(GlobalConstants.T_MAPS, 5);
         }

@@ -125,7 +125,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 				} else if (attackNumber == 5) {
 					skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 				}
-				if (attackNumber <= 5) {
+				if (attackNumber < 5) {
 					attackNumber++;
 				} else {
 					attackNumber = 1;
@@ -165,7 +165,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 			} else if (attackNumber == 5) {
 				skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 			}
-			if (attackNumber <= 5) {
+			if (attackNumber < 5) {
 				attackNumber++;
 			} else {
 				attackNumber = 1;
@@ -192,7 +192,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 		} else if (attackNumber == 5) {
 			skelAnim.state.AddAnimation (0, a_attack_5, false, 0);
 		}
-		if (attackNumber <= 5) {
+		if (attackNumber < 5) {
 			attackNumber++;
 		} else {
 			attackNumber = 1; 
@@ -205,7 +205,7 @@ public class S_CaptainAnimation : MonoBehaviour {
 	}
 
 	private void CountTaps() {     
-		for(int i = 0; i < taps.Count; i++) {
+		for(int i = taps.Count - 1; i >= 0; i--) {
 			if (taps[i] <= Time.timeSinceLevelLoad - 0.5f) {        
 				taps.RemoveAt (i);
 			}

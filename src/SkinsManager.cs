@@ -261,7 +261,7 @@ public class SkinsManager : IData {
 
 	public bool AreAllSkinsAtMaxLvl(){
 		for (int i = 0; i < Global.GlobalVariables.skinsDictionary.Count; i++) {
-			if(Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].GetCurrentLevel() < 5)
+			if(Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].GetCurrentLevel() < 5 && !(Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].premiumSkin && Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].GetCurrentLevel() == 0))
 				return false;
 		}
 		return true;

@@ -38,7 +38,14 @@ public class CombatJobs
         Run("wait 31");                                                    // time out: back one level
         Assert.Equal("4", Text(Top + "WorldLevel"));
         Assert.True(Active(Top + "BossButtons/EnterBoss"));
-        Run("click " + Top + "BossButtons/EnterBoss", "wait 1");
+        float chance = GameController.GetBoxDropChance();
+        GameController.SetBoxDropChance(100);
+        int inWater = Warehouse.boxesInWater;
+        Warehouse.currentBoxes = 0;                                        // room for a box
+        Run("tap", "wait 0.05", "click " + Top + "BossButtons/EnterBoss", "wait 1");
+        GameController.SetBoxDropChance(chance);
+        Assert.Equal(inWater + 1, Warehouse.boxesInWater);                // the kill drops its cargo box (J7)
+        Assert.Single(Object.FindObjectsOfType<Enemy>());                  // the boss alone: the kill's spawn is stopped
         Assert.Equal("5", Text(Top + "WorldLevel"));
         TapTo(6);
         Assert.Equal("6", Text(Top + "WorldLevel"));

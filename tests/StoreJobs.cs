@@ -82,7 +82,10 @@ public class StoreJobs
     [Fact]
     public void J14_EventStoreChest()
     {
-        Open();
+        var save = TutorialDone();
+        foreach (var skin in new[] { "BlackOyster", "Dutchman", "Ramen", "Halloween", "Goblin" }) PlayerPrefs.SetInt(skin + "lvl", 5);
+        PlayerPrefs.Save();                                                     // Drakkar alone can level: Sunny is not bought
+        Open(save);
         Assert.Equal("100", Text("Menu/UI/Top/Canvas/EventPoints"));
         Assert.Contains("Insufficient funds", Run("click " + Ev + "Chests/MediumChest", "click " + Ev + "ChestPopUp/Window/BuyButton", "wait 0.5"));
         Assert.False(Host.Find(Ev + "OpenChestScreen").activeInHierarchy);
@@ -94,6 +97,7 @@ public class StoreJobs
         Assert.Equal("0", Text("Menu/UI/Top/Canvas/EventPoints"));
         Assert.True(GameController.money > money);
         Assert.Equal(pieces + 1, GlobalVariables.skinsDictionary.Values.Sum(s => (int)s.NumPiecesAvailable));
+        Assert.Equal(1, (int)GlobalVariables.skinsDictionary[SkinsManager.SKINS_ID.DRAKKAR_ID].NumPiecesAvailable);
         Run(Prize, "wait 1");
         Assert.Contains("Gold", Text(Ev + "OpenChestScreen/Content/ItemName"));
         Run(Prize, "wait 1");

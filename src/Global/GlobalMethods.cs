@@ -78,7 +78,7 @@ namespace Global
         public static double GetDamageToKillHighestEnemy()
         {
 
-            double enemyHealth = Mathf.Ceil((10 * (Mathf.Pow(1.6f, (Mathf.Min(LevelController.worldLevel, 140) - 1)) + Mathf.Min(LevelController.worldLevel, 140) - 1)) * (Mathf.Pow(1.15f, (Mathf.Max(LevelController.worldLevel - 140, 0)))));
+            double enemyHealth = System.Math.Ceiling((10 * (System.Math.Pow(1.6f, (System.Math.Min(LevelController.worldLevel, 140) - 1)) + System.Math.Min(LevelController.worldLevel, 140) - 1)) * (System.Math.Pow(1.15f, (System.Math.Max(LevelController.worldLevel - 140, 0)))));
 
             return enemyHealth;
         }
