@@ -389,9 +389,7 @@ public class EventStoreController : MonoBehaviour
 			do
 			{
 				index = UnityEngine.Random.Range(0, GlobalVariables.skinsDictionary.Count);
-			} while (GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].GetCurrentLevel() == 5
-			         || GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].premiumSkin
-			         && GlobalVariables.skinsDictionary[(SkinsManager.SKINS_ID) index].GetCurrentLevel() == 0);
+			} while (!skinsManager.CanTakePieces((SkinsManager.SKINS_ID) index));
 		}
 		else
 			index = UnityEngine.Random.Range(0, GlobalVariables.skinsDictionary.Count);

@@ -261,10 +261,16 @@ public class SkinsManager : IData {
 
 	public bool AreAllSkinsAtMaxLvl(){
 		for (int i = 0; i < Global.GlobalVariables.skinsDictionary.Count; i++) {
-			if(Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].GetCurrentLevel() < 5 && !(Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].premiumSkin && Global.GlobalVariables.skinsDictionary[(SKINS_ID)i].GetCurrentLevel() == 0))
+			if(CanTakePieces((SKINS_ID)i))
 				return false;
 		}
 		return true;
+	}
+
+	// A chest's pieces go to a skin below level 5; a premium one only once bought
+	public bool CanTakePieces(SKINS_ID id){
+		SkinItem skin = Global.GlobalVariables.skinsDictionary[id];
+		return skin.GetCurrentLevel() < 5 && !(skin.premiumSkin && skin.GetCurrentLevel() == 0);
 	}
 
 	public void SaveData(){

@@ -187,11 +187,6 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 	}
 
 	public void Reset() {
-		currentBoxes = 0;
-		for(int i = 0; i < 5; i++) { 
-			boxes[i].transform.FindChild("box_halo").gameObject.SetActive(false);
-			boxes[i].GetComponent<Animation>().Stop();
-			boxes[i].SetActive(false);
-		}
+		ResetPositions();
 	}
 }

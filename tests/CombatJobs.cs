@@ -182,16 +182,18 @@ public class CombatJobs
         GameController.AddMoney(15e9);
         Run("click " + Skill + "3/BuyButton");
         GameController.AddMoney(1e20);
-        foreach (int i in new[] { 1, 2, 4 }) Run("click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton");
-        var status = new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")).ToArray();
+        var skills = new[] { 1, 2, 4 };
+        string[] Status() => skills.Select(i => Text(Skill + i + "/status_text")).ToArray();
+        foreach (int i in skills) Run("click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton", "click " + Skill + i + "/BuyButton");
+        var status = Status();
         Assert.Equal(new[] { "+100%", "+24%", "+100%" }, status.Select(t => t.Split(' ')[0]));   // 50 + 25 + 25, 20 + 2 + 2
         Run("quit");
         Start(save);                                                       // the skills after a restart, as bought
-        Assert.Equal(status, new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")));
+        Assert.Equal(status, Status());
         string cost = Text(Skill + "1/BuyButton/coste");
         Run("click " + Top + "OptionsButton", "wait 0.2", "click OptionsWindow(Clone)/InfoContainer/CloudUploadButton", "wait 0.1",
             "click CloudSync(Clone)/Window/CloseButton", "click OptionsWindow(Clone)/InfoContainer/CloudDownloadButton", "wait 0.1");
-        Assert.Equal(status, new[] { 1, 2, 4 }.Select(i => Text(Skill + i + "/status_text")));   // loaded again from the cloud: alike
+        Assert.Equal(status, Status());                                    // loaded again from the cloud: alike
         Assert.Equal(cost, Text(Skill + "1/BuyButton/coste"));
         Run("click " + Sc + "SkillActivationButtons/Skill3Button", "wait 1");
         Assert.Equal(8f, GameController.GetCriticalDamage());
