@@ -34,34 +34,34 @@ public class Camera2D : MonoBehaviour
 			else
 			{
 				Camera2D.self = this;
-				int num = 0;
+				int textureLimit;
 				if (Screen.width > 768)
 				{
-					num = 0;
+					textureLimit = 0;
 				}
 				else if (Screen.width >= 640)
 				{
-					num = 1;
+					textureLimit = 1;
 				}
 				else
 				{
-					num = 2;
+					textureLimit = 2;
 				}
 				// Each memory tier raises the limit to at least its own level, so the stricter
 				// tier wins: a 720-wide screen (1) with 256 MB (2) gives 2.
 				if (SystemInfo.systemMemorySize > 512)
 				{
-					num = Mathf.Max(num, 0);
+					textureLimit = Mathf.Max(textureLimit, 0);
 				}
 				else if (SystemInfo.systemMemorySize > 256)
 				{
-					num = Mathf.Max(num, 1);
+					textureLimit = Mathf.Max(textureLimit, 1);
 				}
 				else
 				{
-					num = Mathf.Max(num, 2);
+					textureLimit = Mathf.Max(textureLimit, 2);
 				}
-				QualitySettings.masterTextureLimit = num;
+				QualitySettings.masterTextureLimit = textureLimit;
 			}
 		}
 		this.currentOrientation = Screen.orientation;
@@ -76,10 +76,10 @@ public class Camera2D : MonoBehaviour
 	}
 	private void Ortho()
 	{
-		int num = this.width;
-		int num2 = this.height;
-		int num3 = Screen.width;
-		int num4 = Screen.height;
+		int designWidth = this.width;
+		int designHeight = this.height;
+		int screenWidth = Screen.width;
+		int screenHeight = Screen.height;
 		// Only a switch between the two landscape sides forces Screen.orientation to the
 		// configured one; both sides share the screen sizes, so these stay as read.
 		if (this.currentOrientation != this.orientation && ((this.currentOrientation == ScreenOrientation.LandscapeLeft && this.orientation == ScreenOrientation.LandscapeRight) || (this.currentOrientation == ScreenOrientation.LandscapeRight && this.orientation == ScreenOrientation.LandscapeLeft)))
@@ -87,58 +87,58 @@ public class Camera2D : MonoBehaviour
 			Screen.orientation = this.orientation;
 			this.currentOrientation = this.orientation;
 		}
-		float num5 = (float)num / (float)num2;
-		float num6 = (float)num4 / (float)num3;
+		float designAspect = (float)designWidth / designHeight;
+		float screenHeightPerWidth = (float)screenHeight / screenWidth;
 		switch (this.type)
 		{
 		case Camera2Doffset.none:
-			this._width = num;
-			this._height = num2;
+			this._width = designWidth;
+			this._height = designHeight;
 			this.offsetX = 0f;
 			this.offsetY = 0f;
 			break;
 		case Camera2Doffset.width:
-			this._width = num;
+			this._width = designWidth;
 			// Keeps the design width and stretches the height to the screen aspect: a 960x640
 			// design on a 1024x768 screen gives floor(640*1.5*0.75)=720, so offsetY is
 			// (720-640)/20=4 world units per side.
-			this._height = (int)Mathf.Floor((float)num2 * num5 * num6);
+			this._height = (int)Mathf.Floor(designHeight * designAspect * screenHeightPerWidth);
 			if (Application.isPlaying)
 			{
 				Vector3 position = base.transform.position;
-				position.y = (float)(this._height - num2) / 20f;
+				position.y = (this._height - designHeight) / 20f;
 				base.transform.position = position;
 			}
-			this.offsetY = (float)(this._height - num2) / 20f;
+			this.offsetY = (this._height - designHeight) / 20f;
 			this.offsetX = 0f;
 			break;
 		case Camera2Doffset.height:
-			this._height = num2;
-			this._width = (int)Mathf.Floor((float)num / num5 / num6);
-			this.offsetX = (float)(this._width - num) / 20f;
+			this._height = designHeight;
+			this._width = (int)Mathf.Floor(designWidth / designAspect / screenHeightPerWidth);
+			this.offsetX = (this._width - designWidth) / 20f;
 			this.offsetY = 0f;
 			break;
 		case Camera2Doffset.auto:
 			// A screen no wider than the design aspect gets extra height, otherwise extra width,
 			// so the design area stays fully visible.
-			if ((float)num3 / (float)num4 <= num5)
+			if ((float)screenWidth / screenHeight <= designAspect)
 			{
-				this._width = num;
-				this._height = (int)Mathf.Floor((float)num2 * num5 * num6);
+				this._width = designWidth;
+				this._height = (int)Mathf.Floor(designHeight * designAspect * screenHeightPerWidth);
 				if (Application.isPlaying && base.gameObject.tag == "MainCamera")
 				{
-					Vector3 position2 = base.transform.position;
-					position2.y = (float)(this._height - num2) / 20f;
-					base.transform.position = position2;
+					Vector3 position = base.transform.position;
+					position.y = (this._height - designHeight) / 20f;
+					base.transform.position = position;
 				}
 				this.offsetX = 0f;
-				this.offsetY = (float)(this._height - num2) / 20f;
+				this.offsetY = (this._height - designHeight) / 20f;
 			}
 			else
 			{
-				this._height = num2;
-				this._width = (int)Mathf.Floor((float)num / num5 / num6);
-				this.offsetX = (float)(this._width - num) / 20f;
+				this._height = designHeight;
+				this._width = (int)Mathf.Floor(designWidth / designAspect / screenHeightPerWidth);
+				this.offsetX = (this._width - designWidth) / 20f;
 				this.offsetY = 0f;
 			}
 			break;
