@@ -13,14 +13,13 @@ public class CameraSize : MonoBehaviour
 	}
 	private void Start()
 	{
-		Vector3 vector = base.transform.position;
-		vector = base.transform.localScale;
+		Vector3 scale = base.transform.localScale;
 		// Each axis divides by the renderer's size on it, read before the scale grows: a
 		// 10-unit-wide sprite with offsetX 4 grows by 8/10+1=1.8.
 		Vector3 size = base.GetComponent<Renderer>().bounds.size;
-		vector.x = (this.camera2D.offsetX * 2f / size.x + 1f) * vector.x;
-		vector.y = (this.camera2D.offsetY * 2f / size.y + 1f) * vector.y;
-		base.transform.localScale = vector;
+		scale.x = (this.camera2D.offsetX * 2f / size.x + 1f) * scale.x;
+		scale.y = (this.camera2D.offsetY * 2f / size.y + 1f) * scale.y;
+		base.transform.localScale = scale;
 		if (this.tiling && base.GetComponent<Renderer>() != null)
 		{
 			// This sets the shared material, so every renderer using it repeats its texture by
