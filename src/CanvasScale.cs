@@ -23,8 +23,8 @@ public class CanvasScale : MonoBehaviour
         float screenY = Camera.main.orthographicSize * 2;
         // Visible height times the screen aspect ratio; for example, size 5 at 1920x1080 gives 10
         // / 1080 * 1920 ≈ 17.78.
-        float factor = screenY / Screen.height  * Screen.width;
+        float screenX = screenY / Screen.height  * Screen.width;
         
-        rectTransform.sizeDelta = new Vector2(factor, defY);
+        rectTransform.sizeDelta = new Vector2(screenX, defY);
     }
 }
