@@ -57,7 +57,7 @@ public class TextsManager : MonoBehaviour
 		Outline textOutline = textClone.GetComponent <Outline> ();
 		// Every pooled clone needs an IconImage child with an Image component.
 		Image textIcon = textClone.transform.FindChild ("IconImage").GetComponent <Image> ();
-		Color textColor = textIcon.color;
+		Color iconColor = textIcon.color;
 		
 		textToInstantiate.text = Utils.ParseNumber (damage);
 		
@@ -79,30 +79,30 @@ public class TextsManager : MonoBehaviour
 		case TYPE.NORMAL_HIT:
 			textToInstantiate.color = Color.white;
 			textOutline.effectColor = Color.black;
-			textColor.a = 0;
-			textIcon.color = textColor;
+			iconColor.a = 0;
+			textIcon.color = iconColor;
 			break;
 			
 		case TYPE.BLOCK_HIT:
 			textToInstantiate.color = Color.white;
 			textOutline.effectColor = Color.blue;
-			textColor.a = 1;
-			textIcon.color = textColor;
+			iconColor.a = 1;
+			textIcon.color = iconColor;
 			textIcon.sprite = clockSprite;
 			break;
 
 		case TYPE.WEAK_SPOT_HIT:
 			textToInstantiate.color = Color.white;
 			textOutline.effectColor = Color.red;
-			textColor.a = 0;
-			textIcon.color = textColor;
+			iconColor.a = 0;
+			textIcon.color = iconColor;
 			break;
 
 		default:
 			textToInstantiate.color = Color.white;
 			textOutline.effectColor = Color.black;
-			textColor.a = 0;
-			textIcon.color = textColor;
+			iconColor.a = 0;
+			textIcon.color = iconColor;
 			break;
 		}
 		
