@@ -9,11 +9,11 @@ public class FakeLoadingScreen : MonoBehaviour {
 	public static event LevelLoadedEvent OnLevelLoadedEvent;
 
 	public Text loadingText;
-	private string loacalizedText;
+	private string localizedText;
 
 	// Use this for initialization
 	void Start () {
-		loacalizedText = LM.GetText("UI",17); 
+		localizedText = LM.GetText("UI",17); 
 		StartCoroutine(LoadMainSceneAsync());
 	}
 	
@@ -22,7 +22,7 @@ public class FakeLoadingScreen : MonoBehaviour {
 		async.allowSceneActivation = false;
 		while(async.progress < 0.9f){
 			yield return null;
-			loadingText.text = loacalizedText+" " +(int)(async.progress*100)+"%";
+			loadingText.text = localizedText+" " +(int)(async.progress*100)+"%";
 		}
 		yield return new WaitForSeconds(0.5f);
 		async.allowSceneActivation = true;
