@@ -26,7 +26,7 @@ public class Pool
         GameObject obj = null;
         for (int i = 0; i < poolSize; i++)
         {
-            obj = (GameObject)Object.Instantiate(original);
+            obj = Object.Instantiate(original);
             obj.transform.parent = parent;
             PoolObject poolObject = obj.AddComponent<PoolObject>();
             poolObject.pool = this;
@@ -48,7 +48,7 @@ public class Pool
 		{
 			if(mutable)
 			{
-				GameObject obj = GameObject.Instantiate(original)as GameObject;
+				GameObject obj = GameObject.Instantiate(original);
 				obj.transform.parent = parent;
 				PoolObject poolObject = obj.AddComponent<PoolObject>();
 				poolObject.pool = this;
