@@ -20,7 +20,7 @@ public class FastPool
         cache.RemoveAll(c => c == null);     // destroyed with their scene
         GameObject go;
         if (cache.Count > 0) { go = cache[cache.Count - 1]; cache.RemoveAt(cache.Count - 1); }
-        else go = (GameObject)Object.Instantiate(prefab);
+        else go = Object.Instantiate(prefab);
         go.transform.SetParent(parent, false);
         go.transform.localPosition = position;
         go.transform.localRotation = rotation;
