@@ -1,4 +1,4 @@
-// Scene 0's combat part (issue 7, J2-J5): the boss banner and world transition screen, the captain's and crew's
+// Scene 0's combat part: the boss banner and world transition screen, the captain's and crew's
 // menu details, the crew info panel, and the five active skills (their rows in the captain's menu and SkillCanvas).
 using UnityEngine;
 using UnityEngine.UI;

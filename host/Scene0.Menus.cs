@@ -1,4 +1,4 @@
-// Scene 0, Menus part (issue 11, J17-J19): the bottom tabs, the tutorial prefab and the GlobalVariables tutorial
+// Scene 0, Menus part: the bottom tabs, the tutorial prefab and the GlobalVariables tutorial
 // references, the exit window (back key), the no-internet popup's content, the banner buttons, the version label.
 using System.Linq;
 using UnityEngine;

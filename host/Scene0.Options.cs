@@ -1,4 +1,4 @@
-// Scene 0's options part (J15-J16): the options button and window (language, sounds, notifications, links,
+// Scene 0's options part: the options button and window (language, sounds, notifications, links,
 // credits, statistics, help, cloud save), the statistics keeper, the friends button and its social canvas
 // (name popup, friends list, remove confirmation, info popup, share panel) and the friends artifact.
 using UnityEngine;

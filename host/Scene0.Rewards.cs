@@ -1,4 +1,4 @@
-// Scene 0's rewards (J6-J9): the missions, the warehouse and its roulette wheel prefab, the flying chest, the
+// Scene 0's rewards: the missions, the warehouse and its roulette wheel prefab, the flying chest, the
 // gold video button, the video ads manager, the shared popup prefab and the reward effects.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Scene 0's store part (J13-J14): the store canvas (gem store built from the catalog, event store with its three
+// Scene 0's store part: the store canvas (gem store built from the catalog, event store with its three
 // chests and opened-chest screen, the ship skins list), its button prefabs, the purchase confirmation screen, the
 // ship's skin on Game and the try-skin screen prefab.
 using UnityEngine;

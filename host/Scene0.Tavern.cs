@@ -1,4 +1,4 @@
-// Scene 0's tavern part (J20): the tavern button and the tavern prefab it loads by path, with its three boss
+// Scene 0's tavern part: the tavern button and the tavern prefab it loads by path, with its three boss
 // posters, the screen that enlarges the chosen one (fight, fight again for gems, back) and the quit button.
 using UnityEngine;
 using UnityEngine.UI;

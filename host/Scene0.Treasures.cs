@@ -1,4 +1,4 @@
-// Scene 0's treasures part (J10-J12): the inventory, the treasure canvas and substitution prefabs, the rating
+// Scene 0's treasures part: the inventory, the treasure canvas and substitution prefabs, the rating
 // screen, the artifacts merchant with its sell popup, and the prestige reset button.
 using UnityEngine;
 using UnityEngine.UI;
