@@ -1,4 +1,4 @@
-// J20 (tavern) and J21 (boss arena) through the host's scenes, then the rules they rest on: boss status and costs,
+// The tavern and the boss arena through the host's scenes, then the rules they rest on: boss status and costs,
 // minion time, armour and weak spot damage, the score tally, the defeat and its replay.
 using System;
 using System.Linq;
@@ -39,7 +39,7 @@ public class ArenaJobs
     static bool Loading => UnityEngine.Object.FindObjectOfType<BuyConfirmation>().loadingScreen.activeSelf;
 
     [Fact]
-    public void J20_Tavern()
+    public void TavernPostersAndFight()
     {
         Begin(30);
         Run("net off", "wait 1");
@@ -111,7 +111,7 @@ public class ArenaJobs
     }
 
     [Fact]
-    public void J21_ArenaWin()
+    public void ArenaWin()
     {
         Begin(30);
         var (left, max) = Win(true);
@@ -134,7 +134,7 @@ public class ArenaJobs
     }
 
     [Fact]
-    public void J21_ArenaWinOffline()
+    public void ArenaWinOffline()
     {
         Begin(30);
         Win(false);                                                     // no points without a connection, yet the boss is beaten

@@ -1,4 +1,4 @@
-// J2 (tap combat, levels, bosses, worlds), J3 (captain, buy amounts), J4 (crew), J5 (active skills), through the
+// Tap combat (levels, bosses, worlds), the captain and buy amounts, the crew, the active skills, through the
 // host's own scene code, and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ public class CombatJobs
     static string BuyAmount(string flag) => Run("click " + L + "Canvas Deck/layer 0/BuyGroupsButton", "click " + L + "Flags_BuyGroup/" + flag);
 
     [Fact]
-    public void J2_TapsKillLevelsBossesAndWorlds()
+    public void TapsKillLevelsBossesAndWorlds()
     {
         Start(TutorialDone());
         Wheel.isPlayingWheel = false;                                      // as in a new process (a wheel test may leave it)
@@ -45,7 +45,7 @@ public class CombatJobs
         Warehouse.currentBoxes = 0;                                        // room for a box
         Run("tap", "wait 0.05", "click " + Top + "BossButtons/EnterBoss", "wait 1");
         GameController.SetBoxDropChance(chance);
-        Assert.Equal(inWater + 1, Warehouse.boxesInWater);                // the kill drops its cargo box (J7)
+        Assert.Equal(inWater + 1, Warehouse.boxesInWater);                // the kill drops its cargo box
         Assert.Single(Object.FindObjectsOfType<Enemy>());                  // the boss alone: the kill's spawn is stopped
         Assert.Equal("5", Text(Top + "WorldLevel"));
         TapTo(6);
@@ -67,7 +67,7 @@ public class CombatJobs
     }
 
     [Fact]
-    public void J3_CaptainLevelsWithGoldAndBuyAmounts()
+    public void CaptainLevelsWithGoldAndBuyAmounts()
     {
         Start(TutorialDone());
         Assert.Contains("not interactable", Run("click " + Cap + "BuyButton"));   // too little gold
@@ -97,7 +97,7 @@ public class CombatJobs
     }
 
     [Fact]
-    public void J4_CrewHireLevelsSkillsAndInfo()
+    public void CrewHireLevelsSkillsAndInfo()
     {
         Start(TutorialDone());
         GameController.AddMoney(50);
@@ -126,7 +126,7 @@ public class CombatJobs
     }
 
     [Fact]
-    public void J5_SkillBoughtActivatedThenCoolsDown()
+    public void SkillBoughtActivatedThenCoolsDown()
     {
         Start(TutorialDone());
         Assert.Contains("not interactable", Run("click " + Skill + "0/BuyButton"));

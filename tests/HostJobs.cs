@@ -1,4 +1,4 @@
-// J1 (boot, load, save, offline gold) and J22 (scene switch button), through the host's own scene code.
+// Boot, load, save and offline gold, and the scene switch button, through the host's own scene code.
 using System;
 using UnityEngine;
 using static Play;
@@ -10,7 +10,7 @@ public class HostJobs
     const string CaptainBuy = "Menu/UI/Bottom/Menu/Layers/Canvas Deck/layer 0/ScrollView/Content/Captain/BuyButton";
 
     [Fact]
-    public void J1_BootSaveAndOfflineGold()
+    public void BootSaveAndOfflineGold()
     {
         var save = NewSave();
         Fresh();
@@ -57,7 +57,7 @@ public class HostJobs
     }
 
     [Fact]
-    public void J22_ChangeSceneButton()
+    public void ChangeSceneButton()
     {
         var save = NewSave();
         Fresh();
@@ -87,7 +87,7 @@ public class HostJobs
     }
 
     [Fact]
-    public void J22_SceneZeroJobsAfterTheSwitch()          // the destroyed scene's objects no longer answer the game's static events
+    public void SceneZeroJobsAfterTheSwitch()          // the destroyed scene's objects no longer answer the game's static events
     {
         const string Top = "Menu/UI/Top/Canvas/", Store = "StoreCanvas/InfoContainer/Store/StoreScroller/Content/FameButton(Clone)";
         Start(TutorialDone());

@@ -1,4 +1,4 @@
-// J17 (tutorial), J18 (menu tabs, back-key exit, no-internet popup), J19 (banner buttons), through the host's scene.
+// The tutorial; the menu tabs, back-key exit and no-internet popup; the banner buttons; through the host's scene.
 using UnityEngine;
 using UnityEngine.UI;
 using static Play;
@@ -13,7 +13,7 @@ public class MenusJobs
     static bool Open(int tab) => Host.Find(Tabs + tab).GetComponent<Button>().interactable;
 
     [Fact]
-    public void J17_TutorialStepsUnlockTabsAndAreKept()
+    public void TutorialStepsUnlockTabsAndAreKept()
     {
         var save = NewSave();
         Start(save);
@@ -43,7 +43,7 @@ public class MenusJobs
     }
 
     [Fact]
-    public void J18_TabsBackKeyAndNoInternetPopup()
+    public void TabsBackKeyAndNoInternetPopup()
     {
         Start(TutorialDone());
         Assert.Null(Host.Find("Tutorial(Clone)"));                         // a finished tutorial leaves all open
@@ -73,7 +73,7 @@ public class MenusJobs
     }
 
     [Fact]
-    public void J19_BannerButtons()
+    public void BannerButtons()
     {
         Start(TutorialDone());
         Assert.Equal("Show Banner", Text("Ads/ShowBanner/Text"));

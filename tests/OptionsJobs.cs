@@ -1,4 +1,4 @@
-// J15 (options and statistics) and J16 (login, display name, friends, share ID), through the host's scene 0.
+// Options and statistics; login, display name, friends and share ID; through the host's scene 0.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,7 +16,7 @@ public class OptionsJobs
     static string Id() => PlayerPrefs.GetString(Global.GlobalConstants.PLAYFAB_ID);
 
     [Fact]
-    public void J15_OptionsWindowKeepsChoices()
+    public void OptionsWindowKeepsChoices()
     {
         var save = TutorialDone();
         Start(save);
@@ -63,7 +63,7 @@ public class OptionsJobs
     }
 
     [Fact]
-    public void J15_CloudUploadAndDownloadRoundTrip()
+    public void CloudUploadAndDownloadRoundTrip()
     {
         Start(TutorialDone());
         Taps(60);
@@ -87,7 +87,7 @@ public class OptionsJobs
     }
 
     [Fact]
-    public void J15_CloudDownloadKeepsEveryArtifact()
+    public void CloudDownloadKeepsEveryArtifact()
     {
         const string Merchant = "ArtifactsMerchant/";
         Start(TutorialDone());
@@ -104,7 +104,7 @@ public class OptionsJobs
     }
 
     [Fact]
-    public void J16_LoginNameFriendsAndShare()
+    public void LoginNameFriendsAndShare()
     {
         var saveA = TutorialDone();
         Start(saveA);

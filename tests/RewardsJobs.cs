@@ -1,4 +1,4 @@
-// J6 (missions), J7 (cargo boxes, warehouse, roulette), J8 (flying chest), J9 (gold video), through the host's scene 0.
+// Missions; cargo boxes, warehouse and roulette; the flying chest; the gold video; through the host's scene 0.
 using System.Linq;
 using UnityEngine;
 using static Play;
@@ -24,7 +24,7 @@ public class RewardsJobs
     static double Gems() => double.Parse(Text(Top + "/Gems"));
 
     [Fact]
-    public void J6_MissionsProgressRewardAndReload()
+    public void MissionsProgressRewardAndReload()
     {
         var save = TutorialDone();
         Begin(save);
@@ -51,7 +51,7 @@ public class RewardsJobs
     }
 
     [Fact]
-    public void J6_GemRewardGoesThroughPlayFab()
+    public void GemRewardGoesThroughPlayFab()
     {
         Begin();
         var m = Missions()[1];
@@ -65,7 +65,7 @@ public class RewardsJobs
     }
 
     [Fact]
-    public void J7_BoxesWarehouseAndRoulette()
+    public void BoxesWarehouseAndRoulette()
     {
         Begin();
         Assert.Equal(4, Boxes());                               // a new player starts with four
@@ -109,7 +109,7 @@ public class RewardsJobs
     static object Get(object o, string f) => o.GetType().GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
     [Fact]
-    public void J7_RerollRefusedWithoutGems()
+    public void RerollRefusedWithoutGems()
     {
         Begin();
         Run("click " + Top + "/Warehouse", "wait 1");             // four boxes: no roulette
@@ -127,7 +127,7 @@ public class RewardsJobs
     }
 
     [Fact]
-    public void J8_FlyingChest()
+    public void FlyingChest()
     {
         Begin();
         var flight = Host.Find(Chest).GetComponent<Animation>();
@@ -171,7 +171,7 @@ public class RewardsJobs
     }
 
     [Fact]
-    public void J9_GoldVideoDoublesGoldForFourHours()
+    public void GoldVideoDoublesGoldForFourHours()
     {
         var save = TutorialDone();
         Begin(save);
@@ -194,7 +194,7 @@ public class RewardsJobs
     }
 
     [Fact]
-    public void J9_CancelGivesNoBonus()
+    public void CancelGivesNoBonus()
     {
         Begin();
         Run("click " + Video, "wait 0.1", "click PopUp(Clone)/Screen/CancelButton", "wait 2");

@@ -1,4 +1,4 @@
-// J13 (gem store) and J14 (event store, ship skins), through the host's scene 0, and the rules they rest on.
+// The gem store, the event store and the ship skins, through the host's scene 0, and the rules they rest on.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -27,7 +27,7 @@ public class StoreJobs
     static ShipSkinController Ship => Host.Find("Game").GetComponent<ShipSkinController>();
 
     [Fact]
-    public void J13_GemStore()
+    public void GemStore()
     {
         Open();
         Assert.True(UnityEngine.Object.FindObjectOfType<StorefrontData>().SetVisible);
@@ -80,7 +80,7 @@ public class StoreJobs
     }
 
     [Fact]
-    public void J14_EventStoreChest()
+    public void EventStoreChest()
     {
         var save = TutorialDone();
         foreach (var skin in new[] { "BlackOyster", "Dutchman", "Ramen", "Halloween", "Goblin" }) PlayerPrefs.SetInt(skin + "lvl", 5);
@@ -112,7 +112,7 @@ public class StoreJobs
     }
 
     [Fact]
-    public void J14_ShipSkins()
+    public void ShipSkins()
     {
         var save = TutorialDone();
         PlayerPrefs.SetInt("BlackOyster", 30);                                 // the second skin's pieces

@@ -1,5 +1,5 @@
-// J10 (treasures, inventory, substitution, slots, rating screen), J11 (artifacts merchant, selling), J12 (prestige
-// reset), through the host's scene 0.
+// Treasures (inventory, substitution, slots, rating screen), the artifacts merchant and selling, the prestige
+// reset, through the host's scene 0.
 using System.Linq;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -22,7 +22,7 @@ public class TreasuresJobs
     static float[] Sum() => Enumerable.Range(0, 6).Select(e => InventoryManager.allTreasures.Sum(t => t.effectType.Select((x, i) => (int)x == e ? t.effectQuantity[i] : 0).Sum())).ToArray();
 
     [Fact]
-    public void J10_TreasuresInventoryAndRating()
+    public void TreasuresInventoryAndRating()
     {
         var save = TutorialDone();
         Begin(save);
@@ -75,7 +75,7 @@ public class TreasuresJobs
     }
 
     [Fact]
-    public void J10_SavedTreasureReadsAlikeInEveryLocale()
+    public void SavedTreasureReadsAlikeInEveryLocale()
     {
         var save = TutorialDone();
         PlayerPrefs.SetInt(GlobalConstants.NUM_TREASURES, 1);
@@ -93,7 +93,7 @@ public class TreasuresJobs
     static long Fame() => GameController.GetObtainedFame();
 
     [Fact]
-    public void J11_MerchantBuyRerollKeepAndSell()
+    public void MerchantBuyRerollKeepAndSell()
     {
         var save = TutorialDone();
         Begin(save);
@@ -148,7 +148,7 @@ public class TreasuresJobs
     static string[] Slots() => Enumerable.Range(0, 3).Select(i => { Run("click " + Merchant + "/Slots/Slot " + i); return Text(Merchant + "/Details/Name"); }).ToArray();
 
     [Fact]
-    public void J11_SavedOfferKeepsItsSlots()
+    public void SavedOfferKeepsItsSlots()
     {
         var save = TutorialDone();
         Begin(save);
@@ -174,7 +174,7 @@ public class TreasuresJobs
     }
 
     [Fact]
-    public void J11_TooLittleFameBuysNothing()
+    public void TooLittleFameBuysNothing()
     {
         Begin();
         GameController.AddObtainedFame(1 - Fame());
@@ -189,7 +189,7 @@ public class TreasuresJobs
     }
 
     [Fact]
-    public void J12_ResetKeepsFameArtifactsAndTreasures()
+    public void ResetKeepsFameArtifactsAndTreasures()
     {
         Begin();
         QueueThree(); Keep(); Keep(); Keep();
