@@ -49,15 +49,15 @@ namespace UnityEngine.UI
             List<UIVertex> verts = new List<UIVertex>(len);
 
             Vector2 center = sprite.bounds.center;
-            Vector2 size = new Vector2(1f / sprite.bounds.size.x, 1f / sprite.bounds.size.y);
+            Vector2 inverseSize = new Vector2(1f / sprite.bounds.size.x, 1f / sprite.bounds.size.y);
             for (int i = 0; i < len; ++i)
             {
                 temp = new UIVertex();
                 // vertices
-                float px = ((sprite.vertices[i].x - center.x) * size.x) + 0.5f; // percent 
+                float px = ((sprite.vertices[i].x - center.x) * inverseSize.x) + 0.5f; // percent 
                 // For example, with bounds centred at 0 and size 2 by 1, vertex (-1, 0.5) gives px
                 // 0 and py 1, which lands on the top-left corner.
-                float py = ((sprite.vertices[i].y - center.y) * size.y) + 0.5f; // percent 
+                float py = ((sprite.vertices[i].y - center.y) * inverseSize.y) + 0.5f; // percent 
                 temp.position = new Vector2(Mathf.Lerp(p0.x, p1.x, px), Mathf.Lerp(p0.y, p1.y, py));
                 // colors
                 temp.color = img.color;
