@@ -14,6 +14,6 @@ public class OpenInstantiateGO : MonoBehaviour {
 	}
 
 	private void OnClickButton() {
-		goInstance = (GameObject)Instantiate(PrefabToInstantiate, new Vector3(0,0,0), Quaternion.identity);
+		goInstance = Instantiate(PrefabToInstantiate, new Vector3(0,0,0), Quaternion.identity);
 	}
 }
