@@ -182,7 +182,7 @@ public class TestSocialWindow : MonoBehaviour
         for (var i = 0; i < result.Friends.Count; i++)
         {           
             GameObject friendPrefab = Resources.Load("Prefabs/Social/Friend") as GameObject;
-            GameObject friend = Instantiate(friendPrefab) as GameObject;
+            GameObject friend = Instantiate(friendPrefab);
             friend.transform.SetParent(content.transform);
             friend.transform.FindChild("Name").GetComponent<Text>().text = result.Friends[i].FriendPlayFabId;
             // Height comes from each row's Background child; for example, three rows of 80 give a
@@ -293,7 +293,7 @@ public class TestSocialWindow : MonoBehaviour
         for (var i = 0; i < result.Leaderboard.Count; i++)
         {           
             GameObject friendPrefab = Resources.Load("Prefabs/Social/Friend") as GameObject;
-            GameObject friend = Instantiate(friendPrefab) as GameObject;
+            GameObject friend = Instantiate(friendPrefab);
             friend.transform.SetParent(content.transform);
 
             // Each row shows the PlayFab ID, the statistic value and the position exactly as
