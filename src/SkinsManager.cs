@@ -146,7 +146,7 @@ public class SkinsManager : IData {
 	public void LevelUpSkin(SKINS_ID id){
 		Transform skinItemButtonParent = skinsItemList [(int)id].transform;
 		skinItemButtonParent.GetChild (6).GetChild (3).GetComponent<Button> ().interactable = false;
-		ObscuredInt maxValue = (ObscuredInt)Global.GlobalVariables.skinsDictionary [id].GetNumPiecesToLvlUp ();
+		ObscuredInt maxValue = Global.GlobalVariables.skinsDictionary [id].GetNumPiecesToLvlUp ();
 		progressBarGO = skinItemButtonParent.GetChild (2);
 		progressBarGO.GetComponent<Slider> ().minValue = 0f;
 		progressBarGO.GetComponent<Slider> ().maxValue = (int)maxValue;
@@ -247,12 +247,12 @@ public class SkinsManager : IData {
 	}
 
 	public void SetNumPieces(SKINS_ID id, ObscuredInt value){
-		ObscuredInt newValue = (ObscuredInt)(Global.GlobalVariables.skinsDictionary [id].NumPiecesAvailable + value);
+		ObscuredInt newValue = Global.GlobalVariables.skinsDictionary [id].NumPiecesAvailable + value;
 		Global.GlobalVariables.skinsDictionary [id].NumPiecesAvailable = newValue;
 	}
 
 	public ObscuredInt GetRequiredPiecesToLvlUp(SKINS_ID id){
-		return (ObscuredInt)Global.GlobalVariables.skinsDictionary [id].GetNumPiecesToLvlUp();
+		return Global.GlobalVariables.skinsDictionary [id].GetNumPiecesToLvlUp();
 	}
 
 	public Dictionary<SKINS_ID, SkinItem> GetSkinsDictonary(){
@@ -283,7 +283,7 @@ public class SkinsManager : IData {
 		GameObject contentSkinsGO = GameObject.Find ("StoreCanvas/InfoContainer/EventStore/SkinsAccordionElement/SkinsStoreScroller/Content");
 
 		for (int i = 0; i < previewSprites.Length; i++) {
-			skinsItemList.Add (UnityEngine.Object.Instantiate (skinItemPrefab) as GameObject);
+			skinsItemList.Add (UnityEngine.Object.Instantiate (skinItemPrefab));
 			skinsItemList [i].transform.SetParent (contentSkinsGO.transform);
 			skinsItemList [i].transform.GetChild (0).GetComponent<Image> ().sprite = previewSprites [i];
 			skinsItemList [i].transform.GetChild (5).GetComponent<Text> ().text = LM.GetText (Global.GlobalConstants.T_SKINS_NAME, i + 1);
