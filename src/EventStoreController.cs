@@ -411,11 +411,10 @@ public class EventStoreController : MonoBehaviour
 	private void GiveRewardsSilently()
 	{
 		GameController.AddMoney(chestContent[sMoney], false, false);
-		GameController.AddQueuedFame((long)Convert.ToInt64(chestContent[sFame]));
+		GameController.AddQueuedFame(Convert.ToInt64(chestContent[sFame]));
 
-		ObscuredInt numPieces = 0;
 		skinsManager.SetNumPieces((SkinsManager.SKINS_ID)(int)chestContent[sSkinType], Convert.ToInt32(chestContent[sNumSkins]));
-		numPieces = skinsManager.GetCurrentNumPieces((SkinsManager.SKINS_ID)(int)chestContent[sSkinType]);
+		ObscuredInt numPieces = skinsManager.GetCurrentNumPieces((SkinsManager.SKINS_ID)(int)chestContent[sSkinType]);
 		ObscuredFloat currentSliderValue = (float) numPieces - Convert.ToSingle(chestContent[sNumSkins]);
 
 		ChangeProgressBarColor(currentSliderValue);
@@ -545,17 +544,13 @@ public class EventStoreController : MonoBehaviour
 		
 		else if (numPrizesShown == 2)
 		{
-			ObscuredString skinType = String.Empty;
-			ObscuredInt requiredPiecesToLvlUp = 0;
-			ObscuredInt numPieces = 0;
-
 			skinProgressBar.SetActive(true);
 			skinProgressBar.GetComponent<Slider>().minValue = 0;
 
 			var id = (SkinsManager.SKINS_ID)(int)chestContent[sSkinType];
-			requiredPiecesToLvlUp = skinsManager.GetRequiredPiecesToLvlUp(id);
-			numPieces = skinsManager.GetCurrentNumPieces(id);
-			skinType = pieceNameDictionary[id];
+			ObscuredInt requiredPiecesToLvlUp = skinsManager.GetRequiredPiecesToLvlUp(id);
+			ObscuredInt numPieces = skinsManager.GetCurrentNumPieces(id);
+			ObscuredString skinType = pieceNameDictionary[id];
 			
 			ObscuredFloat currentSliderValue = (float) numPieces - Convert.ToSingle(chestContent[sNumSkins]);
 			ChangeProgressBarColor(currentSliderValue);
@@ -574,8 +569,7 @@ public class EventStoreController : MonoBehaviour
 
 			SetItemToGive(skinType);
 
-			int id2 = (int)chestContent[sSkinType];
-			SetTexts(id2, sNumSkins, "1", cSkin, true);
+			SetTexts((int)id, sNumSkins, "1", cSkin, true);
 		}
 		
 		else if (numPrizesShown == 3)
