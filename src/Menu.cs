@@ -8,7 +8,7 @@ public class Menu : MonoBehaviour, IReseteable {
 	public GameObject artifactsCanvas;
 	private GameObject damageLayer;
 	private string active_tab = "none";
-	private BuyGroupSelector bgs;
+	private BuyGroupSelector buyGroupSelector;
 	private bool menuTouchable = true;
 	private Button[] buttons = new Button[4];
 
@@ -21,8 +21,8 @@ public class Menu : MonoBehaviour, IReseteable {
 	public Sprite[] highlightImages = new Sprite[4];
 
 	void Start(){
-		bgs = gameObject.transform.FindChild("Layers/Flags_BuyGroup").GetComponent<BuyGroupSelector>();
-        for (int i = 0; i < 4; i++) {
+		buyGroupSelector = gameObject.transform.FindChild("Layers/Flags_BuyGroup").GetComponent<BuyGroupSelector>();
+        for (int i = 0; i < buttons.Length; i++) {
             buttons[i] = transform.FindChild("ButtonCanvas/button" + i).GetComponent<Button>();
             buttons[i].gameObject.GetComponent<Image>().sprite = normalImages[i];
         }
@@ -35,7 +35,7 @@ public class Menu : MonoBehaviour, IReseteable {
 	public void ClickButton(int numButton){
 
 		if (menuTouchable) {
-			bgs.ResetFlagPositions ();
+			buyGroupSelector.ResetFlagPositions ();
 			artifactsCanvas.SetActive (false);
 
 			//Deck button
@@ -123,11 +123,11 @@ public class Menu : MonoBehaviour, IReseteable {
 	public void SetMenuTouchable(bool flag){
 		menuTouchable = flag;
 		if (flag) {
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < buttons.Length; i++) {
                 buttons[i].interactable = true;
             }
 		} else {
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < buttons.Length; i++) {
                 buttons[i].interactable = false;
             }
         }
@@ -139,7 +139,7 @@ public class Menu : MonoBehaviour, IReseteable {
         crewCanvas.transform.localPosition = new Vector3(crewCanvas.transform.localPosition.x, 300f, crewCanvas.transform.localPosition.z);
         artifactsCanvas.transform.localPosition = new Vector3(artifactsCanvas.transform.localPosition.x, 300f, artifactsCanvas.transform.localPosition.z);
         damageLayer.transform.localPosition = new Vector3(0, damageLayer.transform.localPosition.y, damageLayer.transform.localPosition.z);
-        for (int i = 0; i < 4; i++) {
+        for (int i = 0; i < buttons.Length; i++) {
             buttons[i].gameObject.GetComponent<Image>().sprite = normalImages[i];
         }
     }
