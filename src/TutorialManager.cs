@@ -20,7 +20,7 @@ public class TutorialManager : MonoBehaviour {
     public GlobalConstants globalConstants;
 
     //CARGO BOX
-    private float auxCargoBoxChance;
+    private float defaultCargoBoxChance;
 
     // CLOSE BUTTON
     private Button closeButton;
@@ -108,7 +108,7 @@ public class TutorialManager : MonoBehaviour {
             this.ShowTutorialScreen( false );
         } );
 
-        auxCargoBoxChance = 4;
+        defaultCargoBoxChance = 4;
 
         //IF WE ARE NOT FIRST TIME PLAYING
         if( PlayerPrefs.HasKey( GlobalConstants.LAST_SAVED_TIME ) || CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey(GlobalConstants.LAST_SAVED_TIME) ) {
@@ -156,7 +156,7 @@ public class TutorialManager : MonoBehaviour {
         }
 
         if( GlobalVariables.GetTutorialCompleted( 5 ) ) {
-            GameController.SetBoxDropChance( auxCargoBoxChance );
+            GameController.SetBoxDropChance( defaultCargoBoxChance );
         }
 
         if( GlobalVariables.GetTutorialCompleted( 5 ) && !GlobalVariables.GetTutorialCompleted( 6 ) ) {
@@ -340,7 +340,7 @@ public class TutorialManager : MonoBehaviour {
 
                 case TUTORIAL_TYPES.TUT_WAREHOUSE1BOX2:
                     CargoBox.tutorialFirstBoxDrop2 -= LaunchTutorial;
-                    GameController.SetBoxDropChance( auxCargoBoxChance );
+                    GameController.SetBoxDropChance( defaultCargoBoxChance );
                     MoveCursor( new Vector3( 0, -160, 0 ) );
                     LoadTutorialText( 5 );
                     GlobalVariables.SetTutorialAsCompleted( 5, true );
