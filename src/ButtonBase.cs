@@ -7,18 +7,18 @@ using UnityEngine.UI;
 
 public class ButtonBase : MonoBehaviour {
 
-		private Button b;
-		private Text t;
+		private Button button;
+		private Text label;
 		// Use this for initialization
 		void OnEnable () {
-				b = GetComponent<Button> ();
-				b.onClick.AddListener (OnClicked);
-				t = GetComponentInChildren<Text> ();
+				button = GetComponent<Button> ();
+				button.onClick.AddListener (OnClicked);
+				label = GetComponentInChildren<Text> ();
 		}
 
 		void OnDisable ()
 		{
-				b.onClick.RemoveAllListeners ();
+				button.onClick.RemoveAllListeners ();
 		}
 
 		public virtual void OnClicked ()
@@ -28,7 +28,7 @@ public class ButtonBase : MonoBehaviour {
 
 		public void SetText (string s)
 		{
-				t.text = s;
+				label.text = s;
 		}
 
 }
