@@ -140,14 +140,14 @@ public class VideoAdsManager : MonoBehaviour
 
     public static void ShowGoldPopup()
     {
-        PopUp.OnFinishedLoading -= SetGolPopUpInfo;
-        PopUp.OnFinishedLoading += SetGolPopUpInfo;
+        PopUp.OnFinishedLoading -= SetGoldPopUpInfo;
+        PopUp.OnFinishedLoading += SetGoldPopUpInfo;
         GlobalVariables.InstantiatePopUp();
     }
 
-    static void SetGolPopUpInfo()
+    static void SetGoldPopUpInfo()
     {
-        PopUp.OnFinishedLoading -= SetGolPopUpInfo;
+        PopUp.OnFinishedLoading -= SetGoldPopUpInfo;
 
         //Remove all the listeners and add the necessary ones
         GlobalVariables.popUpGO.GetComponent<PopUp>().okLeftButton.onClick.RemoveAllListeners();
