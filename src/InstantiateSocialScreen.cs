@@ -19,8 +19,7 @@ public class InstantiateSocialScreen : MonoBehaviour
     {
         if (InternetChecker.IsConnected(true) && PlayFab.PlayFabClientAPI.IsClientLoggedIn() && Global.GlobalVariables.userCanCheckSocial)
         {
-            GameObject SocialCanvasGO = Resources.Load("Prefabs/Social/SocialCanvas") as GameObject;
-            GameObject.Instantiate(SocialCanvasGO);
+            GameObject.Instantiate(Resources.Load("Prefabs/Social/SocialCanvas") as GameObject);
         }
         else
             InternetChecker.ForceShowPopup();
