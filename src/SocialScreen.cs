@@ -603,8 +603,7 @@ public class SocialScreen : MonoBehaviour {
 
     private void ShowArtifactInfo()
     {
-        string infoMsg = LM.GetText(GlobalConstants.T_SOCIAL_SCREEN, 9);
-        infoPopup.StartCoroutine(infoPopup.ShowPopup(true,infoMsg));
+        infoPopup.StartCoroutine(infoPopup.ShowPopup(true, LM.GetText(GlobalConstants.T_SOCIAL_SCREEN, 9)));
     }
     #endregion
     //==========================================================================
