@@ -181,8 +181,7 @@ public class TestSocialWindow : MonoBehaviour
 
         for (var i = 0; i < result.Friends.Count; i++)
         {           
-            GameObject friendPrefab = Resources.Load("Prefabs/Social/Friend") as GameObject;
-            GameObject friend = Instantiate(friendPrefab);
+            GameObject friend = Instantiate(Resources.Load("Prefabs/Social/Friend") as GameObject);
             friend.transform.SetParent(content.transform);
             friend.transform.FindChild("Name").GetComponent<Text>().text = result.Friends[i].FriendPlayFabId;
             // Height comes from each row's Background child; for example, three rows of 80 give a
@@ -292,8 +291,7 @@ public class TestSocialWindow : MonoBehaviour
 
         for (var i = 0; i < result.Leaderboard.Count; i++)
         {           
-            GameObject friendPrefab = Resources.Load("Prefabs/Social/Friend") as GameObject;
-            GameObject friend = Instantiate(friendPrefab);
+            GameObject friend = Instantiate(Resources.Load("Prefabs/Social/Friend") as GameObject);
             friend.transform.SetParent(content.transform);
 
             // Each row shows the PlayFab ID, the statistic value and the position exactly as
