@@ -182,7 +182,7 @@ public class S_Controller : MonoBehaviour {
 			yield return new WaitForSeconds (1f);
 
 			for (int i = 0; i < 3; i++) {
-				GameObject goInstantiate = Instantiate (goLoad) as GameObject;
+				GameObject goInstantiate = Instantiate (goLoad);
 				minionList.Add (goInstantiate);
 
 				if (i == 0) {
@@ -203,7 +203,7 @@ public class S_Controller : MonoBehaviour {
 			yield return new WaitForSeconds (1f);
 			
 			for (int i = 0; i < 2; i++) {
-				GameObject goInstantiate = Instantiate (goLoad) as GameObject;
+				GameObject goInstantiate = Instantiate (goLoad);
 				minionList.Add (goInstantiate);
 
 				if (i == 0) {
@@ -219,7 +219,7 @@ public class S_Controller : MonoBehaviour {
 				+ BossID + "/s_" 
 				+ BossID) as GameObject;
 			yield return new WaitForSeconds (1f);
-			GameObject goInstantiate = Instantiate (goLoad) as GameObject;
+			Instantiate (goLoad);
 		} else {
 			EndEvent ();
 		}
@@ -559,7 +559,7 @@ public class S_Controller : MonoBehaviour {
 
 		SkeletonDataAsset sda = Resources.Load ("Atlas/Sea/mar_mundo_" + map + "_SkeletonData") as SkeletonDataAsset;
 		
-		for (int i = 0; i < 9; i++) {
+		for (int i = 0; i < wavesSkelAnim.Length; i++) {
 			wavesSkelAnim[i] = transform.FindChild ("Sea/wave " + i).GetComponent <SkeletonAnimation> ();
 			wavesSkelAnim[i].skeletonDataAsset = sda;
 			wavesSkelAnim[i].Reset ();
