@@ -275,35 +275,35 @@ public class Boss : MonoBehaviour {
 	}
 
 	void SetUpBoss() {
-		GameObject path = Resources.Load ("Prefabs/Shichibukai/BossSlider") as GameObject;	
-		GameObject name = (GameObject)Instantiate (path);
-		name.transform.SetParent (BossCanvas.transform);
-		TimeSlider = name.transform.GetChild (1).GetComponent<Slider> ();
-		HpSlider = name.transform.GetChild (2).GetComponent<Slider> ();
+		GameObject slidersPrefab = Resources.Load ("Prefabs/Shichibukai/BossSlider") as GameObject;	
+		GameObject sliders = Instantiate (slidersPrefab);
+		sliders.transform.SetParent (BossCanvas.transform);
+		TimeSlider = sliders.transform.GetChild (1).GetComponent<Slider> ();
+		HpSlider = sliders.transform.GetChild (2).GetComponent<Slider> ();
 
 		Hitpoints = MaxHitpoints = s_controller.CalculateHitpoints () * 6.5;
 		HpSlider.maxValue = HpSlider.value = 1;
 		TimeSlider.maxValue = TimeSlider.value = 1;
 
-		GameObject path2 = Resources.Load ("Prefabs/Shichibukai/Boss " + BossID + "/ActiveAreaButton") as GameObject;
-		GameObject name2 = (GameObject)Instantiate (path2);
-		name2.name = "AreaButton";
-		name2.transform.SetParent (BossCanvas.transform);
-		actionButton = name2.GetComponent<Button> ();
-		actionButtonImage = name2.GetComponent<Image> ();
+		GameObject areaButtonPrefab = Resources.Load ("Prefabs/Shichibukai/Boss " + BossID + "/ActiveAreaButton") as GameObject;
+		GameObject areaButton = Instantiate (areaButtonPrefab);
+		areaButton.name = "AreaButton";
+		areaButton.transform.SetParent (BossCanvas.transform);
+		actionButton = areaButton.GetComponent<Button> ();
+		actionButtonImage = areaButton.GetComponent<Image> ();
 		Color col = actionButton.GetComponent<Image> ().color;
 		col.a = 0f;
 		actionButton.GetComponent<Image> ().color = col;
 		MakeBossActive (false);
 
-		name2.GetComponent<Button> ().onClick.AddListener (() => {
+		areaButton.GetComponent<Button> ().onClick.AddListener (() => {
 			if (s_controller.PlayerCanAttack) {
 				DamageBoss ();
 			}
 		});
 
-		GameObject path3 = Resources.Load ("Prefabs/Shichibukai/Common/SmokeAnimation") as GameObject;	
-		SmokeGO = (GameObject)Instantiate (path3);
+		GameObject smokePrefab = Resources.Load ("Prefabs/Shichibukai/Common/SmokeAnimation") as GameObject;	
+		SmokeGO = Instantiate (smokePrefab);
 		SmokeGO.transform.SetParent (BossCanvas.transform);		
 	}
 
@@ -344,13 +344,11 @@ public class Boss : MonoBehaviour {
 				armor_pieces.Add (gameObject.AddComponent<ArmorPiece> ());
 				armor_pieces [numArmorParts].Boss = this;				
 				armor_pieces [numArmorParts].Bone = armor;				
-				GameObject path = Resources.Load ("Prefabs/Shichibukai/ArmorPieceButton") as GameObject;	
-				GameObject name = (GameObject)Instantiate (path);
-				armor_pieces [numArmorParts].ArmorButton = name.GetComponent<Button> ();
+				GameObject buttonPrefab = Resources.Load ("Prefabs/Shichibukai/ArmorPieceButton") as GameObject;	
+				GameObject pieceButton = Instantiate (buttonPrefab);
+				armor_pieces [numArmorParts].ArmorButton = pieceButton.GetComponent<Button> ();
 
-				Attachment piece = skelAnim.skeleton.GetAttachment ("s_" + BossID + "_s_armor" + numArmorParts, "s_" + BossID + "_a_armor" + numArmorParts);
-				RegionAttachment attachment_piece = (RegionAttachment)piece;
-				armor_pieces [numArmorParts].ArmorAttachment = attachment_piece;
+				armor_pieces [numArmorParts].ArmorAttachment = (RegionAttachment)skelAnim.skeleton.GetAttachment ("s_" + BossID + "_s_armor" + numArmorParts, "s_" + BossID + "_a_armor" + numArmorParts);
 				armor_pieces [numArmorParts].SetUp (numArmorParts);				
 				numArmorParts++;
 			} else {
@@ -366,15 +364,12 @@ public class Boss : MonoBehaviour {
 		gameObject.AddComponent<WeakPiece> ();
 		weakPiece = gameObject.GetComponent<WeakPiece> ();
 		weakPiece.Boss = this;
-		Bone weak = skelAnim.skeleton.FindBone ("s_" + BossID + "_b_weak");
-		weakPiece.PieceBone = weak;
-		GameObject path = Resources.Load ("Prefabs/Shichibukai/ArmorPieceButton") as GameObject;	
-		GameObject name = (GameObject)Instantiate (path);
-		weakPiece.PieceButton = name.GetComponent<Button> ();
+		weakPiece.PieceBone = skelAnim.skeleton.FindBone ("s_" + BossID + "_b_weak");
+		GameObject buttonPrefab = Resources.Load ("Prefabs/Shichibukai/ArmorPieceButton") as GameObject;	
+		GameObject pieceButton = Instantiate (buttonPrefab);
+		weakPiece.PieceButton = pieceButton.GetComponent<Button> ();
 
-		Attachment piece = skelAnim.skeleton.GetAttachment ("s_" + BossID + "_s_weak", "s_" + BossID + "_a_weak");
-		RegionAttachment attachment_piece = (RegionAttachment)piece;
-		weakPiece.PieceAttachment = attachment_piece;
+		weakPiece.PieceAttachment = (RegionAttachment)skelAnim.skeleton.GetAttachment ("s_" + BossID + "_s_weak", "s_" + BossID + "_a_weak");
 		weakPiece.SetUp ();
 	}
 
