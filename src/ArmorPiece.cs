@@ -77,12 +77,11 @@ public class ArmorPiece : MonoBehaviour
 
         //Slider de vida
         GameObject hpSliderPrefab = Resources.Load("Prefabs/Shichibukai/ArmorPieceHPSlider") as GameObject;
-        GameObject g = Instantiate(hpSliderPrefab);
-        g.GetComponent<RectTransform>().sizeDelta = new Vector2(armorAttachment.width * 0.6f, g.GetComponent<RectTransform>().sizeDelta.y);
-        g.transform.SetParent(armorButton.gameObject.transform);
-        g.transform.localPosition = new Vector3(0, 0, 0);
-        g.transform.localPosition = new Vector3(0, armorButton.GetComponent<RectTransform>().sizeDelta.y * 0.5f, 0);
-        hpSlider = g.GetComponent<Slider>();
+        GameObject hpBar = Instantiate(hpSliderPrefab);
+        hpBar.GetComponent<RectTransform>().sizeDelta = new Vector2(armorAttachment.width * 0.6f, hpBar.GetComponent<RectTransform>().sizeDelta.y);
+        hpBar.transform.SetParent(armorButton.gameObject.transform);
+        hpBar.transform.localPosition = new Vector3(0, armorButton.GetComponent<RectTransform>().sizeDelta.y * 0.5f, 0);
+        hpSlider = hpBar.GetComponent<Slider>();
 
         //Configuracion del slider
         Hitpoints = MaxHitpoints = s_controller.CalculateHitpoints();
@@ -90,15 +89,14 @@ public class ArmorPiece : MonoBehaviour
         hpSlider.value = 1;
 
         //Imagen de defensa
-        shieldImage = g.transform.FindChild("ShieldImage").GetComponent<Image>();
-        sliderBGImage = g.transform.FindChild("SliderBG").GetComponent<Image>();
-        Vector2 barSize = g.gameObject.GetComponent<RectTransform>().sizeDelta;
-        Vector2 barBGSize = sliderBGImage.gameObject.GetComponent<RectTransform>().sizeDelta;
+        shieldImage = hpBar.transform.FindChild("ShieldImage").GetComponent<Image>();
+        sliderBGImage = hpBar.transform.FindChild("SliderBG").GetComponent<Image>();
+        Vector2 barSize = hpBar.GetComponent<RectTransform>().sizeDelta;
         shieldImage.transform.localPosition = new Vector3(sliderBGImage.transform.localPosition.x - (barSize.x / 2) - shieldImage.GetComponent<RectTransform>().sizeDelta.x * 0.7f, sliderBGImage.transform.localPosition.y, 0);
 
         //Desaparece el HP Bar
-        g.transform.FindChild("Background").GetComponent<Image>().CrossFadeAlpha(0, 0, true);
-        g.transform.FindChild("Fill Area/Fill").GetComponent<Image>().CrossFadeAlpha(0, 0, true);
+        hpBar.transform.FindChild("Background").GetComponent<Image>().CrossFadeAlpha(0, 0, true);
+        hpBar.transform.FindChild("Fill Area/Fill").GetComponent<Image>().CrossFadeAlpha(0, 0, true);
         shieldImage.CrossFadeAlpha(0, 0, true);
         sliderBGImage.CrossFadeAlpha(0, 0, true);
 
@@ -111,13 +109,6 @@ public class ArmorPiece : MonoBehaviour
 
     public void ShowPiece(bool flag)
     {
-        Color color = Color.white;
-        if (flag)
-            color.a = 1;
-
-        else
-            color.a = 0;
-
         //Aparece el HP Bar
         hpSlider.transform.FindChild("Background").GetComponent<Image>().CrossFadeAlpha(flag ? 1 : 0, 0.5f, true);
         hpSlider.transform.FindChild("Fill Area/Fill").GetComponent<Image>().CrossFadeAlpha(flag ? 1 : 0, 0.5f, true);
@@ -157,8 +148,7 @@ public class ArmorPiece : MonoBehaviour
         armorButton.onClick.RemoveAllListeners();
 
         boss.RemoveArmorAttachment(boss.BossID, pieceID);
-        UnityEngine.UI.Image i = armorButton.gameObject.GetComponent<UnityEngine.UI.Image>();
-        i.raycastTarget = false;
+        armorButton.gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
         boss.RemainingParts--;
         if (boss.RemainingParts == 0)
             boss.MakeBossActive(true);
