@@ -49,7 +49,7 @@ public class S_TavernController : MonoBehaviour, IData
 	private Text warningText;
 	
 	private S_WantedPoster bigWantedPoster;
-	private GameObject gameSelectedScreen;
+	private GameObject bossSelectedScreen;
 	private Vector3 smallPosterPosition;
 
 	/// <summary>
@@ -142,7 +142,7 @@ public class S_TavernController : MonoBehaviour, IData
 		// remains inactive.
 		viewContent.SetActive (false);
 		
-		gameSelectedScreen = (gameObject.transform.FindChild ("BossSelectedScreen")).gameObject;
+		bossSelectedScreen = (gameObject.transform.FindChild ("BossSelectedScreen")).gameObject;
 		fightButton = gameObject.transform.FindChild ("BossSelectedScreen/ButtonFight").GetComponent <Button> ();
 		gemsButton = gameObject.transform.FindChild ("BossSelectedScreen/ButtonFightWithGems").GetComponent <Button> ();
 		backButton = gameObject.transform.FindChild ("BossSelectedScreen/ButtonBack").GetComponent <Button> (); 
@@ -166,7 +166,7 @@ public class S_TavernController : MonoBehaviour, IData
 											});
 
 		// Hide the screen used to verify if the user wants to fight with the boss
-		gameSelectedScreen.SetActive (false);
+		bossSelectedScreen.SetActive (false);
 
 		// Load previous data
 		LoadData ();
@@ -246,7 +246,7 @@ public class S_TavernController : MonoBehaviour, IData
 	{
 		// The big poster is reconfigured for the chosen BossID on every selection, then grows from
 		// the clicked poster's world position at scale 0.33 to local (0, 160, 0).
-		gameSelectedScreen.SetActive (true);
+		bossSelectedScreen.SetActive (true);
 		
 		bigWantedPoster.SetupPoster (BossID);
 		bigWantedPoster.MakePosterBig (_posterPosition, new Vector3(0, 160, 0));
@@ -306,7 +306,7 @@ public class S_TavernController : MonoBehaviour, IData
 		// finish.
 		yield return new WaitForSeconds (0.5f);
 		
-		gameSelectedScreen.SetActive (false);
+		bossSelectedScreen.SetActive (false);
 
 	}
 
