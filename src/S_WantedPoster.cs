@@ -108,7 +108,7 @@ public class S_WantedPoster : MonoBehaviour
 		
 		textDeadOrAlive = gameObject.transform.GetChild(1).GetChild(0).GetComponent <Text> ();
 		textName = gameObject.transform.GetChild(1).GetChild(1).GetComponent <Text> ();
-		textSurname = gameObject.transform.GetChild(1).GetChild(2).GetComponent <Text> ().GetComponent <Text> ();
+		textSurname = gameObject.transform.GetChild(1).GetChild(2).GetComponent <Text> ();
 		textReward = gameObject.transform.GetChild(1).GetChild(3).GetComponent <Text> ();
 		textLevel = gameObject.transform.GetChild(1).GetChild(4).GetComponent <Text> ();
 		textDeadOrAlive.text = LM.GetText(Global.GlobalConstants.T_TAVERN, 0);
