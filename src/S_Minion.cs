@@ -99,7 +99,7 @@ public class S_Minion : MonoBehaviour
 
     private void SetUpMinion()
     {
-        GameObject game = GameObject.Find("Game").gameObject; // Obtengo el GameObject principal
+        GameObject game = GameObject.Find("Game"); // Obtengo el GameObject principal
         s_controller = game.GetComponent<S_Controller>(); // Del GameObject principal, obtengo el MonoBehaviour
         s_movingText = game.GetComponent<S_MovingTextsPool>();
         timeController = game.GetComponent<TimerController>();

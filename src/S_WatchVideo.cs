@@ -18,7 +18,7 @@ public class S_WatchVideo : MonoBehaviour
         s_controller = GameObject.Find("Game").GetComponent<S_Controller>();
         s_movingTextsPool = GameObject.Find("Game").GetComponent<S_MovingTextsPool>();
 
-        videoButton.GetComponent<Button>().onClick.AddListener(ShowVideoAd);
+        videoButton.onClick.AddListener(ShowVideoAd);
 
         showOptions = new ShowOptions();
         showOptions.resultCallback = ShowAdResult;
