@@ -46,8 +46,6 @@ public class S_MovingTextsPool : MonoBehaviour
 
         Text text = textGO.GetComponent<Text>();
 
-        Outline outline = textGO.GetComponent<Outline>();
-
         text.text = _textValue;
         text.fontSize = _size;
         text.color = _color;
