@@ -62,7 +62,7 @@ public class TimerController : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		imageTimer = transform.FindChild ("UICanvas/Timer/Clock").GetComponent <Image> (); ;
+		imageTimer = transform.FindChild ("UICanvas/Timer/Clock").GetComponent <Image> ();
 		textTimer = transform.FindChild ("UICanvas/Timer/TimeText").GetComponent <Text> ();
 		s_controller = GameObject.Find ("Game").GetComponent <S_Controller> ();
 		
