@@ -487,7 +487,6 @@ public class S_Controller : MonoBehaviour {
 		
 		totalPoints = acc;
 
-		acc = 0f;
 		continueButton.interactable = true;
 		twitterButton.interactable = true;
 		facebookButton.interactable = true;
@@ -532,8 +531,6 @@ public class S_Controller : MonoBehaviour {
 			dataText5_0.text = acc.ToString ("F0");
 			yield return new WaitForSeconds (0.05f);
 		}
-		
-		acc = 0f;
 	}
 
 	private void AnimateText (GameObject go) {
