@@ -137,15 +137,15 @@ public class S_Minion : MonoBehaviour
 
         if(s_controller.Round == 1)
         {
-            double aux = s_controller.CalculateHitpoints();
-            MaxHitpoints = aux;
-            Hitpoints = aux;
+            double startHitpoints = s_controller.CalculateHitpoints();
+            MaxHitpoints = startHitpoints;
+            Hitpoints = startHitpoints;
         }
         else if(s_controller.Round == 2)
         {
-            double aux = s_controller.CalculateHitpoints() * 1.5;
-            MaxHitpoints = aux;
-            Hitpoints = aux;
+            double startHitpoints = s_controller.CalculateHitpoints() * 1.5;
+            MaxHitpoints = startHitpoints;
+            Hitpoints = startHitpoints;
         }
 
         skelAnim = gameObject.GetComponent<SkeletonAnimation>();
