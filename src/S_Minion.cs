@@ -99,7 +99,7 @@ public class S_Minion : MonoBehaviour
 
     private void SetUpMinion()
     {
-        GameObject game = GameObject.Find("Game").gameObject; // Obtengo el GameObject principal
+        GameObject game = GameObject.Find("Game"); // Obtengo el GameObject principal
         s_controller = game.GetComponent<S_Controller>(); // Del GameObject principal, obtengo el MonoBehaviour
         s_movingText = game.GetComponent<S_MovingTextsPool>();
         timeController = game.GetComponent<TimerController>();
@@ -137,15 +137,15 @@ public class S_Minion : MonoBehaviour
 
         if(s_controller.Round == 1)
         {
-            double aux = s_controller.CalculateHitpoints();
-            MaxHitpoints = aux;
-            Hitpoints = aux;
+            double startHitpoints = s_controller.CalculateHitpoints();
+            MaxHitpoints = startHitpoints;
+            Hitpoints = startHitpoints;
         }
         else if(s_controller.Round == 2)
         {
-            double aux = s_controller.CalculateHitpoints() * 1.5;
-            MaxHitpoints = aux;
-            Hitpoints = aux;
+            double startHitpoints = s_controller.CalculateHitpoints() * 1.5;
+            MaxHitpoints = startHitpoints;
+            Hitpoints = startHitpoints;
         }
 
         skelAnim = gameObject.GetComponent<SkeletonAnimation>();
