@@ -55,8 +55,8 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		public static double dps = 0;
 		public static double dpt = 1;
 
-		private static ObscuredLong queuedFame = (ObscuredLong)0;
-		private static ObscuredLong obtainedFame = (ObscuredLong)0;
+		private static ObscuredLong queuedFame = 0;
+		private static ObscuredLong obtainedFame = 0;
 
 		private static float  bonusDamageSkillDPS = 1;
 		private static float  bonusDamageSkillDPT = 1;
@@ -74,7 +74,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		private static int numTripulantes = 25;
 		private static double  daño_capitan = 1;
 		public  static Captain captain;
-		private static ObscuredInt powerIdol = (ObscuredInt)1;
+		private static ObscuredInt powerIdol = 1;
 		private static float  goldDailyRewardBonus = 1;
 		private static float  dpsDailyRewardBonus = 1;
 		private bool  canGivePauseMoney;
@@ -89,7 +89,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public  static event GameController.TutorialBuyCaptain1 tutorialBuyCaptain1;
         public static event GameController.TutorialBuyCrew1 tutorialBuyCrew1;
-        public static ObscuredInt totalTripulationLevelsUpgraded = (ObscuredInt)0;
+        public static ObscuredInt totalTripulationLevelsUpgraded = 0;
 
 		private WaitForSeconds moneyWaitForSeconds = new WaitForSeconds (0.05f);
 		private int numCrewMembersLoaded;
@@ -261,10 +261,10 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public static ObscuredLong AddObtainedFame (long  quantity)
 		{
-			obtainedFame = (ObscuredLong)((long)obtainedFame + quantity);
+			obtainedFame = obtainedFame + quantity;
 
 			if (OnFameUpdated != null) {
-				OnFameUpdated ((long)obtainedFame, (long)queuedFame);
+				OnFameUpdated (obtainedFame, queuedFame);
 			}
 
 			return obtainedFame;
@@ -272,10 +272,10 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public static ObscuredLong AddQueuedFame (long  quantity)
 		{
-			queuedFame = (ObscuredLong)((long)queuedFame + quantity);
+			queuedFame = queuedFame + quantity;
 
 			if (OnFameUpdated != null) {
-				OnFameUpdated ((long)obtainedFame, (long)queuedFame);
+				OnFameUpdated (obtainedFame, queuedFame);
 			}
 
 			return queuedFame;
@@ -283,10 +283,10 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public static ObscuredLong SubstractObtainedFame (long  quantity)
 		{
-			obtainedFame = (ObscuredLong)((long)obtainedFame - quantity);
+			obtainedFame = obtainedFame - quantity;
 
 			if (OnFameUpdated != null) {
-				OnFameUpdated ((long)obtainedFame, (long)queuedFame);
+				OnFameUpdated (obtainedFame, queuedFame);
 			}
 
 			return obtainedFame;
@@ -305,7 +305,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		{
 			if (powerIdol != 2) {
 				powerIdolGOStatic.SetActive (true);
-				powerIdol = (ObscuredInt)2;
+				powerIdol = 2;
 				UpdateCrewMemberStats ();
 			}
 		}
@@ -586,9 +586,9 @@ public class GameController : MonoBehaviour, IData, IReseteable
 				money_text.text = Utils.ParseNumber (money);
 
 				if (PlayerPrefs.HasKey (TOTAL_TRIPULATION_LEVELS_UPGRADED)) {
-					totalTripulationLevelsUpgraded = (ObscuredInt)PlayerPrefs.GetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED);
+					totalTripulationLevelsUpgraded = PlayerPrefs.GetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED);
 				} else if (ObscuredPrefs.HasKey (TOTAL_TRIPULATION_LEVELS_UPGRADED)) {
-					totalTripulationLevelsUpgraded = (ObscuredInt)ObscuredPrefs.GetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED);
+					totalTripulationLevelsUpgraded = ObscuredPrefs.GetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED);
 				}
 			}
 
@@ -599,20 +599,20 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 			if (!overrideFame) {
 				if (ObscuredPrefs.HasKey (GlobalConstants.QUEUED_FAME)) {
-					queuedFame = (ObscuredLong)ObscuredPrefs.GetLong (GlobalConstants.QUEUED_FAME);
+					queuedFame = ObscuredPrefs.GetLong (GlobalConstants.QUEUED_FAME);
 				}
 
 				if (ObscuredPrefs.HasKey (GlobalConstants.OBTAINED_FAME)) {
-					obtainedFame = (ObscuredLong)ObscuredPrefs.GetLong (GlobalConstants.OBTAINED_FAME);
+					obtainedFame = ObscuredPrefs.GetLong (GlobalConstants.OBTAINED_FAME);
 				}
 			} else {
-				queuedFame = (ObscuredLong)overridenQueuedFame;
-				obtainedFame = (ObscuredLong)overridenGivenFame;
+				queuedFame = overridenQueuedFame;
+				obtainedFame = overridenGivenFame;
 			}
 			if (PlayerPrefs.HasKey (GlobalConstants.POWER_IDOL)) {
-				powerIdol = (ObscuredInt)PlayerPrefs.GetInt (GlobalConstants.POWER_IDOL);
+				powerIdol = PlayerPrefs.GetInt (GlobalConstants.POWER_IDOL);
 			} else if (ObscuredPrefs.HasKey (GlobalConstants.POWER_IDOL)) {
-				powerIdol = (ObscuredInt)ObscuredPrefs.GetInt (GlobalConstants.POWER_IDOL);
+				powerIdol = ObscuredPrefs.GetInt (GlobalConstants.POWER_IDOL);
 			}
 
 			if (powerIdol == 1) {
@@ -627,7 +627,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 			}
 
 			if (OnFameUpdated != null) {
-				OnFameUpdated ((long)obtainedFame, (long)queuedFame);
+				OnFameUpdated (obtainedFame, queuedFame);
 			}
 
 			if (OnCheckMoneyAvailableEvent != null) {
@@ -653,13 +653,13 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		public void SaveData ()
 		{
-			ObscuredPrefs.SetLong (GlobalConstants.QUEUED_FAME, (long)queuedFame);
-			ObscuredPrefs.SetLong (GlobalConstants.OBTAINED_FAME, (long)obtainedFame);
+			ObscuredPrefs.SetLong (GlobalConstants.QUEUED_FAME, queuedFame);
+			ObscuredPrefs.SetLong (GlobalConstants.OBTAINED_FAME, obtainedFame);
 			PlayerPrefs.SetString (GlobalConstants.GAME_MONEY, string.Empty + money);
-			PlayerPrefs.SetInt (GlobalConstants.POWER_IDOL, (int)powerIdol);
+			PlayerPrefs.SetInt (GlobalConstants.POWER_IDOL, powerIdol);
 			ObscuredPrefs.SetFloat (GlobalConstants.GOLD_DAILY_BONUS, goldDailyRewardBonus);
 			ObscuredPrefs.SetFloat (GlobalConstants.DPS_DAILY_BONUS, dpsDailyRewardBonus);
-			PlayerPrefs.SetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED, (int)totalTripulationLevelsUpgraded);
+			PlayerPrefs.SetInt (TOTAL_TRIPULATION_LEVELS_UPGRADED, totalTripulationLevelsUpgraded);
 
 			if (double.IsInfinity (dpt) || double.IsInfinity (dps) || double.IsNaN (dpt) || double.IsNaN (dps)) {
 				if (PlayerPrefs.HasKey (GlobalConstants.PLAYFAB_ID) || ObscuredPrefs.HasKey (GlobalConstants.PLAYFAB_ID)) {
@@ -797,7 +797,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 			queuedFame = 0;
 
 			if (OnFameUpdated != null) {
-				OnFameUpdated ((long)obtainedFame, (long)queuedFame);
+				OnFameUpdated (obtainedFame, queuedFame);
 			}
 
 			for (int i = 0; i < numTripulantes; i++) {
