@@ -70,15 +70,15 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		private static float  goldVideoBonus;
 		public static float mimicChance;
 
-		private static double  [] daño_tripulantes = new double  [25];
-		private static int numTripulantes = 25;
+		private static double  [] daño_tripulantes = new double  [CrewManager.MAX_CREW_MEMBERS];
+		private static int numTripulantes = CrewManager.MAX_CREW_MEMBERS;
 		private static double  daño_capitan = 1;
 		public  static Captain captain;
 		private static ObscuredInt powerIdol = 1;
 		private static float  goldDailyRewardBonus = 1;
 		private static float  dpsDailyRewardBonus = 1;
 		private bool  canGivePauseMoney;
-		public static Tripulation[] crewMembers = new Tripulation  [25];
+		public static Tripulation[] crewMembers = new Tripulation  [CrewManager.MAX_CREW_MEMBERS];
 		private static double  totalMoneyReward;
 
 		public  static event GameController.AddMoneyEvent OnMoneyAdded;
