@@ -38,7 +38,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 		private static GameObject goldScreenPrefab;
 		private static GameObject goldScreenGO;
-		private static Text dps_textGO;
+		private static Text dps_textStatic;
 		public static  Text money_text;
 
 		// Multipliers Artifacts
@@ -102,7 +102,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 
 			captain = GameObject.Find ("Captain").GetComponent <Captain> ();
 			money_text = GameObject.Find ("Menu/UI/Top/Canvas/Money").GetComponent <Text> ();
-			dps_textGO = dps_text;
+			dps_textStatic = dps_text;
 			powerIdolGOStatic = powerIdolGO;
 			goldScreenPrefab = goldScreenPrefabReference;
 			ObscuredInt.SetNewCryptoKey (8954);
@@ -161,7 +161,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 			}
 
 			dps = total * bonusDamageSkillDPS;
-			dps_textGO.text = Utils.ParseNumber (dps);
+			dps_textStatic.text = Utils.ParseNumber (dps);
 			captain.UpdateStats ();
 			captain.UpdateTexts ();
 		}
