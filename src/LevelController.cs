@@ -504,16 +504,16 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         {
             if (worldLevel % 50 == 0)
             {
-                long fameToHeroFam = GameController.CalculateFame();
-                givenFame = fameToHeroFam + Mathf.CeilToInt((fameToHeroFam * fameQuantityArtifactEffect) / 100);
+                long baseFame = GameController.CalculateFame();
+                givenFame = baseFame + Mathf.CeilToInt((baseFame * fameQuantityArtifactEffect) / 100);
             }
             else
             {
                 int rnd = UnityEngine.Random.Range(0, 101);
-                long fameToHeroFam = GameController.CalculateFame();
+                long baseFame = GameController.CalculateFame();
                 if (rnd >= 0 && rnd <= 25 + fameProbabilityArtifactEffect)
                 {
-                    givenFame = fameToHeroFam + Mathf.CeilToInt((fameToHeroFam * fameQuantityArtifactEffect) / 100);
+                    givenFame = baseFame + Mathf.CeilToInt((baseFame * fameQuantityArtifactEffect) / 100);
                 }
             }
 
