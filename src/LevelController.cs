@@ -523,14 +523,14 @@ public class LevelController : MonoBehaviour, IData, IReseteable
 
     public static long CalculateStoreFame()
     {
-        int rnd = (int)fameProbabilityArtifactEffect;
-        int rndQuantity = (int)fameQuantityArtifactEffect;
-        int bigNumber = highestZone >= 100 ? 1 : 0;
+        int chanceBonus = (int)fameProbabilityArtifactEffect;
+        int quantityBonus = (int)fameQuantityArtifactEffect;
+        int bossFame = highestZone >= 100 ? 1 : 0;
         for (int i = 105; i <= highestZone; i += 5)
         {
-            bigNumber += (int)(System.Math.Pow((i - 80) / 25d, 1.3d) * (1 + rndQuantity / 100d));
+            bossFame += (int)(System.Math.Pow((i - 80) / 25d, 1.3d) * (1 + quantityBonus / 100d));
         }
-        long fame = (long)(bigNumber * ((20 + rnd) / 100d)) + 7;
+        long fame = (long)(bossFame * ((20 + chanceBonus) / 100d)) + 7;
 
         return fame;
     }
