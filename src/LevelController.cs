@@ -97,7 +97,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         mediumWait = new WaitForSeconds(2f),
         longWait = new WaitForSeconds(2.5f);
 
-    private SkeletonAnimation[] wavesSkAnim = new SkeletonAnimation[5];
+    private SkeletonAnimation[] wavesSkAnim = new SkeletonAnimation[MAX_MAP_SPRITES];
     #endregion
 
     public static int worldMapIndex = 0;
@@ -558,7 +558,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
                 worldMapIndex = ObscuredPrefs.GetInt(GlobalConstants.WORLD_INDEX);
                 highestZone = ObscuredPrefs.GetInt(GlobalConstants.HIGHEST_ZONE);
             }
-            if (worldMapIndex == 5)
+            if (worldMapIndex == MAX_MAP_SPRITES)
             {
                 worldMapIndex = 0;
             }
