@@ -92,7 +92,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
         accumulatedCost = 0;
 
         base_dpt = 1;
-        current_dpt = Math.Floor(base_dpt * gc.GetGlobalTapBonus());
 
         current_dpt = GetCurrentDPT();
 
@@ -149,7 +148,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
 
     private double GetCurrentDPT()
     {
-        float currentGTC = gc.GetGlobalTapBonus();
         double gcDPT = Math.Round((level * Math.Pow(1.01f, level) * gc.GetGlobalTapBonus() + GameController.dps * gc.GetDpsToTapConversion() ) * gc.GetDamageSkillDPT());
 
         gcDPT += gcDPT * DamageSystem.TapDamageArtifactEffect / 100;
