@@ -23,7 +23,7 @@ public class CoinManager : MonoBehaviour {
 	public void CreateCoin (double value, Vector3 position, string source) {
 		if (source == "enemy")
 			value *= FriendsArtifact.ExtraGold;
-		GameObject coin = (GameObject)Instantiate (coinPrefab, position, Quaternion.identity);
+		GameObject coin = Instantiate (coinPrefab, position, Quaternion.identity);
 		coin.name = "Coin_" + source;
 
 		StartCoroutine (PickUpCoin (coin, value));

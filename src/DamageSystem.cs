@@ -225,7 +225,7 @@ public class DamageSystem : MonoBehaviour
 
 	private void ShowDamageText(double damage, bool isCritical)
 	{
-		GameObject textGO = (GameObject)Instantiate(damageTextPrefab);
+		GameObject textGO = Instantiate(damageTextPrefab);
 		textGO.transform.SetParent(damageTextParent);
 
 		activeTexts++;

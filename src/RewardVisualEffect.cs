@@ -57,15 +57,15 @@ public class RewardVisualEffect : MonoBehaviour {
 		coinCounterPosition = coinCounterTransform.position;
 
 		for(int i = 0; i < gemsArray.Length; i++) {
-			gemsArray[i] = (GameObject)Instantiate(gemInstance);
+			gemsArray[i] = Instantiate(gemInstance);
 		}
 
 		for(int i = 0; i < cargoBoxArray.Length; i++) {
-			cargoBoxArray[i] = (GameObject)Instantiate(cargoBoxInstance);
+			cargoBoxArray[i] = Instantiate(cargoBoxInstance);
 		}
 
 		for(int i = 0; i < coinsArray.Length; i++) {
-			coinsArray[i] = (GameObject)Instantiate(coinInstance);
+			coinsArray[i] = Instantiate(coinInstance);
 		}
 	}
 
