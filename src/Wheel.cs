@@ -288,7 +288,7 @@ public class Wheel : MonoBehaviour
 		GivePrize ();
 		ShowSpinningWheel (false);
 		isPlayingWheel = false;
-		((DamageSystem)FindObjectOfType (typeof(DamageSystem))).StopGame (false);
+		FindObjectOfType<DamageSystem> ().StopGame (false);
 		AudioManager.instance.MuteSounds (AudioManager.instance.sfxAS, GlobalVariables.isFXMuted);
 		AudioManager.instance.MuteSounds (AudioManager.instance.wheelAS, true);
 
