@@ -158,8 +158,8 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 		currentBoxes = 0;
 		bool hasValue = PlayerPrefs.HasKey(Global.GlobalConstants.NUM_BOXES);
 		if (hasValue || ObscuredPrefs.HasKey(Global.GlobalConstants.NUM_BOXES)) {
-			int boxes = hasValue ? PlayerPrefs.GetInt(Global.GlobalConstants.NUM_BOXES) : ObscuredPrefs.GetInt(Global.GlobalConstants.NUM_BOXES);
-			for(int i = 0; i < boxes; i++)
+			int savedBoxes = hasValue ? PlayerPrefs.GetInt(Global.GlobalConstants.NUM_BOXES) : ObscuredPrefs.GetInt(Global.GlobalConstants.NUM_BOXES);
+			for(int i = 0; i < savedBoxes; i++)
 				AddBox();
 		} else
 			for(int i = 0; i < 4; i++)
