@@ -40,7 +40,7 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 		Wheel.OnDestroyEvent += DestroySpinningWheel;
 
 		// Inicializacion de los GameObject y activacion del evento OnClick del boton
-		for(int i = 0; i < 5; i++) { 
+		for(int i = 0; i < boxes.Length; i++) { 
 			boxes[i] = transform.FindChild("box_" + i).gameObject;
 			boxes[i].SetActive(false);
 			boxes[i].transform.FindChild("box_halo").gameObject.SetActive(false);
@@ -56,7 +56,7 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 	#region Manipulacion_Cajas
 	// Cuando el jugador toca el boton comprobar que tiene cinco cajas. De ser asi activar el sistema de ruletas.
 	private void CheckButtonTouch() {
-		if(currentBoxes == 5) {
+		if(currentBoxes == boxes.Length) {
 			if(Global.GlobalVariables.GetTutorialCompleted(17) == true) {
 				if(InternetChecker.IsConnected(true)) {
 					SetUpWheelCreation();
@@ -97,7 +97,7 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 
 	// Funcion que añade una caja al contador
 	public static void AddBox() {
-		if(currentBoxes < 5) {
+		if(currentBoxes < boxes.Length) {
 			currentBoxes++;
 			boxesInWater--;
 
@@ -106,7 +106,7 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 				boxes[i].GetComponent<Animation>().playAutomatically = false;
 			}
 
-			if(currentBoxes == 5) {
+			if(currentBoxes == boxes.Length) {
 				if(tutorialFifthBoxDrop1 != null)
 					tutorialFifthBoxDrop1(TutorialManager.TUTORIAL_TYPES.TUT_WAREHOUSE5BOX1);
 				menu.CloseMenu();
@@ -120,12 +120,12 @@ public class Warehouse : MonoBehaviour, IData, IReseteable {
 
 	// Resetea la posición de las cajas que contienen las ruletas. Función llamada cuando se termina el minijuego se han completado cinco cajas.
 	private void ResetPositions() {
-		for(int i = 0; i < 5; i++) { 
+		for(int i = 0; i < boxes.Length; i++) { 
 			boxes[i].transform.FindChild("box_halo").gameObject.SetActive(false);
 			boxes[i].GetComponent<Animation>().playAutomatically = false;
 			boxes[i].GetComponent<Animation>().Stop();
 		}
-		for(int i = 0; i < 5; i++) {
+		for(int i = 0; i < boxes.Length; i++) {
 			boxes[i].SetActive(false);
 		}
 		currentBoxes = 0;
