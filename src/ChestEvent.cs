@@ -61,8 +61,8 @@ public class ChestEvent : MonoBehaviour, IReseteable {
 
     void CheckOutOfBounds()
     {
-        Vector3 scaleVector = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
-        if (transform.position.x > scaleVector.x)
+        Vector3 rightEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
+        if (transform.position.x > rightEdge.x)
         {
             GameAnalytics.NewDesignEvent("ChestEvent:PickUp:NotPickedUp");
             eventsManager.ResetChestPosition();

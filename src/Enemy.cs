@@ -236,9 +236,9 @@ public class Enemy : MonoBehaviour {
 
 		Vector3 spawnCoinPosition = transform.position;
 
-		Vector3 topRight = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
+		Vector3 rightEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
 
-		spawnCoinPosition.x = Random.Range(spawnCoinPosition.x - topRight.x * 0.1f, spawnCoinPosition.x + topRight.x * 0.1f);
+		spawnCoinPosition.x = Random.Range(spawnCoinPosition.x - rightEdge.x * 0.1f, spawnCoinPosition.x + rightEdge.x * 0.1f);
 
 		this.gameObject.transform.localScale = new Vector3(0, 0, 0);
 
