@@ -218,7 +218,7 @@ public class Enemy : MonoBehaviour {
 
 	private void CoinCreation()
 	{
-		int numberOfCoins = 0;
+		int numberOfCoins;
 
 		if(LevelController.worldLevel < 3)
 		{
