@@ -30,7 +30,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
     // Variables for Buy multiple
     public int buyCount = 1;
     private int auxLevel;
-    private double auxNextDpsUpgrade;
+    private double auxNextDptUpgrade;
     private double accumulatedCost = 0;
 
     public GameObject captainGO;
@@ -226,7 +226,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
         buyCount = _value;
 
         auxLevel = level;
-        auxNextDpsUpgrade = next_dpt_upgrade;
+        auxNextDptUpgrade = next_dpt_upgrade;
         accumulatedCost = 0;
 
         if (level == 1)
@@ -248,7 +248,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
             }
         }
 
-        auxNextDpsUpgrade = GetNextDPTUpgradeFunctionAux(auxLevel);
+        auxNextDptUpgrade = GetNextDPTUpgradeFunctionAux(auxLevel);
 
         current_cost_text.text = Utils.ParseNumber(accumulatedCost);
 
@@ -270,7 +270,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
         }
         else if (buyCount == 1)
         {
-            next_dpt_upgrade_text.text = "" + Utils.ParseNumber(auxNextDpsUpgrade) + " DPT";
+            next_dpt_upgrade_text.text = "" + Utils.ParseNumber(auxNextDptUpgrade) + " DPT";
         }
         else
         {
