@@ -226,7 +226,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
         buyCount = _value;
 
         auxLevel = level;
-        auxNextDptUpgrade = next_dpt_upgrade;
         accumulatedCost = 0;
 
         if (level == 1)
