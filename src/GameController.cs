@@ -98,7 +98,7 @@ public class GameController : MonoBehaviour, IData, IReseteable
 		{
 			DataManager.ReseteableObjects.Add (this);
 			DataManager.DataObjects.Add (this);
-			crewMembers = FindObjectsOfType (typeof(Tripulation)) as Tripulation [];
+			crewMembers = FindObjectsOfType<Tripulation> ();
 
 			captain = GameObject.Find ("Captain").GetComponent <Captain> ();
 			money_text = GameObject.Find ("Menu/UI/Top/Canvas/Money").GetComponent <Text> ();
