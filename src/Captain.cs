@@ -30,7 +30,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
     // Variables for Buy multiple
     public int buyCount = 1;
     private int auxLevel;
-    private double auxNextDpsUpgrade;
+    private double auxNextDptUpgrade;
     private double accumulatedCost = 0;
 
     public GameObject captainGO;
@@ -92,7 +92,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
         accumulatedCost = 0;
 
         base_dpt = 1;
-        current_dpt = Math.Floor(base_dpt * gc.GetGlobalTapBonus());
 
         current_dpt = GetCurrentDPT();
 
@@ -149,7 +148,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
 
     private double GetCurrentDPT()
     {
-        float currentGTC = gc.GetGlobalTapBonus();
         double gcDPT = Math.Round((level * Math.Pow(1.01f, level) * gc.GetGlobalTapBonus() + GameController.dps * gc.GetDpsToTapConversion() ) * gc.GetDamageSkillDPT());
 
         gcDPT += gcDPT * DamageSystem.TapDamageArtifactEffect / 100;
@@ -228,7 +226,6 @@ public class Captain : MonoBehaviour, IData, IReseteable
         buyCount = _value;
 
         auxLevel = level;
-        auxNextDpsUpgrade = next_dpt_upgrade;
         accumulatedCost = 0;
 
         if (level == 1)
@@ -250,7 +247,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
             }
         }
 
-        auxNextDpsUpgrade = GetNextDPTUpgradeFunctionAux(auxLevel);
+        auxNextDptUpgrade = GetNextDPTUpgradeFunctionAux(auxLevel);
 
         current_cost_text.text = Utils.ParseNumber(accumulatedCost);
 
@@ -272,7 +269,7 @@ public class Captain : MonoBehaviour, IData, IReseteable
         }
         else if (buyCount == 1)
         {
-            next_dpt_upgrade_text.text = "" + Utils.ParseNumber(auxNextDpsUpgrade) + " DPT";
+            next_dpt_upgrade_text.text = "" + Utils.ParseNumber(auxNextDptUpgrade) + " DPT";
         }
         else
         {

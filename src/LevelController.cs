@@ -97,7 +97,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         mediumWait = new WaitForSeconds(2f),
         longWait = new WaitForSeconds(2.5f);
 
-    private SkeletonAnimation[] wavesSkAnim = new SkeletonAnimation[5];
+    private SkeletonAnimation[] wavesSkAnim = new SkeletonAnimation[MAX_MAP_SPRITES];
     #endregion
 
     public static int worldMapIndex = 0;
@@ -504,16 +504,16 @@ public class LevelController : MonoBehaviour, IData, IReseteable
         {
             if (worldLevel % 50 == 0)
             {
-                long fameToHeroFam = GameController.CalculateFame();
-                givenFame = fameToHeroFam + Mathf.CeilToInt((fameToHeroFam * fameQuantityArtifactEffect) / 100);
+                long baseFame = GameController.CalculateFame();
+                givenFame = baseFame + Mathf.CeilToInt((baseFame * fameQuantityArtifactEffect) / 100);
             }
             else
             {
                 int rnd = UnityEngine.Random.Range(0, 101);
-                long fameToHeroFam = GameController.CalculateFame();
+                long baseFame = GameController.CalculateFame();
                 if (rnd >= 0 && rnd <= 25 + fameProbabilityArtifactEffect)
                 {
-                    givenFame = fameToHeroFam + Mathf.CeilToInt((fameToHeroFam * fameQuantityArtifactEffect) / 100);
+                    givenFame = baseFame + Mathf.CeilToInt((baseFame * fameQuantityArtifactEffect) / 100);
                 }
             }
 
@@ -523,14 +523,14 @@ public class LevelController : MonoBehaviour, IData, IReseteable
 
     public static long CalculateStoreFame()
     {
-        int rnd = (int)fameProbabilityArtifactEffect;
-        int rndQuantity = (int)fameQuantityArtifactEffect;
-        int bigNumber = highestZone >= 100 ? 1 : 0;
+        int chanceBonus = (int)fameProbabilityArtifactEffect;
+        int quantityBonus = (int)fameQuantityArtifactEffect;
+        int bossFame = highestZone >= 100 ? 1 : 0;
         for (int i = 105; i <= highestZone; i += 5)
         {
-            bigNumber += (int)(System.Math.Pow((i - 80) / 25d, 1.3d) * (1 + rndQuantity / 100d));
+            bossFame += (int)(System.Math.Pow((i - 80) / 25d, 1.3d) * (1 + quantityBonus / 100d));
         }
-        long fame = (long)(bigNumber * ((20 + rnd) / 100d)) + 7;
+        long fame = (long)(bossFame * ((20 + chanceBonus) / 100d)) + 7;
 
         return fame;
     }
@@ -558,7 +558,7 @@ public class LevelController : MonoBehaviour, IData, IReseteable
                 worldMapIndex = ObscuredPrefs.GetInt(GlobalConstants.WORLD_INDEX);
                 highestZone = ObscuredPrefs.GetInt(GlobalConstants.HIGHEST_ZONE);
             }
-            if (worldMapIndex == 5)
+            if (worldMapIndex == MAX_MAP_SPRITES)
             {
                 worldMapIndex = 0;
             }
