@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using EasyMobile;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 
