@@ -133,7 +133,7 @@ namespace Global
             //===============TUTORIAL===================
 
             //===============LOGIN=====================
-            LoginController.OnLoginSuccess += UpdateUserIDText;
+            LoginController.OnLoginSuccess += LoadUserID;
             //===============LOGIN=====================
 
 
@@ -161,7 +161,7 @@ namespace Global
             InitAudioSettings();
         }
 
-        private void UpdateUserIDText(string path)
+        private void LoadUserID(string playFabId)
         {
             if (PlayerPrefs.HasKey(GlobalConstants.PLAYFAB_ID))
             {
@@ -314,7 +314,7 @@ namespace Global
             {
                 TutorialManager.OnFinishedLoading -= SetTutorialReferences;
                 TutorialManager.OnFinishedLoading += SetTutorialReferences;
-                tutorialGO = (GameObject)Instantiate(tutorialPrefab, new Vector3(3000, 0), Quaternion.identity);
+                tutorialGO = Instantiate(tutorialPrefab, new Vector3(3000, 0), Quaternion.identity);
             }
 
         }
@@ -371,7 +371,7 @@ namespace Global
                 exitCounter++;
                 if (exitCounter == 1)
                 {
-                    exitWindowGO = (GameObject)Instantiate(ExitWindowPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+                    exitWindowGO = Instantiate(ExitWindowPrefab, new Vector3(0, 0, 0), Quaternion.identity);
                     Invoke("CancelExitGame", 1);
                 }
                 if (exitCounter == 2)
