@@ -92,9 +92,7 @@ namespace Global
 
         public static DateTime GetCurrentTime()
         {
-            DateTime currentTime = System.DateTime.Now;
-
-            return currentTime;
+            return System.DateTime.Now;
         }
 
         /// <summary>
@@ -102,18 +100,14 @@ namespace Global
         /// </summary>
         public static DateTime ConvertKeyToDateTime(string savedKey)
         {
-            long binaryCurrentTime = Convert.ToInt64(savedKey);
+            long binarySavedTime = Convert.ToInt64(savedKey);
 
-            DateTime playerLastSavedTime = DateTime.FromBinary(binaryCurrentTime);
-
-            return playerLastSavedTime;
+            return DateTime.FromBinary(binarySavedTime);
         }
 
         public static TimeSpan CalculateTimeDifference(DateTime currentTime, DateTime oldTime)
         {
-            TimeSpan difference = currentTime.Subtract(oldTime);
-
-            return difference;
+            return currentTime.Subtract(oldTime);
         }
         #endregion
     }
