@@ -26,7 +26,7 @@ public class BuyGroupSelector : MonoBehaviour, IReseteable
 
 	void Start () 
     {
-        DataManager.ReseteableObjects.Add(this as IReseteable);
+        DataManager.ReseteableObjects.Add(this);
 
         base_captain = GameObject.Find("Menu/UI/Bottom/Menu/Layers/Canvas Deck/layer 0/BuyGroupsButton").GetComponent<Button>();
         base_crew = GameObject.Find("Menu/UI/Bottom/Menu/Layers/Canvas Crew/layer 0/BuyGroupsButton").GetComponent<Button>();
