@@ -127,7 +127,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
 
         for (int i = 0; i < skillNames.Length; i++)
         {
-            if ((int)tripSkills[i].GetSkillType() == (int)SkillType.DPS)
+            if (tripSkills[i].GetSkillType() == CrewSkills.SkillType.DPS)
             {
                 skillNames[i].text = LM.GetText(Global.GlobalConstants.T_SKILLS_TEXTS, (int)SkillType.DPS);
                 skillDescriptions[i].text = LM.GetText(Global.GlobalConstants.T_SKILLS_TEXTS, 7) + " <color=#FFD6AEFF> " + tripSkills[i].GetDps() * 100 + "%</color>";
@@ -184,7 +184,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
     {
         if (crewMembers[_index].activeSelf == false)
         {
-            crewMembers[_index].gameObject.SetActive(true);
+            crewMembers[_index].SetActive(true);
         }
     }
 
