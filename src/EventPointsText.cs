@@ -8,18 +8,18 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public class EventPointsText : MonoBehaviour 
 {
-    Text vcText;
+    Text pointsText;
     // Use this for initialization
     void Start () 
     {
-        vcText = gameObject.GetComponent<Text> ();
+        pointsText = gameObject.GetComponent<Text> ();
     }
 
-    void UpdateText(int vc)
+    void UpdateText(int points)
     {
-        if (vcText != null)
+        if (pointsText != null)
         {
-            vcText.text = Utils.ParseNumber(vc);
+            pointsText.text = Utils.ParseNumber(points);
         }
         else
         {
