@@ -110,7 +110,7 @@ public class Mission : MonoBehaviour {
 	}
 
 	public void CreateRandomMission(List<MissionManager.MISSION_TYPE> avoidMissions = null){
-		int missionimngname = 0;
+		int missionTypeIndex = 0;
 		bool avoid = false;
 		
 		this.rewardInfo.SetActive(false);
@@ -129,10 +129,10 @@ public class Mission : MonoBehaviour {
 		
 		do{
 			avoid = false;
-			missionimngname = UnityEngine.Random.Range(1, numMissionTypes);
+			missionTypeIndex = UnityEngine.Random.Range(1, numMissionTypes);
 			
 			for(int i = 0; i < missionsToAvoid.Count; i++){
-				if(missionimngname == (int)missionsToAvoid[i]){
+				if(missionTypeIndex == (int)missionsToAvoid[i]){
 					avoid = true;
 				}
 			}
@@ -141,7 +141,7 @@ public class Mission : MonoBehaviour {
 
 
 		if(!forceMissionType)
-			this.missionType = (MissionManager.MISSION_TYPE)missionimngname;
+			this.missionType = (MissionManager.MISSION_TYPE)missionTypeIndex;
 		else
 			this.missionType = MissionManager.sMissionType;
 
@@ -609,7 +609,7 @@ public class Mission : MonoBehaviour {
 
 	void GiveReward(){
 		
-		bool _Delete = true;
+		bool shouldFadeOut = true;
 		
 		switch(rewardType){
 			
@@ -620,7 +620,7 @@ public class Mission : MonoBehaviour {
 			
 		case REWARD_TYPE.GEMS:
 			TryGiveGems();
-			_Delete = false;
+			shouldFadeOut = false;
 			break;
 			
 		case REWARD_TYPE.BOXES:
@@ -633,7 +633,7 @@ public class Mission : MonoBehaviour {
 
 		GameAnalytics.NewDesignEvent("Statistics:Missions:Rewarded");
 
-		if(_Delete)
+		if(shouldFadeOut)
 			FadeOutMission();
 	}
 
