@@ -982,7 +982,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                         tps = initial_skill_0;
                         for (int i = 1; i < level; i++)
                         {
-                            tps = Mathf.RoundToInt(tps + 1);
+                            tps = Mathf.RoundToInt(tps + upgrade_skill_0);
                         }
                     }
 
@@ -1048,7 +1048,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                         criticalDamage = initial_skill_3;
                         for (int i = 1; i < level; i++)
                         {
-                            criticalDamage = Mathf.RoundToInt(criticalDamage + 2);
+                            criticalDamage = Mathf.RoundToInt(criticalDamage + upgrade_skill_3);
                         }
                     }
 
