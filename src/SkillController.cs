@@ -48,7 +48,7 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
 
     private DamageSystem damageSystem;
 
-    private float durationAux, cooldownAux;
+    private float durationLeft, cooldownLeft;
 
     private string skillName = string.Empty;
 
@@ -212,10 +212,10 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
         isActive = false;
 
         initialDuration = duration;
-        durationAux = duration;
+        durationLeft = duration;
 
         initialCooldown = cooldown;
-        cooldownAux = cooldown;
+        cooldownLeft = cooldown;
     }
 
     private void CheckIfCostReached(double money)
@@ -432,13 +432,13 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
         {
             // Seteo de la barra de vida de cooldowns
             fillImage.fillAmount = 0;
-            durationAux = duration;
-            cooldownAux = cooldown;
+            durationLeft = duration;
+            cooldownLeft = cooldown;
 
             // Cooldown initial setting
             cooldownText.enabled = true;
             cooldownText.color = Color.yellow;
-            cooldownText.text = Utils.FloatToTime(durationAux);
+            cooldownText.text = Utils.FloatToTime(durationLeft);
 
             timePassed = 0.0f;
             isOnCooldown = true;
@@ -530,11 +530,11 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
 
     public void IncreaseActivationTime()
     {
-        if (durationAux > 0)
+        if (durationLeft > 0)
         {
-            durationAux--;
+            durationLeft--;
 
-            cooldownText.text = Utils.FloatToTime(durationAux);
+            cooldownText.text = Utils.FloatToTime(durationLeft);
         }
         else
         {
@@ -555,9 +555,9 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
             fillImage.fillAmount = (timePassed / cooldown);
 
             timePassed++;
-            cooldownAux--;
+            cooldownLeft--;
 
-            cooldownText.text = Utils.FloatToTime(cooldownAux);
+            cooldownText.text = Utils.FloatToTime(cooldownLeft);
         }
         else
         {
@@ -584,11 +584,11 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
     private void UpdateCooldown()
     {
         cooldown = initialCooldown + (initialCooldown * (targetCooldownDecreasePercentage + allCooldownDecreasePercentage)/100);
-        cooldownAux = cooldown - timePassed + 1;
+        cooldownLeft = cooldown - timePassed + 1;
 
         // Overflow detection
-        if (cooldownAux < 1.0f)
-            cooldownAux = 0.0f;
+        if (cooldownLeft < 1.0f)
+            cooldownLeft = 0.0f;
     }
 
     public double GetCost()
@@ -1164,14 +1164,14 @@ public class SkillController : MonoBehaviour, IData, IReseteable{
                 timePassed = cooldown;
             }
 
-            cooldownAux = cooldown - timePassed + 1;
+            cooldownLeft = cooldown - timePassed + 1;
 
             // Overflow detection
-            if (cooldownAux < 1.0f)
-                cooldownAux = 0.0f;
+            if (cooldownLeft < 1.0f)
+                cooldownLeft = 0.0f;
 
             cooldownText.enabled = true;
-            cooldownText.text = Utils.FloatToTime(cooldownAux);
+            cooldownText.text = Utils.FloatToTime(cooldownLeft);
             fillImage.fillAmount = timePassed / cooldown;
 
             InvokeRepeating("DecreaseCooldown", 0, 1);
