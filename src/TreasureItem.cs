@@ -27,7 +27,6 @@ public class TreasureItem : IData
     public Sprite frameImage, treasureImage;
 
     private XmlDocument xmlInfo;
-    private static Dictionary<string, int> abd;
 
     public TreasureItem(int id, XmlDocument xml)
     {
@@ -72,7 +71,7 @@ public class TreasureItem : IData
                         {
                             // Enum.Parse matches the type attribute against the enum's member
                             // names and throws ArgumentException when no member has that name.
-                            effectType.Add((TreasuresManager.EFFECTS)(int)Enum.Parse(typeof(TreasuresManager.EFFECTS), ex.Attributes["type"].Value));
+                            effectType.Add((TreasuresManager.EFFECTS)Enum.Parse(typeof(TreasuresManager.EFFECTS), ex.Attributes["type"].Value));
                             effectQuantity.Add(float.Parse(ex.Attributes["quantity"].Value, System.Globalization.CultureInfo.InvariantCulture));
                             effectDescription.Add(ex.Attributes["description"].Value);
                         }
