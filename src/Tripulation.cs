@@ -80,9 +80,9 @@ public class Tripulation : MonoBehaviour, IData, IReseteable
         crewSkills = new CrewSkills[skillLevels.Length];
         crewSkills[0] = new CrewSkills(CrewSkills.SkillType.DPS, 0.5f);
         crewSkills[1] = new CrewSkills(CrewSkills.SkillType.DPS, 1f);
-        crewSkills[2] = new CrewSkills(otherSkillTypes[id % 6], otherSkillValues[id % 6]);
+        crewSkills[2] = new CrewSkills(otherSkillTypes[id % otherSkillTypes.Length], otherSkillValues[id % otherSkillValues.Length]);
         crewSkills[3] = new CrewSkills(CrewSkills.SkillType.DPS, 1.5f);
-        crewSkills[4] = new CrewSkills(otherSkillTypes[(id + 3) % 6], otherSkillValues[(id + 3) % 6]);
+        crewSkills[4] = new CrewSkills(otherSkillTypes[(id + 3) % otherSkillTypes.Length], otherSkillValues[(id + 3) % otherSkillValues.Length]);
         crewSkills[5] = new CrewSkills(CrewSkills.SkillType.GDPS, 0.2f);
         crewSkills[6] = new CrewSkills(CrewSkills.SkillType.EVO, 1f);
 
