@@ -603,8 +603,8 @@ public class ArtifactsManager : MonoBehaviour, IData {
 
 	void UpdateFameTexts()
 	{		
-		buyArtifactPrice.text = Utils.ParseNumber(buyPrice).ToString ();
-		rerollArtifactsPrice.text = Utils.ParseNumber(rerollPrice).ToString ();
+		buyArtifactPrice.text = Utils.ParseNumber(buyPrice);
+		rerollArtifactsPrice.text = Utils.ParseNumber(rerollPrice);
 	}
 
 	/// <summary>
