@@ -205,7 +205,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
                     crewMembers[i + 1].SetActive(true);
                     newCrewMemberButton.enabled = true;
                     lastVisibleCrew = i + 1;
-                    if (prevLastVisibleCrew < lastVisibleCrew && lastVisibleCrew != 24 && DataManager.hasLoaded)
+                    if (prevLastVisibleCrew < lastVisibleCrew && lastVisibleCrew != MAX_CREW_MEMBERS - 1 && DataManager.hasLoaded)
                     {
                         prevLastVisibleCrew = lastVisibleCrew;
                         EnableNewCrewButton(true);
