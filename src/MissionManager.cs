@@ -382,11 +382,11 @@ public class MissionManager : MonoBehaviour, IData, IReseteable {
 	{
 		if (missionsCompleted != 0)
 		{
-			missionNotificationImage.gameObject.SetActive(true);
+			missionNotificationImage.SetActive(true);
 		}
 		else
 		{
-			missionNotificationImage.gameObject.SetActive(false);
+			missionNotificationImage.SetActive(false);
 		}
 
 		missionNotificationText.text = missionsCompleted.ToString();
