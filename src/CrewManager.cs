@@ -127,7 +127,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
 
         for (int i = 0; i < skillNames.Length; i++)
         {
-            if ((int)tripSkills[i].GetSkillType() == (int)SkillType.DPS)
+            if (tripSkills[i].GetSkillType() == CrewSkills.SkillType.DPS)
             {
                 skillNames[i].text = LM.GetText(Global.GlobalConstants.T_SKILLS_TEXTS, (int)SkillType.DPS);
                 skillDescriptions[i].text = LM.GetText(Global.GlobalConstants.T_SKILLS_TEXTS, 7) + " <color=#FFD6AEFF> " + tripSkills[i].GetDps() * 100 + "%</color>";
@@ -184,7 +184,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
     {
         if (crewMembers[_index].activeSelf == false)
         {
-            crewMembers[_index].gameObject.SetActive(true);
+            crewMembers[_index].SetActive(true);
         }
     }
 
@@ -205,7 +205,7 @@ public class CrewManager : MonoBehaviour, IReseteable {
                     crewMembers[i + 1].SetActive(true);
                     newCrewMemberButton.enabled = true;
                     lastVisibleCrew = i + 1;
-                    if (prevLastVisibleCrew < lastVisibleCrew && lastVisibleCrew != 24 && DataManager.hasLoaded)
+                    if (prevLastVisibleCrew < lastVisibleCrew && lastVisibleCrew != MAX_CREW_MEMBERS - 1 && DataManager.hasLoaded)
                     {
                         prevLastVisibleCrew = lastVisibleCrew;
                         EnableNewCrewButton(true);
