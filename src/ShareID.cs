@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
-using Facebook.Unity;
 using System.Collections.Generic;
 using DG.Tweening;
 

@@ -1,13 +1,7 @@
 // Stand-in for the Facebook SDK for Unity: Facebook.MiniJSON hands on to System.Text.Json (Deserialize gives
-// Dictionary<string, object>, List<object>, string, long, double, bool or null, as MiniJSON does); Facebook.Unity
-// is only named by src, so it holds a placeholder type.
+// Dictionary<string, object>, List<object>, string, long, double, bool or null, as MiniJSON does).
 using System.Collections.Generic;
 using System.Text.Json;
-
-namespace Facebook.Unity
-{
-	public static class FacebookPlaceholder { }
-}
 
 namespace Facebook.MiniJSON
 {
