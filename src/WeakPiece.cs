@@ -2,7 +2,6 @@ using UnityEngine;
 using Spine.Unity;
 using Spine;
 using UnityEngine.UI;
-using CodeStage.AntiCheat.Common;
 
 public class WeakPiece : MonoBehaviour
 {

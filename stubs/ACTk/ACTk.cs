@@ -1,13 +1,7 @@
 // Stand-in for the Anti-Cheat Toolkit (ACTk): the Obscured types hold their plain value; ObscuredPrefs keeps
 // its keys under the same names in UnityEngine.PlayerPrefs (longs and doubles as invariant strings, bools as ints).
-// CodeStage.AntiCheat.Common is only named by src, so it holds an empty ACTkConstants.
 using System.Globalization;
 using UnityEngine;
-
-namespace CodeStage.AntiCheat.Common
-{
-	public static class ACTkConstants { }
-}
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
